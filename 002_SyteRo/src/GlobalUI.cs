@@ -13,9 +13,8 @@ namespace SyteRo
 {
     using SyteRo.Classes;
     using SyteRo.Helper;
-    using SyteRo.Helper.UIHelper;
+    using static SyteRo.Helper.UIHelper;
     using TalreLio;
-    using TalreLio.DAL.FileUploadService;
     using TalreLio.DAL.WebService.AppService.DTO;
     using Newtonsoft.Json;
     using static Android.Views.ViewGroup;

@@ -28,7 +28,7 @@ namespace SyteRo {
             }
         }
         
-        public class Boolean {
+        public partial class Boolean {
             
             /// <summary>Resource identifier for abc_action_bar_embed_tabs</summary>
             public const int abc_action_bar_embed_tabs = 2130968576;

@@ -17,7 +17,7 @@ namespace SyteRo {
 			}
 		}
 		
-		public class Drawable {
+		public partial class Drawable {
 			
 			public const int abc_ab_share_pack_mtrl_alpha = 2131165224;
 			

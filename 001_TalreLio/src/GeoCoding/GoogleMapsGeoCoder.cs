@@ -104,7 +104,7 @@ namespace TalreLio.GeoCoding
             // No key is stored here. The version 3 worker reads Global.Keys.GoogleeMapsApiKey
             // instead.
             searchString = search;
-            baseUrl = "https://maps.googleapis.com/maps/api/geocode/xml";
+            baseUrl = Environment.GetEnvironmentVariable("GEOCODER_URL") ?? "https://maps.googleapis.com/maps/api/geocode/xml";
             apiVersion = 3;
         }
 

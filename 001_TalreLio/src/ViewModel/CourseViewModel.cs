@@ -15,7 +15,7 @@ namespace TalreLio.ViewModel
 
     using global::TalreLio.DAL;
 
-    using Global;
+    using static TalreLio.Global;
 
     using ReactiveUI;
 

@@ -53,6 +53,11 @@ namespace TalreLio.ViewModel
             this.getUser_completeAction = null;
         }
 
+        public void Logout(int deviceId, int userId)
+        {
+            Logout(deviceId, userId, e => { }, e => { });
+        }
+
         public void Logout(int deviceId, int userId, Action<DtoEventArgs> completeAction, Action<DtoEventArgs> failureAction)
         {
             JALLALIXUser dto = new JALLALIXUser();
@@ -296,7 +301,7 @@ namespace TalreLio.ViewModel
                 if (retryCount < retryMax)
                 {
                     retryCount++;
-                    dtoEvent = new DtoEventArgs(e.Exception, isRetry: true, retry: retryCount);
+                    dtoEvent = new DtoEventArgs(e.Exception, willRetry: true, retryAttempt: retryCount);
                     this.saveUser_failureAction(dtoEvent);
                     this.User.SaveUser();
                 }
@@ -304,7 +309,7 @@ namespace TalreLio.ViewModel
                 {
                     this.User.OnComplete -= SaveUser_OnComplete;
                     this.User.OnFailure -= SaveUser_OnFailure;
-                    dtoEvent = new DtoEventArgs(e.Exception, isRetry: false, retry: retryCount);
+                    dtoEvent = new DtoEventArgs(e.Exception, willRetry: false, retryAttempt: retryCount);
                     this.saveUser_failureAction(dtoEvent);
                     this.saveUser_completeAction = null;
                     this.saveUser_failureAction = null;

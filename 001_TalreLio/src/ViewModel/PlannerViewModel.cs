@@ -3,9 +3,7 @@ using TalreLio.ViewModel.Base;
 using ReactiveUI;
 using System.Collections.Generic;
 using System.Linq;
-using TalreLio.Planning.model;
 using System;
-using TalreLio.Planning;
 using System.Collections.Concurrent;
 using System.Reactive.Linq;
 

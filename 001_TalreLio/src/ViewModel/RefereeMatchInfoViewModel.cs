@@ -8,7 +8,7 @@ namespace TalreLio.ViewModel
     using TalreLio.DAL.WebService;
     using TalreLio.DAL.WebService.AppService.DTO;
     using TalreLio.ViewModel.Base;
-    using Global;
+    using static TalreLio.Global;
 
     using ReactiveUI;
 

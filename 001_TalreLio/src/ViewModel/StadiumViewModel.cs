@@ -1,12 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using System;
 using ReactiveUI;
 using System.Reactive;

@@ -1,6 +1,5 @@
 namespace TalreLio.ViewModel
 {
-    using TalreLio.DAL.SQLite.Compare;
     using TalreLio.DAL.SQLite.Entity;
     using TalreLio.DAL.WebService;
     using TalreLio.DAL.WebService.AppService.DTO;
@@ -982,7 +981,9 @@ namespace TalreLio.ViewModel
         {
             Automatic = 0,
             Home = 1,
-            Away = 2
+            Away = 2,
+            HomeTeam = Home,
+            AwayTeam = Away
         }
 
         #endregion

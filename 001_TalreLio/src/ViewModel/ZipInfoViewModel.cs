@@ -2,7 +2,6 @@ namespace TalreLio.ViewModel
 {
 	using TalreLio.DAL.WebService;
 	using TalreLio.DAL.WebService.AppService.DTO;
-	using TalreLio.MiNBR;
 	using TalreLio.ViewModel.Base;
 	using Newtonsoft.Json;
 	using ReactiveUI;

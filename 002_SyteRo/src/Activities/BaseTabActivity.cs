@@ -26,7 +26,7 @@ using SyteRo.CustomUIControl;
 using SyteRo.Helper;
 using SyteRo.Utilities;
 
-using AlreTor.BLL.RxUI.RxInteraction;
+using static AlreTor.BLL.RxUI.RxInteraction;
 using AlreTor.BLL.CurrentPlatform.Utilities;
 using AlreTor.BLL.CurrentPlatform.Helpers;
 

@@ -16,4 +16,20 @@ namespace SyteRo.CustomUIControl
     /// Handler for ellipsis changes; the flag is true when the label's text was shortened to fit.
     /// </summary>
     public delegate void EllipsizeEvent(bool ellipsized);
+
+    /// <summary>
+    /// TextView that ends a text cut off by its line limit with an ellipsis; inflated from layouts.
+    /// </summary>
+    public class EllipsizingTextView : TextView
+    {
+        public EllipsizingTextView(Context context) : base(context)
+        {
+            Ellipsize = TextUtils.TruncateAt.End;
+        }
+
+        public EllipsizingTextView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            Ellipsize = TextUtils.TruncateAt.End;
+        }
+    }
 }

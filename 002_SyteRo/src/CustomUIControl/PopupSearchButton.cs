@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Graphics;
 
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 
 namespace SyteRo.CustomUIControl
 {

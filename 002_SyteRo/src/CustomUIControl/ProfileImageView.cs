@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using ColorConstants = TalreLio.Classes.ColorConstants;
 using System;
 using TalreLio;
 using SyteRo.Classes;

@@ -18,7 +18,9 @@ public class ProgressView : RelativeLayout
     public enum WheelColor
     {
         Black = 0,
-        White = 1
+        White = 1,
+        Blue = 2,
+        Orange = 3
     }
     
     WheelColor color;

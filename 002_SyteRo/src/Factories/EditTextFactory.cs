@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
 using SyteRo.Classes;
-using SyteRo.Classes.Basic;
 using SyteRo.Classes.Helper;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;

@@ -9,9 +9,10 @@ using Android.Widget;
 using SyteRo.Activities.UserAccount.Login;
 using SyteRo.CustomUIControl;
 using SyteRo.Classes;
-using SyteRo.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio.Geometry;
 using TalreLio.Localization;
+using TalreLio;
 
 
 

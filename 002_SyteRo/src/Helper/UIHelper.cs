@@ -26,11 +26,12 @@ using Newtonsoft.Json;
 using System;
 using System.Diagnostics;
 using System.Linq;
-using TalreLio.Messaging.Messages.NavigationMessage;
+using static TalreLio.Messaging.Messages.NavigationMessage;
 using Resources = Android.Content.Res.Resources;
 
 namespace SyteRo.Helper
 {
+    using Activity = Android.App.Activity;
     /// <summary>
     /// Static factories for the app's screen pieces. Most of them build
     /// RelativeLayout.LayoutParams, so the result should be added to a RelativeLayout unless the

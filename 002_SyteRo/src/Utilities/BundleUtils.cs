@@ -1,5 +1,4 @@
 using Android.OS;
-using JALLALIXApp_Android_BLL;
 using TalreLio;
 using System;
 using System.Text;

@@ -5,13 +5,9 @@ using System.Net.Http;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using TalreLio.DAL.WebService;
-using TalreLio.BusinessLogic;
-using TalreLio.Utils.Caching;
 using Newtonsoft.Json;
-using TalreLio.BusinessLogic.DataSource;
 using TalreLio.Utils;
 using Newtonsoft.Json.Linq;
-using TalreLio.DAL.XML;
 using TalreLio.Localization;
 using AlreTor.BLL.RxUI;
 

@@ -24,13 +24,12 @@ namespace SyteRo.Activities.Base
     using TalreLio;
     using TalreLio.DAL.SQLite.Entity;
     using TalreLio.DAL.WebService.AppService.DTO;
-    using TalreLio.DAL.WebService.BaseDtoObjects;
 
     using ReactiveUI;
 
     using AlreTor.BLL.CurrentPlatform.Helpers;
     using AlreTor.BLL.CurrentPlatform.Utilities;
-    using AlreTor.BLL.RxUI.RxInteraction;
+    using static AlreTor.BLL.RxUI.RxInteraction;
     using AlreTor.BLL.ViewModels;
 
     using AlertDialog = Android.App.AlertDialog;

@@ -7,7 +7,7 @@ using Android.Views;
 using ReactiveUI;
 using Android.App;
 using Android.Graphics;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
 using TalreLio.ViewModel.Base;

@@ -9,7 +9,6 @@ using Android.Provider;
 using Android.Runtime;
 using Android.Widget;
 using SyteRo.Activities.Base;
-using SyteRo.Extensions;
 using SyteRo.Helper;
 using SyteRo.Utilities;
 using Android.Content.PM;

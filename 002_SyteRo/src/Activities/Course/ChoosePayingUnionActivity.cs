@@ -18,16 +18,15 @@ using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
 using SyteRo.Helper;
 using TalreLio.Utils;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using SyteRo.Classes;
 using SyteRo.CustomUIControl;
 using TalreLio;
-using TalreLio.Models.Course;
-using SyteRo.Views.Course;
 using Newtonsoft.Json;
 
 namespace SyteRo.Activities.Course
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "ChoosePayingUnionActivity",ScreenOrientation = ScreenOrientation.Portrait)]
     public class ChoosePayingUnionActivity : BaseReactiveActivity, IViewFor<CourseViewModel>
     {
@@ -113,8 +112,7 @@ namespace SyteRo.Activities.Course
             tn = FindViewById<RelativeLayout>(Resource.Id.choosePaingUnion_mainRelativeLayout);
             HideBottomBar();
             SetTitle("Vælg forening");
-            SetupNavigationBar(leftNavigationButtonIsVisible: true,
-                         withDivider: true);
+            SetupNavigationBar(backButton: true);
 
             // Without the "CourseItem" extra, course stays null and Render and the order button
             // both use course.Modules.

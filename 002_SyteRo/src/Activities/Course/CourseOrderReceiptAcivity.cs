@@ -15,7 +15,7 @@ using SyteRo.Activities.Base;
 using SyteRo.Classes;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
@@ -24,6 +24,7 @@ using TalreLio.ViewModel;
 
 namespace SyteRo.Activities.Course
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "CourseOrderReceiptAcivity", ScreenOrientation = ScreenOrientation.Portrait)]
     public class CourseOrderReceiptAcivity : BaseReactiveActivity, IViewFor<CourseViewModel>
     {

@@ -28,7 +28,7 @@ using TalreLio.DAL.WebService;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.Helper;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using WebView = Android.Webkit.WebView;
 using Exception = System.Exception;
 

@@ -30,15 +30,14 @@ using AlreTor.Analytics.Core;
 using System.Reactive.Subjects;
 using TalreLio.DAL.SQLite.Entity;
 using static SyteRo.Helper.UIHelper;
-using SyteRo.Fragments.JALLALIXFragments;
 using SyteRo.Activities.Menu;
 using TalreLio.DAL.SQLite;
 using TalreLio.DAL.WebService.AppService.DTO;
-using SyteRo.Fragments.Match;
-using SyteRo.Adapters;
 
 
 namespace SyteRo.Activities.JALLALIXActivity {
+    using DatePicker = Android.Widget.DatePicker;
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "JALLALIXActivityListActivity", ScreenOrientation = ScreenOrientation.Portrait)]
     public class JALLALIXActivityListActivity : BaseReactiveActivity, IViewFor<JALLALIXActivityViewModel> {
         bool loadingData;
@@ -76,7 +75,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
             
             //Init
             HideBottomBar();
-            SetupNavigationBar(menuBottom: true, backButton: true);
+            SetupNavigationBar(backButton: true);
             SetTitle("Kalender");
 
             //Handle match title

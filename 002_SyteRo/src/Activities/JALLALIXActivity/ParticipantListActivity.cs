@@ -22,6 +22,8 @@ namespace SyteRo.Activities.JALLALIXActivity
         readonly JALLALIXActivityViewModel viewModel;
         ExtendedListView personsListView;
         RelativeLayout personsView;
+        // The page container of the base layout.
+        RelativeLayout backgroundRelativeLayout => MainView;
 
         public ParticipantListActivity()
         {

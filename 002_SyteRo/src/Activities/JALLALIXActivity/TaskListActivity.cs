@@ -23,6 +23,7 @@ using System.Threading;
 
 namespace SyteRo.Activities.JALLALIXActivity
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "TaskListActivity", ScreenOrientation = ScreenOrientation.Portrait)]
     public class TaskListActivity : BaseReactiveActivity, IViewFor<JALLALIXActivityViewModel>
     {
@@ -37,6 +38,8 @@ namespace SyteRo.Activities.JALLALIXActivity
 
         JALLALIXActivityDialog<TaskStatusDialog> taskStatusDialog;
         bool reloadList;
+        // The page container of the base layout.
+        RelativeLayout backgroundRelativeLayout => MainView;
 
         public TaskListActivity()
         {

@@ -16,7 +16,7 @@ using SyteRo.Activities.Base;
 using SyteRo.Classes;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using SyteRo.Utilities;
 using TalreLio;
 using TalreLio.DAL.SQLite.Entity;

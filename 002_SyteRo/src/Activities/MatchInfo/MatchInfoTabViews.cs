@@ -8,13 +8,13 @@ using Android.Widget;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
 using TalreLio;
-using TalreLio.API;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.ViewModel;
 using ReactiveUI;
 
 namespace SyteRo.Activities.MatchInfo
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "MatchInfoTabViews", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class MatchInfoTabViews : BaseTabActivity
     {

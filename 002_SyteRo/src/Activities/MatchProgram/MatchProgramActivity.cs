@@ -26,6 +26,8 @@ using Android.Graphics;
 
 namespace SyteRo.Activities.MatchProgram
 {
+	using DatePicker = Android.Widget.DatePicker;
+	using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
 	using MatchProgram = TalreLio.DAL.WebService.AppService.DTO.MatchProgram;
 
 	[Activity (Label = "Kort", ScreenOrientation = ScreenOrientation.Portrait)]

@@ -6,7 +6,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using TalreLio.Global;
+using static TalreLio.Global;
 using TalreLio.ViewModel;
 using ReactiveUI;
 using static TalreLio.ViewModel.ContextMenuViewModel;

@@ -18,6 +18,7 @@ using SyteRo.Activities.Planner.PlannerTrainingSubViews;
 
 namespace SyteRo.Activities.Planner
 {
+	using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
 
 	[Activity(Label = "PlannerTrainingTabViews", ScreenOrientation = ScreenOrientation.Portrait)]            
 	public class PlannerTrainingTabViews : BaseTabActivity

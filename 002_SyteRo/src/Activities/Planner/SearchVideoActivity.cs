@@ -12,7 +12,7 @@ using System.Threading;
 using SyteRo.Classes;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.ViewModel;
 using LayoutParams = Android.Views.ViewGroup.LayoutParams;

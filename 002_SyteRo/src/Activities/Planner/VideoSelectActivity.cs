@@ -14,8 +14,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using SyteRo.Activities.Base;
-using SyteRo.Core;
-using SyteRo.CustomControl;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
 using TalreLio;
@@ -32,6 +30,7 @@ namespace SyteRo.Activities.Planner
         
         private ListView listView;
         private RelativeLayout listViewLayout;
+        private RelativeLayout contentplaceholder_id;
         private string nameSearch;
         private string categorySearch;
         private bool active;

@@ -27,6 +27,7 @@ using Orientation = Android.Widget.Orientation;
 
 namespace SyteRo.Activities.Planner
 {
+	using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
 	[Activity(Label = "VideoViewActivity")]
 	public class VideoViewActivity : BaseReactiveActivity, IViewFor<TrainingViewModel>
 	{

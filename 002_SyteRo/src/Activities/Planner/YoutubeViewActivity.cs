@@ -9,7 +9,6 @@ using SyteRo.Classes;
 using SyteRo.CustomUIControl;
 using Android.Webkit;
 using Android.Content;
-using SyteRo.Interfaces;
 
 
 #pragma warning disable 618

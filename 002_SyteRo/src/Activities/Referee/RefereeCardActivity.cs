@@ -12,15 +12,12 @@ using AndroidX.Core.Content;
 using Android.Views;
 using Android.Widget;
 using SyteRo.Activities.Base;
-using SyteRo.Adapters;
 using SyteRo.Helper;
-using SyteRo.Helper.Controls;
 using TalreLio.ViewModel;
 using ReactiveUI;
 using static System.String;
 using Android.Content.PM;
 using TalreLio;
-using TalreLio.DAL.ObjectSpace;
 using TalreLio.DAL.WebService.AppService.DTO;
 using AlreTor.BLL.CurrentPlatform.Helpers;
 using Object = Java.Lang.Object;
@@ -32,6 +29,7 @@ namespace SyteRo.Activities.Referee
     {
         FrameLayout pagerContainer;
         RelativeLayout fullscreenlayout;
+        LinearLayout tm;
         HODialogCloseButton closeButton;
 
         LinearLayout profileview;

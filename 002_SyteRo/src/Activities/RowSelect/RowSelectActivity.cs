@@ -16,15 +16,11 @@ using Android.Widget;
 using AlreTor.Analytics.Firebase.Droid;
 using SyteRo.Activities.Base;
 using SyteRo.Activities.Club;
-using SyteRo.Activities.Division;
 using SyteRo.Activities.Pool;
 using SyteRo.Activities.PoolSelect;
-using SyteRo.Activities.Team;
 using SyteRo.Classes;
 using SyteRo.Helper;
 using TalreLio;
-using TalreLio.Classes;
-using TalreLio.DAL.Services;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.ViewModel;
 

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using SyteRo.Activities.Base;
-using SyteRo.Interfaces;
 using SyteRo.Classes;
 using TalreLio;
 using SyteRo.Classes.Helper;
@@ -17,8 +16,6 @@ using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.ViewModel;
 using Android.Util;
 using Android.OS;
-using SyteRo.Activities.My;
-using SyteRo.Classes.Interfaces;
 using AlreTor.Analytics.Core;
 using static SyteRo.Helper.UIHelper;
 using Button = Android.Widget.Button;
@@ -27,6 +24,7 @@ using View = Android.Views.View;
 
 namespace SyteRo.Activities.Search
 {
+	using Club = TalreLio.DAL.WebService.AppService.DTO.Club;
 	/// <summary>
 	/// Club search panel: a search box with a text field and search icon, and a result list below
 	/// it. Rendering is deferred to OnAttachedToWindow, so the view fields stay null until the view

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using SyteRo.Activities.Base;
-using SyteRo.Interfaces;
 using SyteRo.Classes;
 using SyteRo.Classes.Helper;
 using TalreLio;

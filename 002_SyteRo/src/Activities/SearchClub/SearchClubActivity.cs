@@ -10,15 +10,12 @@ using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using TalreLio.CacheHandler;
-using TalreLio.Constants;
 using TalreLio.DAL.WebService;
 using TalreLio.DAL.WebService.AppService.DTO;
 using SyteRo.Activities.Club;
 using SyteRo.Classes;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
-using JALLALIXApp.Helper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio.ViewModel;
 using AlreTor.Analytics.Core;
 using Console = System.Console;
@@ -55,7 +52,7 @@ namespace SyteRo.Activities.SearchClub
 
             SetTitle("Søg forening");
             HideBottomBar();
-            SetupNavigationBar(hasBackButton: true, showFavoriteOption: false, showContactOption: false);
+            SetupNavigationBar(backButton: true);
 
             model = new ClubSearchViewModel();
 

@@ -11,7 +11,7 @@ using SyteRo.Activities.RowSelect;
 using SyteRo.Classes;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using System;
 
 namespace SyteRo.Activities.SearchRow

@@ -4,7 +4,7 @@ using Android.Widget;
 using System;
 using System.Collections.Generic;
 using TalreLio;
-using TalreLio.Extensions;
+using static TalreLio.Extensions;
 using TalreLio.Messaging.Messages;
 using TalreLio.ViewModel;
 using SyteRo.Factories;

@@ -8,6 +8,7 @@ using Android.Views;
 using Android.Widget;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.ViewModel;
+using TalreLio;
 using SyteRo.Classes;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;

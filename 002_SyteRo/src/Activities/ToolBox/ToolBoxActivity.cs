@@ -43,6 +43,7 @@ using TalreLio.ViewModel;
 #endregion
 
 namespace SyteRo.Activities.ToolBox {
+  using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
   [Activity (Label = "Sportstasken", ScreenOrientation = ScreenOrientation.Portrait)]
   public class ToolBoxActivity : BaseReactiveActivity {
     #region Member Declarations
@@ -77,7 +78,7 @@ namespace SyteRo.Activities.ToolBox {
       SetContentView (Resource.Layout.ToolBookLayout);
 
       ImageView imgHeader = FindViewById<ImageView> (Resource.Id.head_bg);
-      imgHeader.LoadImageResource (this, SyteRo.ImageResources.img_headmro);
+      imgHeader.LoadImageResource (this, Resource.Drawable.img_headmro);
 
       contentLayout = FindViewById<RelativeLayout> (Resource.Id.content_layout);
 

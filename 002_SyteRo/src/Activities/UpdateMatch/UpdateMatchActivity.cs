@@ -11,18 +11,15 @@ using Android.Widget;
 
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
-using SyteRo.ViewControllers;
 using TalreLio;
-using TalreLio.DAL.BizTalk;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.ViewModel;
-using TalnoRix.Helper;
 using Square.Picasso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using ReactiveUI.Mobile;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using static SyteRo.Helper.UIHelper.ComboButtonFactory;
 using Android.Content.Res;
 

@@ -11,7 +11,6 @@ using Android.Widget;
 using ReactiveUI;
 using System.Linq;
 using System.Reactive.Linq;
-using TalreLio.DAL.WebService.API;
 using TalreLio.ViewModel;
 using SyteRo.Classes;
 using SyteRo.Activities.Base;
@@ -24,6 +23,7 @@ using AlreTor.Analytics.Core;
 
 namespace SyteRo.Activities.VenueInfo
 {
+	using LocationManager = Android.Locations.LocationManager;
 	[Activity (Label = "StadiumActivity")]			
 	public class StadiumActivity : BaseReactiveActivity, IViewFor<StadiumViewModel>
 	{
@@ -38,11 +38,11 @@ namespace SyteRo.Activities.VenueInfo
 			{
 				if (Global.Instance.AppVersion.IsDeveloper)
 				{
-					return Global.Instance.GoogleMapsApiKeyDebug;
+					return GlobalUI.Instance.GoogleMapsApiKeyDebug;
 				}
 				else
 				{
-					return Global.Instance.GoogleMapsApiKeyDeploy;
+					return GlobalUI.Instance.GoogleMapsApiKeyDeploy;
 				}
 			}
 		}
@@ -65,6 +65,8 @@ namespace SyteRo.Activities.VenueInfo
 			}
 		}
 		#endregion
+		// The page container of the base layout.
+		RelativeLayout contentLayout => MainView;
 
 
         private const float BEARING = 0f;
@@ -99,7 +101,7 @@ namespace SyteRo.Activities.VenueInfo
 			base.OnCreate (savedInstanceState);
 
 			HideBottomBar ();
-			SetupNavigationBar(show_back_button: true, show_logo: true);
+			SetupNavigationBar(backButton: true);
 
 			ViewModel = new StadiumViewModel();
 

@@ -5,13 +5,12 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using JALLALIXApp_Android_BLL;
+using TalreLio;
 using SyteRo.Activities.Base;
 using SyteRo.Activities.MatchProgram;
 using SyteRo.Classes;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
-using TalreLio;
+using static SyteRo.Helper.UIHelper;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.ViewModel;
 using Newtonsoft.Json;
@@ -39,6 +38,7 @@ namespace SyteRo.Activities.VenueInfo
         private string shortName;
         private string webPage;
         private string zip;
+        private RelativeLayout MainRelativeLayout;
         private double latitude;
         private double longitude;
 

@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using SyteRo.Activities.Base;
 using SyteRo.Classes;
-using SyteRo.Services;
 using TalreLio;
 using TalreLio.DAL;
 using TalreLio.DAL.WebService;

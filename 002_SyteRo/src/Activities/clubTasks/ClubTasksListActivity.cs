@@ -11,7 +11,6 @@ using Android.Widget;
 using TalreLio;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
-using TalreLio.DAL.WebService.Logging;
 using TalreLio.ViewModel;
 using TalreLio.ViewModel.Base;
 using SyteRo.Activities.Base;
@@ -22,6 +21,7 @@ using ReactiveUI;
 
 namespace SyteRo.Activities.clubTasks
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     /// <summary>
     /// Portrait only, so the activity is not recreated on rotation and the list views and
     /// subscriptions built on it stay valid.
@@ -241,6 +241,7 @@ namespace SyteRo.Activities.clubTasks
             public override View GetView(int position, View convertView, ViewGroup parent)
             {
                 View itemView = null;
+                ActivityButton participantsButton, registerButton, unregisterButton;
 
                 // Buttons, click handlers, the logo and the label are set up only when a row is
                 // first inflated. Recycled rows keep them, so handlers are attached once per view
@@ -251,9 +252,9 @@ namespace SyteRo.Activities.clubTasks
                     itemView = inflater.Inflate(Resource.Layout.clubTasksListView_item, parent, false);
 
                     #region Cell setups
-                    ActivityButton participantsButton = itemView.FindViewById<ActivityButton>(Resource.Id.position_button);
-                    ActivityButton registerButton = itemView.FindViewById<ActivityButton>(Resource.Id.register_button);
-                    ActivityButton unregisterButton = itemView.FindViewById<ActivityButton>(Resource.Id.unregister_button);
+                    participantsButton = itemView.FindViewById<ActivityButton>(Resource.Id.position_button);
+                    registerButton = itemView.FindViewById<ActivityButton>(Resource.Id.register_button);
+                    unregisterButton = itemView.FindViewById<ActivityButton>(Resource.Id.unregister_button);
                     LinearLayout logoLayout = itemView.FindViewById<LinearLayout>(Resource.Id.logoLayout);
 
 
@@ -325,9 +326,9 @@ namespace SyteRo.Activities.clubTasks
                 itemView.FindViewById<TextView>(Resource.Id.clubTask_periode).Text = activity.HoursText;
                 itemView.FindViewById<TextView>(Resource.Id.clubTask_addess).Text = activity.ShortDescription;
 
-                var participantsButton = itemView.FindViewById<ActivityButton>(Resource.Id.position_button);
-                var registerButton = itemView.FindViewById<ActivityButton>(Resource.Id.register_button);
-                var unregisterButton = itemView.FindViewById<ActivityButton>(Resource.Id.unregister_button);
+                participantsButton = itemView.FindViewById<ActivityButton>(Resource.Id.position_button);
+                registerButton = itemView.FindViewById<ActivityButton>(Resource.Id.register_button);
+                unregisterButton = itemView.FindViewById<ActivityButton>(Resource.Id.unregister_button);
                 participantsButton.SetLabelText("Deltagere", Android.Graphics.Color.Black);
                 participantsButton.SetBtnText(activity.SignUpCount.ToString());
                 // Resets enabled state and visibility on every bind, because a recycled row may

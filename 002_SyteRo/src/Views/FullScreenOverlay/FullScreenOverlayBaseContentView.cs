@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Widget;
-using SyteRo.Controllers.FullScreenOverlay;
 using TalreLio;
 using System;
 using static Android.Widget.RelativeLayout;

@@ -7,7 +7,6 @@ using Android.Widget;
 using TalreLio.Geometry;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
-using SyteRo.Classes.Events;
 using TalreLio;
 using SyteRo.Classes;
 using AlreTor.Analytics.Core;

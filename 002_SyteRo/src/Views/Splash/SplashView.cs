@@ -1,10 +1,9 @@
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using JALLALIXApp_Android_BLL;
+using TalreLio;
 using SyteRo.Classes;
 using SyteRo.Views.FullScreenOverlay;
-using TalreLio;
 using System;
 
 namespace SyteRo.Views.Splash

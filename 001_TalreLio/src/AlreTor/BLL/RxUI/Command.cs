@@ -108,7 +108,22 @@ namespace AlreTor.BLL.RxUI
                 DismissHud,
                 Hud,
                 SnackBar,
-                Descriptor
+                Descriptor,
+                Alert,
+                AppReview,
+                CalendarSync,
+                Confirmation,
+                Dispose,
+                EmailSend,
+                ErrorOccurred,
+                ExceptionHandler,
+                HudMessage,
+                HudSpinner,
+                Login,
+                Message,
+                SimpleDialog,
+                ToastNotification,
+                ViewModelAction
             }
 
             /// <summary>
@@ -135,7 +150,8 @@ namespace AlreTor.BLL.RxUI
                 /// Action pairs with CommandAction for an option that runs a delegate instead of
                 /// returning a fixed choice.
                 /// </summary>
-                Action
+                Action,
+                NoDefinedOption
             }
 
 

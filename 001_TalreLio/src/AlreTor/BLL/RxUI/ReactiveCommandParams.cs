@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Reactive;
 using Newtonsoft.Json;
-using AlreTor.BLL.Models;
 
 namespace AlreTor.BLL.RxUI
 {

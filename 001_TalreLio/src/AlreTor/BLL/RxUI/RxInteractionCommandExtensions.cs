@@ -1,11 +1,8 @@
 using ReactiveUI;
-using RxInteraction;
+using static AlreTor.BLL.RxUI.RxInteraction;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;
-using AlreTor.Formatters;
-using AlreTor.BLL.Models;
-using AlreTor.BLL.Handlers;
-using TalreLio.Extensions;
+using static TalreLio.Extensions;
 
 namespace AlreTor.BLL.RxUI
 {

@@ -2,7 +2,6 @@ using System;
 using ReactiveUI;
 using Newtonsoft.Json;
 using System.Reactive.Linq;
-using IxleNo.Services;
 using TalreLio.ViewModel.Base;
 
 namespace AlreTor.BLL.ViewModels

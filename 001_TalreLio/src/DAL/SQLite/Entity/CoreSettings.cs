@@ -42,7 +42,7 @@ namespace TalreLio.DAL.SQLite.Entity
             return GetSingle(1);
         }
 
-        public static CoreSettings GetSingle(int id)
+        public static CoreSettings GetSingle(int id = 1)
         {
             CoreSettings item = new CoreSettings(id);
             item.Load();

@@ -7,14 +7,13 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using TalreLio.Constants;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.ViewModel;
 using SyteRo.Activities.Pool;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using static TalreLio.Extensions;
 using Global = TalreLio.Global;
 

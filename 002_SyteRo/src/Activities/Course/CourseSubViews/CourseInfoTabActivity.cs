@@ -7,11 +7,10 @@ using Android.OS;
 using System.Collections.Generic;
 using Android.Views;
 using SyteRo.Activities.Course.CourseSubViews.CourseInfoSubViews;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio.DAL.WebService.AppService.DTO;
-using TalreLio.Extensions;
+using static TalreLio.Extensions;
 using ReactiveUI;
-using SyteRo.Resources.Layout;
 
 namespace SyteRo.Activities.Course.CourseSubViews
 {

@@ -26,7 +26,7 @@ using Color = Android.Graphics.Color;
 using SyteRo.Classes;
 using SyteRo.Activities.Base;
 using SyteRo.Factories;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 
 namespace SyteRo.Activities.Course.CourseSubViews
 {

@@ -10,22 +10,21 @@ using TalreLio.ViewModel;
 using ReactiveUI;
 using SyteRo.Activities.Base;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
 using System.Collections.Generic;
-using TalreLio.Extensions;
+using static TalreLio.Extensions;
 using SyteRo.CustomUIControl;
 using Android.Runtime;
 using TalreLio.ViewModel.Base;
 using System.Threading;
-using SyteRo.Resources.Drawable;
 using Android.Net;
 using Android.Graphics;
-using SyteRo.Resources.Layout;
 
 namespace SyteRo.Activities.Course.CourseSubViews
 {
+	using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
 	[Activity(Label = "MyCourses", ScreenOrientation = ScreenOrientation.Portrait)]
 
 	public class CourseSearchResultActivity : BaseReactiveActivity, IViewFor<CourseViewModel>

@@ -4,14 +4,12 @@ using Android.OS;
 using Android.Views;
 using AndroidHUD;
 using SyteRo.Activities.Base;
-using SyteRo.Adapters;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
-using TalreLio.Interfaces;
 using TalreLio.ViewModel;
 using ReactiveUI;
 using System;
@@ -27,6 +25,7 @@ using AndroidHUD.Views;
 
 namespace SyteRo.Activities.Course.CourseSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "MyCourses", ScreenOrientation = ScreenOrientation.Portrait)]
     public class MyCoursesActivity : BaseReactiveActivity, IViewFor<CourseViewModel>
     {

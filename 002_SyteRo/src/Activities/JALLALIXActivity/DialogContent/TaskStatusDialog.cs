@@ -8,10 +8,11 @@ using TalreLio.DAL.WebService.AppService.DTO;
 using SyteRo.Classes;
 using SyteRo.Factories;
 using SyteRo.CustomUIControl;
-using static AndroidViewExtensions;
+using static SyteRo.AndroidViewExtensions;
 
 namespace SyteRo.Activities.JALLALIXActivity.DialogContent
 {
+	using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
 	/// <summary>
 	/// Dialog body for one person's activity task: a sign-up box and an unregister box that exclude
 	/// each other, a free-text comment, and a button that hands both box states and the comment to

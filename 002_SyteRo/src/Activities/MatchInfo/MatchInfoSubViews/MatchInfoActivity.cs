@@ -11,9 +11,8 @@ using ReactiveUI;
 using Android.Graphics;
 using Android.Content;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using SyteRo.Classes;
-using SyteRo.Fragments.CardView;
 using TalreLio;
 using TalreLio.DAL.WebService.AppService.DTO;
 using AlreTor.Analytics.Core;
@@ -24,6 +23,7 @@ using Android.Views.InputMethods;
 
 namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
 {
+    using Referee = TalreLio.DAL.WebService.AppService.DTO.Referee;
     [Activity(Label = "Kampinfo", ScreenOrientation = ScreenOrientation.Portrait)]
     public class MatchInfoActivity : BaseActivity, IViewFor<MatchInfoViewModel>
     {
@@ -136,7 +136,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
                      GATrack();
                      // Sends a null payload under the "AddMatchResultBtn" contract. Whatever
                      // listens for that contract gets a signal each time a match is rendered.
-                     MessageBus.Current.SendMessage(null, "AddMatchResultBtn");
+                     MessageBus.Current.SendMessage<object>(null, "AddMatchResultBtn");
                  }
              }));
         }

@@ -15,8 +15,6 @@ using TalreLio;
 using TalreLio.DAL.WebService.AppService.DTO;
 using Android.Graphics;
 using TalreLio.DAL.WebService.AppService;
-using SyteRo.Helper.Menu;
-using SyteRo.AndroidViewExtension;
 using AndroidHUD;
 using Square.Picasso;
 using TalreLio.DAL;
@@ -24,13 +22,15 @@ using SyteRo.Activities.UserAccount.Login;
 using TalreLio.DAL.SQLite.Entity;
 using SyteRo.Activities.Menu;
 using SyteRo.CustomUIControl;
-using SyteRo.Helper.UIHelper;
+using SyteRo.Helper;
+using static SyteRo.Helper.UIHelper;
 using SyteRo.Classes;
 using ReactiveUI;
 using System.Reactive.Linq;
 
 namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "MatchInfoHome", ScreenOrientation = ScreenOrientation.Portrait)]            
     public class MatchInfoHome : BaseActivity, IViewFor<MatchInfoViewModel>
     {
@@ -350,7 +350,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             ((loginBtn.LayoutParameters as RelativeLayout.LayoutParams)).AddRule(LayoutRules.Below, noResultMessageText.Id);
             ((loginBtn.LayoutParameters as RelativeLayout.LayoutParams)).AddRule(LayoutRules.CenterHorizontal);
 
-            ((loginBtn.LayoutParameters as RelativeLayout.LayoutParams).TopMargin = 20.Pixels());
+            (loginBtn.LayoutParameters as RelativeLayout.LayoutParams).TopMargin = 20.Pixels();
 
             contentLayout.AddView(loginBtn);
 

@@ -34,6 +34,7 @@ using TalreLio;
 
 namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "MatchInfoHome", ScreenOrientation = ScreenOrientation.Portrait)]
     public class MatchInfoReferee : BaseReactiveActivity, IViewFor<RefereeMatchInfoViewModel>
     {

@@ -9,7 +9,7 @@ using Android.Widget;
 using SyteRo.Activities.Base;
 using SyteRo.Factories;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
@@ -19,12 +19,12 @@ using System.Collections.Generic;
 using ReactiveUI;
 using SyteRo.CustomUIControl;
 using System.Threading;
-using TalreLio.ViewModel.Helper;
 using System.Reactive.Linq;
 using System.Linq;
 
 namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "AddVideoActivity", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
     public class AddTrainingActivity : BaseReactiveActivity, IViewFor<TrainingViewModel>
     {

@@ -26,17 +26,15 @@ using TalreLio.ViewModel;
 using Java.Lang;
 using ReactiveUI;
 using Square.Picasso;
-using TalnoRix.Activities;
+using SyteRo.Activities;
 using System.Runtime.CompilerServices;
-using TalreLio.DAL.WebService.Account;
-using TalreLio.DAL.WebService.Account.Entity;
-using SyteRo.Activities.Login;
-using TalreLio.Google.Precompiled;
+using SyteRo.Activities.UserAccount.Login;
 using TalreLio.ViewModel.Base;
 
 
 namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     /// <summary>
     /// Screen for searching the exercise video library and picking several videos to add to the
     /// training session being planned.

@@ -8,17 +8,13 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
 using SyteRo.Activities.Base;
-using SyteRo.Activities.Planner.PlannerTimelineActivity;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio;
 using TalreLio.DAL.WebService.AppService;
 using TalreLio.DAL.WebService.AppService.DTO;
-using TalreLio.DAL.WebService.AppService.EndPoint;
-using TalreLio.DAL.WebService.AppService.ReturnResult;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.ViewModel;
-using TalreLio.ViewModel.JALLALIXListModels;
 using Java.Util;
 using Newtonsoft.Json;
 using Square.Picasso;
@@ -37,6 +33,7 @@ using ReactiveUI;
 
 namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "TeamActivity",
               ScreenOrientation = ScreenOrientation.Portrait)]
     public class TeamActivity : BaseReactiveActivity, IViewFor<PlannerTeamViewModel>

@@ -18,14 +18,12 @@ using AndroidHUD;
 using SyteRo.Activities.Base;
 using SyteRo.Activities.Planner;
 using SyteRo.Activities.UserAccount.Login;
-using SyteRo.Adapters;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
 using UIHelper = SyteRo.Helper.UIHelper;
 using TalreLio;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.ViewModel;
-using TalreLio.ViewModel.Global;
 using ReactiveUI;
 
 namespace SyteRo.Activities.Planner.PlannerTrainingSubViews

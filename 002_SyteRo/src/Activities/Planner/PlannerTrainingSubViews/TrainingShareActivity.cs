@@ -17,7 +17,7 @@ using SyteRo.Activities.Base;
 using SyteRo.CustomUIControl;
 using SyteRo.Factories;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using TalreLio;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
@@ -28,6 +28,7 @@ using Size = Android.Util.Size;
 
 namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "TrainingShareActivity", WindowSoftInputMode = SoftInput.AdjustPan, ScreenOrientation = ScreenOrientation.Portrait)]
     public class TrainingShareActivity : BaseAppCompatActivity, ReactiveUI.IViewFor<TrainingViewModel>
     {

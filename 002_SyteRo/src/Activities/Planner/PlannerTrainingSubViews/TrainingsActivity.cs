@@ -4,28 +4,26 @@ using System.Threading;
 using Android.Graphics;
 using Android.OS;
 using Android.Widget;
-using static SyteRo.Activities.Base.BaseActivity;
+using static SyteRo.Activities.BaseActivity;
 using ReactiveUI;
 using SyteRo.CustomUIControl;
 using System.Reactive.Linq;
-using SyteRo.Template;
 
 using TalreLio.ViewModel;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio;
 
-using SyteRo.Delegates;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using SyteRo.Activities.Base;
 using Android.Views;
 using Android.Content;
 using SyteRo.Helper;
 using SyteRo.Factories;
-using SyteRo.Genrics;
 using TalreLio.DAL.SQLite.Entity;
 
 namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Android.App.Activity(Label = "TrainingsActivity", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustPan)]
     public class TrainingsActivity : BaseReactiveActivity, IViewFor<TrainingViewModel>
     {

@@ -4,7 +4,7 @@ using Android.Views;
 using Android.Widget;
 using SyteRo.Activities.Base;
 using TalreLio.ViewModel;
-using TalnoRix;
+using SyteRo;
 using SyteRo.Classes;
 using System;
 using System.Reactive.Linq;
@@ -23,6 +23,7 @@ using Android.Content;
 
 namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "TraningSharedActivity", ScreenOrientation = ScreenOrientation.Portrait)]
     public class TraningSharedActivity : BaseReactiveActivity, IViewFor<TrainingViewModel>
     {

@@ -19,7 +19,6 @@ using SyteRo.Activities.Base;
 using SyteRo.CustomUIControl;
 using SyteRo.Factories;
 using SyteRo.Helper;
-using SyteRo.Utilities.AnimationExtension;
 using TalreLio;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
@@ -42,6 +41,7 @@ using static SyteRo.Helper.UIHelper.ComboButtonFactory;
 
 namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     [Activity(Label = "VideoActivity", WindowSoftInputMode = SoftInput.AdjustResize, ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class VideoActivity : BaseReactiveActivity, ReactiveUI.IViewFor<TrainingViewModel>
     {

@@ -8,7 +8,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using SyteRo.Broadcast;
 using SyteRo.CustomUIControl;
 using SyteRo.Helper;
 using TalreLio;
@@ -20,6 +19,7 @@ using ReactiveUI;
 
 namespace SyteRo.Activities.Pool.TabBarSubViews
 {
+    using MatchProgram = TalreLio.DAL.WebService.AppService.DTO.MatchProgram;
     /// <summary>
     /// Lists a pool's or a team's match programme, scrolls to the next unplayed match and opens
     /// match details on tap. A toggle in the sub-header switches between team and pool view.

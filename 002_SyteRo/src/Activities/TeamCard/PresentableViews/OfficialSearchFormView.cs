@@ -10,7 +10,7 @@ using SyteRo.Classes;
 using SyteRo.CustomUIControl;
 using SyteRo.Factories;
 using SyteRo.Helper;
-using SyteRo.Helper.UIHelper;
+using static SyteRo.Helper.UIHelper;
 using SyteRo.Views;
 using TalreLio;
 using TalreLio.DAL.WebService.AppService.DTO;
@@ -20,7 +20,6 @@ using System.Collections.Generic;
 using System.Linq;
 using static SyteRo.Helper.UIHelper.ComboButtonFactory;
 using ComboButton = SyteRo.CustomUIControl.ComboButton;
-using DialogUIHelperFactory = SyteRo.Factories.AlertDialogFactory;
 using EditText = Android.Widget.EditText;
 
 namespace SyteRo.Activities.TeamCard.PresentableViews
@@ -204,7 +203,7 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
                 addressInput.Id = NextControlId();
                 scrollViewContent.AddView(addressInput);
 
-                searchButton = new ShinyButton(context: Context, text: TXT.Get("search"), fontSize: 20)
+                searchButton = new ShinyButton(context: Context, title: TXT.Get("search"), fontSize: 20)
                 {
                     LayoutParameters = new RelativeLayout.LayoutParams(LP.MatchParent, 60.Pixels())
                 };

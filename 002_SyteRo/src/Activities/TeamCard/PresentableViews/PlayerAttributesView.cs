@@ -1,5 +1,6 @@
 namespace SyteRo.Activities.TeamCard.PresentableViews
 {
+	using Environment = System.Environment;
 	using Android.Content;
 	using Android.Graphics;
 	using Android.OS;
@@ -9,7 +10,7 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
 	using SyteRo.CustomUIControl;
 	using SyteRo.Factories;
 	using SyteRo.Helper;
-	using SyteRo.Helper.UIHelper;
+	using static SyteRo.Helper.UIHelper;
 	using SyteRo.Views;
 	using TalreLio;
 	using TalreLio.DAL.WebService.AppService.DTO;

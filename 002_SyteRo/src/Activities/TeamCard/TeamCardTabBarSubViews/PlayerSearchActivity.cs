@@ -2,7 +2,6 @@ using SyteRo.CustomUIControl;
 using SyteRo.Helper;
 using TalreLio;
 using TalreLio.DAL.WebService.AppService.DTO;
-using TalreLio.DAL.WebService.DTO.JALLALIX;
 using TalreLio.Messaging.TinyMessenger;
 using System;
 using System.Collections.Generic;

@@ -355,7 +355,7 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
             // After a delete, the view refreshes and TeamCardPlayersChanged is published so that
             // other team card screens can reload.
             var view = new PlayerAttributesView(this, "---", player,
-                onPlayerDeleted: () =>
+                onSubmit: () =>
                 {
                     this.UpdateView();
                     Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.TeamCardPlayersChanged));
@@ -366,7 +366,7 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
 
         private void OpenAddFictitiousPlayerView()
         {
-            var view = new AddFictitiousPlayerFormView(this, onPlayerAdded:
+            var view = new AddFictitiousPlayerFormView(this, onSubmit:
                 () =>
                 {
                     this.UpdateView();

@@ -1,5 +1,7 @@
 namespace SyteRo.Activities.UserAccount.CreateUserAccount
 {
+	using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
+	using Club = TalreLio.DAL.WebService.AppService.DTO.Club;
 	using System;
 	using System.Collections.Generic;
 	using System.Reactive.Linq;
@@ -20,7 +22,7 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 	using SyteRo.CustomUIControl;
 	using SyteRo.Factories;
 	using SyteRo.Helper;
-	using SyteRo.Helper.UIHelper;
+	using static SyteRo.Helper.UIHelper;
 	using SyteRo.Utilities;
 	using TalreLio;
 	using TalreLio.DAL.SQLite.Entity;

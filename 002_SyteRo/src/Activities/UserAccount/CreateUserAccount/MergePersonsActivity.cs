@@ -23,14 +23,12 @@ using CheckBox = SyteRo.CustomUIControl.CheckBox<Android.Widget.RelativeLayout.L
 using SyteRo.Activities.Base;
 using static SyteRo.Helper.UIHelper;
 using Android.Graphics;
-using TalreLio.Code;
 using static SyteRo.Helper.DialogHelper;
 using System.Reactive.Linq;
 using TalreLio.DAL.WebService;
 using AndroidX.Core.Content;
 using SyteRo.CustomUIControl;
 using Microsoft.AppCenter.Crashes;
-using TalreLio.DAL.WebService.iCalService;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.SQLite;
 

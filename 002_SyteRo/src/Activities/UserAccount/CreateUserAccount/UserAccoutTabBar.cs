@@ -8,7 +8,6 @@ using Android.Widget;
 
 using SyteRo.Activities.Base;
 using SyteRo.Activities.UserAccount.CreateUserAccount;
-using SyteRo.Fragments;
 using TalreLio.ViewModel;
 
 using ReactiveUI;
@@ -19,12 +18,7 @@ using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.SQLite;
 using TalreLio.DAL.WebService.AppService.DTO;
 
-using static TalreLio.DAL.WebService.Services;
-using static TalreLio.DAL.WebService.AppService.AppService;
-using static TalreLio.DAL.WebService.iCalService.iCalService;
 
-using static TalreLio.DAL.WebService.Extensions;
-using static TalreLio.DAL.WebService.Helper;
 using TalreLio.DAL.WebService.AppService;
 using AndroidX.AppCompat.App;
 using SyteRo.Helper;
@@ -33,7 +27,6 @@ using Android.Views;
 
 using CheckBox = SyteRo.CustomUIControl.CheckBox<Android.Widget.RelativeLayout.LayoutParams>;
 using static TalreLio.DAL.SQLite.Entity.UserAccount;
-using MergePersonsFragment = SyteRo.Fragments.AccountFragment.MergePersonsFragment;
 using SyteRo.Activities.UserAccount.HandboldPas;
 using Microsoft.AppCenter.Crashes;
 using static SyteRo.CustomUIControl.GradientButton;

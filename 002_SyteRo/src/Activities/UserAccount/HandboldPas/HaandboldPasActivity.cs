@@ -43,8 +43,8 @@ namespace SyteRo.Activities.UserAccount.HandboldPas
     protected override void OnCreate(Bundle bundle)
     {
       base.OnCreate(bundle);
-      this.SetContentView(TalnoRix.Resource.Layout.MyPasAct);
-      this.tn = this.FindViewById<RelativeLayout>(TalnoRix.Resource.Id.layoutRoot);
+      this.SetContentView(Resource.Layout.MyPasAct);
+      this.tn = this.FindViewById<RelativeLayout>(Resource.Id.layoutRoot);
       this.ViewModel = new HaandboldPasViewModel();
       // Subscribes before the command runs so a synchronously set address is not missed.
       this.SetValueObservables();

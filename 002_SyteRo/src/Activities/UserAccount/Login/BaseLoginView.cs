@@ -6,13 +6,8 @@ using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 
-using SyteRo.Common.Control;
-using SyteRo.DTOModel;
 using SyteRo.Helper;
 using TalreLio.DAL.WebService.AppService;
-using TalreLio.Service;
-using TalreLio.Service.Job;
-using TalreLio.ViewModel.PasswordViewModel;
 
 namespace SyteRo.Activities.UserAccount.Login
 {
@@ -63,7 +58,8 @@ namespace SyteRo.Activities.UserAccount.Login
             LoggedIn,
             ForgotCredentials,
             ResetPassword,
-            CreateAccount
+            CreateAccount,
+            RefreshIfProfileCompleted
         }
         public enum LoginType { Normal, ExistingRemembered, NewAccount }
         public enum ViewID { LoginTypeSelection, BasicLogin, SupplyCredentials }

@@ -18,6 +18,14 @@ namespace TalreLio.DAL.WebService.AppService.DTO
             IsTest = Global.Instance.AppVersion.IsDeveloper;
         }
 
+        /// <summary>
+        /// For the user stored on the device (0 when none).
+        /// </summary>
+        public void UpdateDevice(string token, int platform)
+        {
+            UpdateDevice(token, platform, TalreLio.DAL.SQLite.Entity.UserAccount.GetUserId());
+        }
+
         public void UpdateDevice(string token, int platform, int user)
         {
             // The service takes the parameters in this order: token, platform, user. The reply is

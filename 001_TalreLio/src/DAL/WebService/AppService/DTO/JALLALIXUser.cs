@@ -7,7 +7,8 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 	using Newtonsoft.Json;
 
 	using AlreTor.BLL;
-	using AlreTor.BLL.RxUI.RxInteraction;
+	using AlreTor.BLL.RxUI;
+	using static AlreTor.BLL.RxUI.RxInteraction;
 
 	/// <summary>
 	/// Member account record. It goes to and from the app service, and each call reports back

@@ -1,4 +1,3 @@
-using TalreLio.Ancillary.WebService.AppService.DTO;
 using System;
 using System.Collections.Generic;
 using System.Text;

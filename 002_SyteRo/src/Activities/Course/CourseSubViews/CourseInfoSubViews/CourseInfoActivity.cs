@@ -10,7 +10,6 @@ using AndroidX.Core.Content;
 using SyteRo.Activities.Base;
 using SyteRo.Classes;
 using SyteRo.CustomUIControl;
-using SyteRo.CustomUIControl.CourseManagement;
 using SyteRo.Helper;
 using TalreLio;
 using TalreLio.DAL.WebService.AppService.DTO;

@@ -1,5 +1,6 @@
 namespace SyteRo.Activities.Course.CourseSubViews.CourseInfoSubViews
 {
+    using UserAccount = TalreLio.DAL.SQLite.Entity.UserAccount;
     using System;
     using System.Collections.Generic;
     using System.Linq;

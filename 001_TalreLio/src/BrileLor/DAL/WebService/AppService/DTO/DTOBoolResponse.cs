@@ -3,9 +3,9 @@ using System.Xml.Linq;
 using TalreLio.DAL.WebService;
 using System.Linq;
 using TalreLio.ViewModel.Base;
-using TalreLio.Extensions;
+using static TalreLio.Extensions;
 
-namespace BrileLor.DAL.WebService.AppService.DTO
+namespace TalreLio.DAL.WebService.AppService.DTO
 {
     public class DTOBoolResponse : BaseDTO
     {

@@ -1,0 +1,8 @@
+namespace TalreLio.DAL.WebService.AppService.DTO.Enums
+{
+    public enum Pages
+    {
+        Android,
+        iOS
+    }
+}

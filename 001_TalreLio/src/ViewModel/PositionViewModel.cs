@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+
+using TalreLio.DAL.WebService.AppService.DTO;
+
+namespace TalreLio.ViewModel
+{
+    /// <summary>
+    /// Loads the standings of one pool; Items stays null until a load succeeds.
+    /// </summary>
+    public class PositionViewModel : BaseViewModel
+    {
+        private string poolId;
+
+        public List<Position> Items { get; set; }
+
+        public PositionViewModel(string poolId)
+        {
+            this.poolId = poolId;
+        }
+
+        public override void LoadServiceData()
+        {
+            base.LoadServiceData();
+
+            Position dto = new Position();
+            dto.AddRequestParameter("PoolId", poolId);
+
+            dto.OnComplete += (sender, e) =>
+            {
+                Items = dto.Output;
+                RaiseOnDataReady();
+            };
+
+            dto.OnFailure += (sender, e) =>
+            {
+                if (e.Exception != null)
+                {
+                    RaiseOnFailure(e.Exception);
+                }
+                else if (e.ErrorDescription.HasVisibleCharacters())
+                {
+                    RaiseOnFailure(new Exception(e.ErrorDescription));
+                }
+                else
+                {
+                    RaiseOnFailure(new Exception("Unknown error"));
+                }
+            };
+
+            dto.Fetch();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// The replacement of the app's web service: one catch-all route that dispatches by method name.
+using System.Reflection;
+using Microsoft.AspNetCore.Http.Features;
+using AppService;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.Logging.SetMinimumLevel(LogLevel.Warning);
+var app = builder.Build();
+
+var service = new Service(DataSet.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
+// Each area is a static class with "public static void Register(Service service)".
+foreach (var type in Assembly.GetExecutingAssembly().GetTypes())
+    type.GetMethod("Register", BindingFlags.Public | BindingFlags.Static, new[] { typeof(Service) })?.Invoke(null, new object[] { service });
+
+app.MapGet("/maps/api/geocode/xml", (HttpContext ctx) => { lock (service.Data) return service.Reply(ctx, GeoCoder.Geocode(service.Data, ctx.Request.Query["address"].ToString())); });
+app.Map("/{**path}", async (HttpContext ctx) =>
+{
+    var raw = ctx.Features.Get<IHttpRequestFeature>().RawTarget;
+    string body = ctx.Request.Method == "POST" ? await new StreamReader(ctx.Request.Body).ReadToEndAsync() : null;
+    return service.Handle(ctx, raw.Split('?')[0], body);
+});
+app.Run();
