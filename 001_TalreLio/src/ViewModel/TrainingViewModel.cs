@@ -340,7 +340,7 @@ namespace TalreLio.ViewModel
         {
             PostPayload payload = new PostPayload();
             payload.AddItem("Name", name);
-            payload.AddItem("Category", SelectedCategory != null ? SelectedCategory.ID : "0");
+            payload.AddItem("Category", SelectedCategory?.ID ?? "0");
             payload.AddItem("Person", personId);
             payload.AddItem("ShowFavorite", ShowFavorite);
             payload.AddItem("ShowPrivate", ShowPrivate);
