@@ -192,7 +192,7 @@ namespace Android.App
         public Context Context => Activity;
         public Android.Content.Res.Resources Resources => Activity?.Resources ?? Device.Resources;
         public View View => view;
-        public FragmentManager FragmentManager => Activity == null ? null : new FragmentManager(Activity);
+        public FragmentManager FragmentManager => Activity == null ? null : new FragmentManager();
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
@@ -212,8 +212,7 @@ namespace Android.App
 
     public class FragmentManager : Java.Lang.Object
     {
-        readonly Activity activity;
-        internal FragmentManager(Activity activity) { this.activity = activity; }
+        internal FragmentManager() { }
         public FragmentTransaction BeginTransaction() => new FragmentTransaction();
     }
 

@@ -128,7 +128,7 @@ namespace SyteRo.Activities.Course
             SetupRXValueObservables();
             
             this.ViewModel.userId = UserAccount.GetUserId();
-            this.ViewModel.GetClubsByUser.Execute();
+            this.ViewModel.GetClubsByUser.Execute().Subscribe();
         }
 
         public void Render() {
@@ -213,7 +213,7 @@ namespace SyteRo.Activities.Course
                 // stays 0 until the spinner picks a position above 0.
                 if (viewModel.SelectedPayerUnion > 0)
                 {
-                    this.ViewModel.SaveUserCoursePaymentRequest.Execute(this.course.Modules);
+                    this.ViewModel.SaveUserCoursePaymentRequest.Execute(this.course.Modules).Subscribe();
                 }
                 else {
                     DialogHelper.ShowAlertDialog(this,"Du skal vælge en forening","");

@@ -81,7 +81,7 @@ namespace SyteRo.Activities.IdentityCards
             contentLayout = View.FindViewById<RelativeLayout>(Resource.Id.content_layout);
             ViewModel = new IdentityCardViewModel();
             // Every resume creates a fresh view model and executes GetCard again with the card Id.
-            ViewModel.GetCard.Execute(new Tuple<int, string, string>(2, data.Id, "android_id"));
+            ViewModel.GetCard.Execute(new Tuple<int, string, string>(2, data.Id, "android_id")).Subscribe();
             this.HideBottomBar();
             this.SetupNavigationBar();
             // Render runs on every resume and adds another column container to contentLayout, so

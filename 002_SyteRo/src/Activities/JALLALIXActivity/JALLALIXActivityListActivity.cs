@@ -91,7 +91,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
 
             //Trigger reload
             SetupRXValueObservables();
-            ViewModel.GetActivities.Execute(true);
+            ViewModel.GetActivities.Execute(true).Subscribe();
         }
 
         protected override void OnResume() {
@@ -238,7 +238,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
             //Trigger reload
             ViewModel.GetActivityTasksByPeriod.Execute(new Tuple<string, string, bool>(searchStartDateTime.Ticks.ToString(), 
                                                                                        searchEndDateTime.Ticks.ToString(), 
-                                                                                       true));
+                                                                                       true)).Subscribe();
         }
 
         void ShowNoContentMessage() {
@@ -337,7 +337,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
             int registerStatusCode = 1;
             if (activityDTO.SignupType == 3)
                 registerStatusCode = 3;
-            ViewModel.UpdateActivityStatus.Execute(new Tuple<int, int, int, int, int?>(activityDTO.Id, registerStatusCode, personId, userId, activityDTO.ActivityPersonId));
+            ViewModel.UpdateActivityStatus.Execute(new Tuple<int, int, int, int, int?>(activityDTO.Id, registerStatusCode, personId, userId, activityDTO.ActivityPersonId)).Subscribe();
 
         }
 
@@ -350,7 +350,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
             // Status 2 withdraws the person; withdrawing also marks the task list to be reloaded
             // next time it is opened.
             int noRegisterStatusCode = 2;
-            ViewModel.UpdateActivityStatus.Execute(new Tuple<int, int, int, int, int?>(activityDTO.Id, noRegisterStatusCode, personId, userId, activityDTO.ActivityPersonId));
+            ViewModel.UpdateActivityStatus.Execute(new Tuple<int, int, int, int, int?>(activityDTO.Id, noRegisterStatusCode, personId, userId, activityDTO.ActivityPersonId)).Subscribe();
 
             reloadTaskList = true;
         }

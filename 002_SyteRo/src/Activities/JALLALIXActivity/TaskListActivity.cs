@@ -106,7 +106,7 @@ namespace SyteRo.Activities.JALLALIXActivity
             taskView?.Gone();
             // Reads ViewModel.Activity.Id without a null check, so this screen needs an Activity
             // already set on the shared view model.
-            ViewModel.GetActivityTasks.Execute(new Tuple<int, bool>(ViewModel.Activity.Id, reloadList));
+            ViewModel.GetActivityTasks.Execute(new Tuple<int, bool>(ViewModel.Activity.Id, reloadList)).Subscribe();
             GATrack();
         }
 
@@ -207,7 +207,7 @@ namespace SyteRo.Activities.JALLALIXActivity
                     // status counts as unchanged unless its comment differs.
                     if (tp == null || (tp.StatusId != null && tp.StatusId != statusId) || (tp.Comment != comment))
                     {
-                        ViewModel.UpdateActivityTaskStatus.Execute(new Tuple<int, int, int, int, int, string, int?>(tp.ActivityTaskId, ViewModel.Activity.Id, statusId, personId, userId, comment, personStatusId));
+                        ViewModel.UpdateActivityTaskStatus.Execute(new Tuple<int, int, int, int, int, string, int?>(tp.ActivityTaskId, ViewModel.Activity.Id, statusId, personId, userId, comment, personStatusId)).Subscribe();
                     }
                 }
             }));

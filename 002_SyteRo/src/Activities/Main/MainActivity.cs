@@ -235,7 +235,7 @@ namespace SyteRo.Activities.Main
 					Platform = 2
 				};
 
-				viewModel.GetBanner.Execute(g);
+				viewModel.GetBanner.Execute(g).Subscribe();
 			}
 		}
 
@@ -356,7 +356,7 @@ namespace SyteRo.Activities.Main
                 Platform = 2
             };
 
-            viewModel.GetBanner.Execute(g);
+            viewModel.GetBanner.Execute(g).Subscribe();
 		}
 
         private void InitGlobals()

@@ -68,7 +68,7 @@ namespace SyteRo.Activities.Planner
             // ShowProgress skips a duplicate while one is already showing.
             ShowProgress(true);
 
-            ViewModel.GetVideoCategories.Execute();
+            ViewModel.GetVideoCategories.Execute().Subscribe();
         }
 
         protected override void OnResume()

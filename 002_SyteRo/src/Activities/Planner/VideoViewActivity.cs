@@ -107,7 +107,7 @@ namespace SyteRo.Activities.Planner
 			// favourite lookup only runs for a signed-in person.
 			if (UserAccount.GetPersonId() > 0)
 			{
-				ViewModel.IsFavoriteVideo.Execute(video.Id);
+				ViewModel.IsFavoriteVideo.Execute(video.Id).Subscribe();
 			}
 
 			// The delete button is added only when IsJallalix is explicitly false. A null IsJallalix
@@ -140,7 +140,7 @@ namespace SyteRo.Activities.Planner
 
 		private void HandleDelete()
 		{
-			ViewModel.DeletePersonVideo.Execute(video);
+			ViewModel.DeletePersonVideo.Execute(video).Subscribe();
 		}
 
 		protected override void SetupRXValueObservables()
@@ -235,7 +235,7 @@ namespace SyteRo.Activities.Planner
 			{
 				ViewModel.personId = UserAccount.GetPersonId();
 				ViewModel.videoAmount = 1;
-				ViewModel.DeletePersonVideo.Execute(video);
+				ViewModel.DeletePersonVideo.Execute(video).Subscribe();
 
 				isFavVideo = false;
 				addFavImg.LoadPicassoFromResToImageView(this, Resource.Drawable.rating_ic_off);
@@ -244,7 +244,7 @@ namespace SyteRo.Activities.Planner
 			{
 				ViewModel.personId = UserAccount.GetPersonId();
 				ViewModel.videoAmount = 1;
-				ViewModel.AddVideoPerson.Execute(video.Id);
+				ViewModel.AddVideoPerson.Execute(video.Id).Subscribe();
 
 				isFavVideo = true;
 				addFavImg.LoadPicassoFromResToImageView(this, Resource.Drawable.rating_ic_on);

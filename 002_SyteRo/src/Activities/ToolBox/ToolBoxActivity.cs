@@ -309,7 +309,7 @@ namespace SyteRo.Activities.ToolBox {
         btnRefCard.Click += delegate {
           // Fetches the referee card for the current person. The result arrives through the
           // SelectedACard subscription, which starts RefereeCardActivity.
-          refViewModel.GetRef.Execute(personId);
+          refViewModel.GetRef.Execute(personId).Subscribe();
         };
       }
 

@@ -81,7 +81,7 @@ namespace SyteRo.Activities.clubTasks
 
             // Reloads on every resume, so a sign-up or withdrawal made on another screen shows
             // here when the user returns.
-            ViewModel.GetClubTasks.Execute(false); //Kan loades af forskellige årsager
+            ViewModel.GetClubTasks.Execute(false).Subscribe(); //Kan loades af forskellige årsager
 
             GATrack();
         }
@@ -191,7 +191,7 @@ namespace SyteRo.Activities.clubTasks
             // The second tuple value 2 requests withdrawal, and HandleRegisterButtonClicked sends
             // 1 for sign-up. The other values are the task id, ClubTaskPersonId, person id and
             // user id.
-            ViewModel.UpdateClubTasks.Execute(new Tuple<int, int, int, int, int>(selectedClubTask.Id, 2, selectedClubTask.ClubTaskPersonId, personId, userId));
+            ViewModel.UpdateClubTasks.Execute(new Tuple<int, int, int, int, int>(selectedClubTask.Id, 2, selectedClubTask.ClubTaskPersonId, personId, userId)).Subscribe();
         }
         private void HandlePlaceButtonClick(int rowIndex)
         {
@@ -216,7 +216,7 @@ namespace SyteRo.Activities.clubTasks
 
             int personId = UserAccount.GetPersonId();
             int userId = UserAccount.GetUserId();
-            ViewModel.UpdateClubTasks.Execute(new Tuple<int, int, int, int, int>(selectedClubTask.Id, 1, selectedClubTask.ClubTaskPersonId, personId, userId));
+            ViewModel.UpdateClubTasks.Execute(new Tuple<int, int, int, int, int>(selectedClubTask.Id, 1, selectedClubTask.ClubTaskPersonId, personId, userId)).Subscribe();
         }
 
         public void UpdateAndRestore(int rowIndex)

@@ -488,7 +488,7 @@ namespace SyteRo.Activities.Course.CourseSubViews
                 deltagerId = txtNumber.Text.ToInt();
             }
 
-            ViewModel.GetCourseSearch.Execute(new Tuple<string, int?>(txtName.Text, deltagerId));
+            ViewModel.GetCourseSearch.Execute(new Tuple<string, int?>(txtName.Text, deltagerId)).Subscribe();
 
         }
 
@@ -551,7 +551,7 @@ namespace SyteRo.Activities.Course.CourseSubViews
                     deltagerId = txtNumber.Text.ToInt();
                 }
 
-                ViewModel.GetCourseSearch.Execute(new Tuple<string, int?>(txtName.Text, deltagerId));
+                ViewModel.GetCourseSearch.Execute(new Tuple<string, int?>(txtName.Text, deltagerId)).Subscribe();
             }
 
 

@@ -121,7 +121,7 @@ namespace SyteRo.Activities.Course.CourseSubViews
 				ViewModel.selectedCourse = item;
 				// The course and user are stored before executing, since the ModuleList handler
 				// reads selectedCourse when the result arrives.
-				ViewModel.GetModulesByCourse.Execute(item.CourseId);
+				ViewModel.GetModulesByCourse.Execute(item.CourseId).Subscribe();
 			};
 		}
 		void FillContent()

@@ -79,7 +79,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
                 SetupRXValueObservables();
 
                 // Initially populate match info
-                ViewModel.GetMatchInfo.Execute(matchId);
+                ViewModel.GetMatchInfo.Execute(matchId).Subscribe();
             }
             else
             {
@@ -148,7 +148,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             // ViewModel stays null when the intent had no matchId, and the null-conditional skips
             // the reload in that case. This also runs on the first resume, right after
             // GetMatchInfo in OnCreate.
-            ViewModel?.ReloadMatchInfo.Execute(matchId);
+            ViewModel?.ReloadMatchInfo.Execute(matchId).Subscribe();
         }
 
         void GATrack()

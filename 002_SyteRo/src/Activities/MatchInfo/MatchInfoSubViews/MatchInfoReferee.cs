@@ -108,7 +108,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
 
             // The load runs only after the bindings and the content views exist. FillContent can
             // then fill the checkboxes as soon as RefereeMatchInfo arrives.
-            ViewModel.GetRefereeMatchInfo.Execute();
+            ViewModel.GetRefereeMatchInfo.Execute().Subscribe();
 
         }
 
@@ -415,7 +415,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             ViewModel.carPooling.IsDiet = dietCB.Checked;
             ViewModel.carPooling.IsCarPool = drivingCB.Checked;
 
-            ViewModel.UpdateCarPooling.Execute();
+            ViewModel.UpdateCarPooling.Execute().Subscribe();
         }
 
         private void FillContent()

@@ -649,7 +649,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                     plannerEditTeam = team;
                 }
 
-                ViewModel.SaveTeam.Execute(team);
+                ViewModel.SaveTeam.Execute(team).Subscribe();
             }
         }
 

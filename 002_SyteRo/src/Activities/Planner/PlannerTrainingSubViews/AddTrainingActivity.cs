@@ -78,7 +78,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                 {
                     Render();
                     if (UserAccount.GetPersonId() > 0)
-                        this.ViewModel.GetMyVideos.Execute();
+                        this.ViewModel.GetMyVideos.Execute().Subscribe();
                 }));
 
             // The message shown comes from the view model property, not from x; the screen closes
@@ -446,7 +446,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 
         public void DeleteTraining()
         {
-            ViewModel.DeleteTrainingPerson.Execute(training);
+            ViewModel.DeleteTrainingPerson.Execute(training).Subscribe();
         }
 
         public void CreateTraining()
@@ -485,13 +485,13 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             mytrainingViewModel.UserId = UserAccount.GetUserId().ToString();
             if (training.IsNull())
             {
-                mytrainingViewModel.CreateTrainingByUserId.Execute(Tuple.Create(plannerTraining.Name, plannerTraining.Description, plannerTraining.Videos));
+                mytrainingViewModel.CreateTrainingByUserId.Execute(Tuple.Create(plannerTraining.Name, plannerTraining.Description, plannerTraining.Videos)).Subscribe();
             }
             else
             {
                 // beforeUpdate is sent alongside the new list so the previous and current video
                 // selections can be compared.
-                mytrainingViewModel.UpdateTrainingByUserId.Execute(Tuple.Create(plannerTraining.Name, plannerTraining.Description, plannerTraining.Id, plannerTraining.Videos, beforeUpdate));
+                mytrainingViewModel.UpdateTrainingByUserId.Execute(Tuple.Create(plannerTraining.Name, plannerTraining.Description, plannerTraining.Id, plannerTraining.Videos, beforeUpdate)).Subscribe();
             }
         }
 

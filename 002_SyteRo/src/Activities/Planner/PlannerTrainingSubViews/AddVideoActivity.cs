@@ -78,7 +78,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             SetupNavigationBar(true, false, false);
             HideBottomBar();
             SetTitle("Opret øvelse");
-            ViewModel.GetCategoriesAndThemes.Execute();
+            ViewModel.GetCategoriesAndThemes.Execute().Subscribe();
             Render();
 
 
@@ -334,7 +334,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                 // already sent.
                 Add.Themes = ThemeList;
                 Add.Categories = CateList;
-                ViewModel.CreateVideo.Execute(Add);
+                ViewModel.CreateVideo.Execute(Add).Subscribe();
             }
                 
         }

@@ -156,7 +156,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             // the first resume. Coming back from video playback does not reload them.
             if (viewModel.Videos == null)
             {
-                viewModel.GetCategoriesAndThemes.Execute();
+                viewModel.GetCategoriesAndThemes.Execute().Subscribe();
             }
         }
 
@@ -201,7 +201,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                                // fetch. Anonymous users get just the shared library.
                                if (UserAccount.GetPersonId() > 0)
                                {
-                                   ViewModel.GetMyVideos.Execute();
+                                   ViewModel.GetMyVideos.Execute().Subscribe();
                                }
                            }));
         // Every change to the result list rebuilds the table. The initial null is skipped because
@@ -250,7 +250,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             // after choosing "Ikke valgt".
             viewModel.SelectedCategory = selectedCategory;
             viewModel.SelectedTheme = selectedTheme;
-            viewModel.VideoSearch.Execute(s);
+            viewModel.VideoSearch.Execute(s).Subscribe();
         }
 
         /// <summary>

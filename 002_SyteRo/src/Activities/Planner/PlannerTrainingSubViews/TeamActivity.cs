@@ -102,7 +102,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             // list; signed-out users get a login prompt instead.
             if (UserAccount.IsLoggedIn())
             {
-                ViewModel.GetTeamsByUser.Execute(UserAccount.GetUserId());
+                ViewModel.GetTeamsByUser.Execute(UserAccount.GetUserId()).Subscribe();
             }
             else
             {

@@ -178,7 +178,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                       // is made.
                       if (UserAccount.GetUserId() > 0)
                       {
-                          teamViewModel.GetTeamsByUser.Execute(UserAccount.GetUserId());
+                          teamViewModel.GetTeamsByUser.Execute(UserAccount.GetUserId()).Subscribe();
                       }
                       else
                       {
@@ -285,13 +285,13 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             // SelectedTraining and Render.
             if (FromGodtIGang)
             {
-                viewModel.GetTrainingByCat.Execute(trainingId);
+                viewModel.GetTrainingByCat.Execute(trainingId).Subscribe();
                 SetTitle("Godt i gang");
             }
             else
             {
                 SetTitle("Træning");
-                viewModel.GetTraningById.Execute(trainingId);
+                viewModel.GetTraningById.Execute(trainingId).Subscribe();
             }
 
         }
@@ -328,14 +328,14 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             if (isFavTraining)
             {
                 ViewModel.personId = UserAccount.GetPersonId();
-                ViewModel.DeleteTrainingPerson.Execute(viewModel.SelectedTraining);
+                ViewModel.DeleteTrainingPerson.Execute(viewModel.SelectedTraining).Subscribe();
                 addFavImg.SetImageResource(Resource.Drawable.favorit);
                 isFavTraining = false;
             }
             else
             {
                 ViewModel.personId = UserAccount.GetPersonId();
-                ViewModel.AddTrainingPerson.Execute(trainingId.ToString());
+                ViewModel.AddTrainingPerson.Execute(trainingId.ToString()).Subscribe();
                 addFavImg.SetImageResource(Resource.Drawable.back);
                 isFavTraining = true;
             }
@@ -724,7 +724,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                 ToTime = timePickerToTime.HasValue ? timePickerToTime.Value.ToString(@"hh\:mm") : String.Empty,
             };
 
-            ViewModel.AddTeamTraining.Execute(teamTraining);
+            ViewModel.AddTeamTraining.Execute(teamTraining).Subscribe();
         }
 
         private RelativeLayout GetTimePicker(bool isFrom, TimeSpan? ts, int width, int height)

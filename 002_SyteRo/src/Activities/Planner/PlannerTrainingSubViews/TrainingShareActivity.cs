@@ -156,7 +156,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             // Clubs and squads are fetched only while UserClubs is still null, so returning to the
             // screen does not reload them and rebuild the layout.
             if (ViewModel.UserClubs == null)
-                ViewModel.GetClubsAndSquads.Execute();
+                ViewModel.GetClubsAndSquads.Execute().Subscribe();
 
             GATrack();
         }
@@ -165,7 +165,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
         {
             // The live selection list is passed as it stands; rows toggled in the list are exactly
             // what gets shared.
-            ViewModel.AddTrainingShare.Execute(new Tuple<int, List<PersonDTO>>(trainingId, persons));
+            ViewModel.AddTrainingShare.Execute(new Tuple<int, List<PersonDTO>>(trainingId, persons)).Subscribe();
         }
 
 
@@ -476,7 +476,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                 // The view model takes the ids as strings, so an unchosen squad is sent as "0".
                 var searchParams = new Tuple<string, string, string>(clubId.ToString(), txtName.Text, squadId.ToString());
                 ViewModel.personId = UserAccount.GetPersonId();
-                ViewModel.GetPersonsForShare.Execute(searchParams);
+                ViewModel.GetPersonsForShare.Execute(searchParams).Subscribe();
 
                 // Folds the search panel away after a valid search, leaving room for the result
                 // list.

@@ -117,7 +117,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 
             if (ViewModel.VideoCategories == null || ViewModel.VideoCategories.Count < 1)
             {
-                ViewModel.GetTrainingVideoCategories.Execute();
+                ViewModel.GetTrainingVideoCategories.Execute().Subscribe();
             }
         }
 
@@ -605,7 +605,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 
 
             // A blank or whitespace-only name is sent as an empty string.
-            ViewModel.TrainingSearch.Execute((txtName.Text.IsNullEmptyOrWhiteSpace()) ? "" : txtName.Text);
+            ViewModel.TrainingSearch.Execute((txtName.Text.IsNullEmptyOrWhiteSpace()) ? "" : txtName.Text).Subscribe();
         }
 
         /// <summary>

@@ -136,7 +136,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
         {
             base.OnResume();
             // Loading in OnResume refreshes the list after returning from the sharing screen.
-            ViewModel.GetTrainingShares.Execute(trainingId);
+            ViewModel.GetTrainingShares.Execute(trainingId).Subscribe();
 
         }
 
@@ -282,7 +282,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                 // DeleteTrainingShare is executed with.
                 Tuple<string, int> tuple = new Tuple<string, int>(shareId.ToString(), trainingId);
 
-                ViewModel.DeleteTrainingShare.Execute(tuple);
+                ViewModel.DeleteTrainingShare.Execute(tuple).Subscribe();
             }
             catch (Exception)
             {

@@ -113,7 +113,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             // results.
             if (viewModel.VideoCategories == null || viewModel.VideoCategories.Count < 1 || viewModel.VideoThemes == null ||
                 viewModel.VideoThemes.Count < 1)
-                viewModel.GetCategoriesAndThemes.Execute();
+                viewModel.GetCategoriesAndThemes.Execute().Subscribe();
         }
 
         protected override void OnPause()
@@ -585,7 +585,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             // instead passes a placeholder object with id zero.
             viewModel.SelectedCategory = selectedCategory;
             viewModel.SelectedTheme = selectedTheme;
-            viewModel.VideoSearch.Execute(s);
+            viewModel.VideoSearch.Execute(s).Subscribe();
         }
 
         /// <summary>

@@ -52,7 +52,7 @@ namespace SyteRo.Activities.UserAccount.HandboldPas
       // null if the address arrived first.
       this.ShowView();
       int personId = TalreLio.DAL.SQLite.Entity.UserAccount.GetPersonId();
-      ((ReactiveCommandBase<int, bool>) this.ViewModel.GetPassportUrl).Execute(personId);
+      ((ReactiveCommandBase<int, bool>) this.ViewModel.GetPassportUrl).Execute(personId).Subscribe();
     }
 
     protected override void OnResume() => base.OnResume();

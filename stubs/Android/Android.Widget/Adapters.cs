@@ -1,0 +1,226 @@
+// Stands in for the Android API (Android.Widget adapters, lists and spinners): rows are built through GetView.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Graphics.Drawables;
+using Android.OS;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public interface IListAdapter
+    {
+    }
+
+    public interface ISpinnerAdapter
+    {
+    }
+
+    public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
+    public enum SpinnerMode { Dialog = 0, Dropdown = 1 }
+
+    public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
+    {
+        internal readonly List<AdapterView> Observers = new List<AdapterView>();
+        internal abstract int ItemCount { get; }
+        internal abstract object ItemAt(int position);
+        internal abstract View RowView(int position, View convertView, ViewGroup parent);
+        public void NotifyDataSetChanged() { foreach (var o in Observers.ToArray()) o.OnDataChanged(); }
+    }
+
+    public class ArrayAdapter : BaseAdapter
+    {
+        readonly Context context;
+        readonly int resource;
+        internal IList Source;
+        readonly List<object> added = new List<object>();
+
+        internal ArrayAdapter(Context context, int resource, IList source) { this.context = context; this.resource = resource; Source = source; }
+
+        public Context Context => context;
+        internal override int ItemCount => (Source?.Count ?? 0) + added.Count;
+        internal override object ItemAt(int position) => Source != null && position < Source.Count ? Source[position] : added[position - (Source?.Count ?? 0)];
+        internal override View RowView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
+
+        public void Add(Java.Lang.Object @object) { added.Add(@object); NotifyDataSetChanged(); }
+        internal void ClearItems() { Source?.Clear(); added.Clear(); NotifyDataSetChanged(); }
+
+        public virtual View GetView(int position, View convertView, ViewGroup parent)
+        {
+            var view = convertView ?? (resource == Android.Resource.Layout.SimpleListItem1 || resource == 0 ? new TextView(context) : Device.Inflate(context, resource, parent, false));
+            var text = view as TextView ?? Device.FirstOf<TextView>(view);
+            if (text != null) text.Text = ItemAt(position)?.ToString();
+            return view;
+        }
+    }
+
+    public class ArrayAdapter<T> : ArrayAdapter
+    {
+        public ArrayAdapter(Context context, int textViewResourceId) : base(context, textViewResourceId, null) { }
+        public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects) : base(context, textViewResourceId, objects as IList ?? new List<T>(objects)) { }
+
+        internal int DropDownResource;
+        public virtual void Clear() => ClearItems();
+        public virtual void SetDropDownViewResource(int resource) => DropDownResource = resource;
+    }
+
+    public abstract class AdapterView : ViewGroup
+    {
+        protected AdapterView(Context context) : base(context) { }
+
+        internal int Selected = -1;
+        internal abstract BaseAdapter BoundAdapter { get; }
+
+        public event EventHandler<ItemClickEventArgs> ItemClick;
+        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
+        internal IOnItemClickListener ItemClickListener;
+
+        public int FirstVisiblePosition { get; internal set; }
+        public int SelectedItemPosition => Selected;
+        public Java.Lang.Object SelectedItem
+        {
+            get
+            {
+                var a = BoundAdapter;
+                if (a == null || Selected < 0 || Selected >= a.ItemCount) return null;
+                var item = a.ItemAt(Selected);
+                return item as Java.Lang.Object ?? new Java.Lang.Object(item);
+            }
+        }
+
+        internal void Bind(BaseAdapter old, BaseAdapter adapter)
+        {
+            old?.Observers.Remove(this);
+            adapter?.Observers.Add(this);
+            OnDataChanged();
+        }
+
+        // Builds one row per item through the adapter, as a list that shows every row would.
+        internal virtual void OnDataChanged()
+        {
+            RemoveAllViews();
+            var a = BoundAdapter;
+            if (a == null) return;
+            for (int i = 0; i < a.ItemCount; i++)
+            {
+                var row = a.RowView(i, null, this);
+                if (row != null) { row.ParentGroup?.RemoveView(row); AddView(row); }
+            }
+        }
+
+        internal bool PerformItemClick(View view, int position)
+        {
+            if (ItemClick == null && ItemClickListener == null) return false;
+            ItemClick?.Invoke(this, new ItemClickEventArgs(view, position));
+            ItemClickListener?.OnItemClick(this, view, position, position);
+            return true;
+        }
+
+        internal void FireItemSelected(int position)
+        {
+            var view = GetChildAt(position);
+            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(view, position));
+        }
+
+        public interface IOnItemClickListener
+        {
+            void OnItemClick(AdapterView parent, View view, int position, long id);
+        }
+
+        public class ItemClickEventArgs : EventArgs
+        {
+            internal ItemClickEventArgs(View view, int position) { View = view; Position = position; }
+            public int Position { get; }
+            public View View { get; }
+        }
+
+        public class ItemSelectedEventArgs : EventArgs
+        {
+            internal ItemSelectedEventArgs(View view, int position) { View = view; Position = position; }
+            internal readonly View View;
+            internal readonly int Position;
+        }
+    }
+
+    public abstract class AdapterView<T> : AdapterView where T : class
+    {
+        T adapter;
+        protected AdapterView(Context context) : base(context) { }
+
+        public virtual T Adapter
+        {
+            get => adapter;
+            set { var old = BoundAdapter; adapter = value; Bind(old, BoundAdapter); }
+        }
+
+        internal override BaseAdapter BoundAdapter => adapter as BaseAdapter;
+    }
+
+    public abstract class AbsListView : AdapterView<IListAdapter>
+    {
+        protected AbsListView(Context context) : base(context) { }
+        public virtual ChoiceMode ChoiceMode { get; set; }
+        public virtual bool ScrollingCacheEnabled { get; set; } = true;
+        public void SetSelectionFromTop(int position, int y) => FirstVisiblePosition = position;
+        internal override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
+    }
+
+    public class ListView : AbsListView
+    {
+        public ListView(Context context) : base(context) { }
+        public override IListAdapter Adapter { get => base.Adapter; set => base.Adapter = value; }
+        public Drawable Divider { get; set; }
+        public int DividerHeight { get; set; }
+        public virtual void SetSelection(int position) { FirstVisiblePosition = position; Selected = position; }
+    }
+
+    public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
+    {
+        int reported = -1;
+        bool checkPosted;
+
+        protected AbsSpinner(Context context) : base(context) { }
+
+        public override ISpinnerAdapter Adapter
+        {
+            get => base.Adapter;
+            set { base.Adapter = value; reported = -1; Selected = BoundAdapter != null && BoundAdapter.ItemCount > 0 ? 0 : -1; CheckSelectionChanged(); }
+        }
+
+        public virtual void SetSelection(int position)
+        {
+            if (BoundAdapter == null || position < 0 || position >= BoundAdapter.ItemCount) return;
+            Selected = position;
+            CheckSelectionChanged();
+        }
+
+        // As on Android the ItemSelected event comes from the next layout pass, once for the selection it then holds.
+        void CheckSelectionChanged()
+        {
+            if (checkPosted) return;
+            checkPosted = true;
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                checkPosted = false;
+                if (Selected >= 0 && Selected != reported) { reported = Selected; FireItemSelected(Selected); }
+            });
+        }
+
+        internal override void OnDataChanged()
+        {
+            base.OnDataChanged();
+            if (BoundAdapter != null && Selected >= BoundAdapter.ItemCount) Selected = BoundAdapter.ItemCount - 1;
+            if (Selected < 0 && BoundAdapter != null && BoundAdapter.ItemCount > 0) Selected = 0;
+            CheckSelectionChanged();
+        }
+    }
+
+    public class Spinner : AbsSpinner
+    {
+        public Spinner(Context context) : base(context) { }
+        public Spinner(Context context, SpinnerMode mode) : base(context) { Mode = mode; }
+        internal readonly SpinnerMode Mode = SpinnerMode.Dropdown;
+        public string Prompt { get; set; }
+    }
+}
