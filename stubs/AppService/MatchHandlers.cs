@@ -75,7 +75,7 @@ namespace AppService
         }));
 
         /// <summary>One match with its teams, venue, referees and the teams' officials and players.</summary>
-        static XElement MatchEl(DataSet d, Match m)
+        internal static XElement MatchEl(DataSet d, Match m)
         {
             var pool = d.Pool(m.PoolId) ?? new Pool();
             var row = d.Row(pool.RowId);

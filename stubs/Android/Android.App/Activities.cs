@@ -39,6 +39,7 @@ namespace Android.App
         internal readonly Dictionary<int, Dialog> ManagedDialogs = new Dictionary<int, Dialog>();
         internal readonly List<Activity> Children = new List<Activity>();
         internal Activity CurrentChild;
+        internal string TabTag;
         readonly Window window = new PhoneWindow();
         readonly IWindowManager windowManager = new Android.Views.WindowManager();
         string title;

@@ -58,10 +58,7 @@ namespace Android.App
             Device.RemoveOverlay(this);
             Decor.DispatchAttached(false);
             DismissEvent?.Invoke(this, EventArgs.Empty);
-            DismissListener?.OnDismiss(this);
         }
-
-        internal IDialogInterfaceOnDismissListener DismissListener;
 
         internal void Cancel()
         {

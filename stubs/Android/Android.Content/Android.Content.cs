@@ -196,7 +196,7 @@ namespace Android.Content.PM
     internal sealed class DevicePackageManager : PackageManager
     {
         public override PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
-            packageName == Device.PackageName ? new PackageInfo { Signatures = new Signature[0] } : throw new NameNotFoundException(packageName);
+            new PackageInfo { Signatures = new Signature[0] };
     }
 
     public enum Permission

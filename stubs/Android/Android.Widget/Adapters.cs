@@ -48,8 +48,8 @@ namespace Android.Widget
 
         public virtual View GetView(int position, View convertView, ViewGroup parent)
         {
-            var view = convertView ?? (resource == Android.Resource.Layout.SimpleListItem1 || resource == 0 ? new TextView(context) : Device.Inflate(context, resource, parent, false));
-            var text = view as TextView ?? Device.FirstOf<TextView>(view);
+            var view = convertView ?? (resource == Android.Resource.Layout.SimpleListItem1 || resource == 0 ? new TextView(context) : Android.App.Device.Inflate(context, resource, parent, false));
+            var text = view as TextView ?? Android.App.Device.FirstOf<TextView>(view);
             if (text != null) text.Text = ItemAt(position)?.ToString();
             return view;
         }
@@ -69,7 +69,7 @@ namespace Android.Widget
     {
         protected AdapterView(Context context) : base(context) { }
 
-        internal int Selected = -1;
+        internal int SelectedPosition = -1;
         internal abstract BaseAdapter BoundAdapter { get; }
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
@@ -77,14 +77,14 @@ namespace Android.Widget
         internal IOnItemClickListener ItemClickListener;
 
         public int FirstVisiblePosition { get; internal set; }
-        public int SelectedItemPosition => Selected;
+        public int SelectedItemPosition => SelectedPosition;
         public Java.Lang.Object SelectedItem
         {
             get
             {
                 var a = BoundAdapter;
-                if (a == null || Selected < 0 || Selected >= a.ItemCount) return null;
-                var item = a.ItemAt(Selected);
+                if (a == null || SelectedPosition < 0 || SelectedPosition >= a.ItemCount) return null;
+                var item = a.ItemAt(SelectedPosition);
                 return item as Java.Lang.Object ?? new Java.Lang.Object(item);
             }
         }
@@ -117,11 +117,7 @@ namespace Android.Widget
             return true;
         }
 
-        internal void FireItemSelected(int position)
-        {
-            var view = GetChildAt(position);
-            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(view, position));
-        }
+        internal void FireItemSelected(View view, int position) => ItemSelected?.Invoke(this, new ItemSelectedEventArgs(view, position));
 
         public interface IOnItemClickListener
         {
@@ -172,7 +168,7 @@ namespace Android.Widget
         public override IListAdapter Adapter { get => base.Adapter; set => base.Adapter = value; }
         public Drawable Divider { get; set; }
         public int DividerHeight { get; set; }
-        public virtual void SetSelection(int position) { FirstVisiblePosition = position; Selected = position; }
+        public virtual void SetSelection(int position) { FirstVisiblePosition = position; SelectedPosition = position; }
     }
 
     public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
@@ -185,14 +181,24 @@ namespace Android.Widget
         public override ISpinnerAdapter Adapter
         {
             get => base.Adapter;
-            set { base.Adapter = value; reported = -1; Selected = BoundAdapter != null && BoundAdapter.ItemCount > 0 ? 0 : -1; CheckSelectionChanged(); }
+            set { reported = -1; SelectedPosition = -1; base.Adapter = value; }
         }
 
         public virtual void SetSelection(int position)
         {
             if (BoundAdapter == null || position < 0 || position >= BoundAdapter.ItemCount) return;
-            Selected = position;
+            SelectedPosition = position;
+            ShowSelected();
             CheckSelectionChanged();
+        }
+
+        // A spinner shows only the selected row.
+        void ShowSelected()
+        {
+            RemoveAllViews();
+            if (SelectedPosition < 0) return;
+            var row = BoundAdapter.RowView(SelectedPosition, null, this);
+            if (row != null) { row.ParentGroup?.RemoveView(row); AddView(row); }
         }
 
         // As on Android the ItemSelected event comes from the next layout pass, once for the selection it then holds.
@@ -203,15 +209,16 @@ namespace Android.Widget
             new Handler(Looper.MainLooper).Post(() =>
             {
                 checkPosted = false;
-                if (Selected >= 0 && Selected != reported) { reported = Selected; FireItemSelected(Selected); }
+                if (SelectedPosition >= 0 && SelectedPosition != reported) { reported = SelectedPosition; FireItemSelected(GetChildAt(0), SelectedPosition); }
             });
         }
 
         internal override void OnDataChanged()
         {
-            base.OnDataChanged();
-            if (BoundAdapter != null && Selected >= BoundAdapter.ItemCount) Selected = BoundAdapter.ItemCount - 1;
-            if (Selected < 0 && BoundAdapter != null && BoundAdapter.ItemCount > 0) Selected = 0;
+            int count = BoundAdapter?.ItemCount ?? 0;
+            if (SelectedPosition >= count) SelectedPosition = count - 1;
+            if (SelectedPosition < 0 && count > 0) SelectedPosition = 0;
+            ShowSelected();
             CheckSelectionChanged();
         }
     }

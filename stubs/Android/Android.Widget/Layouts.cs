@@ -158,7 +158,7 @@ namespace Android.Widget
         public TabWidget TabWidget => tabWidget ?? (tabWidget = FindTab<TabWidget>() ?? AddPart(new TabWidget(Context) { Id = TabsId }));
         internal FrameLayout TabContent => tabContent ?? (tabContent = FindViewById(TabContentId) as FrameLayout ?? AddPart(new FrameLayout(Context) { Id = TabContentId }));
 
-        T FindTab<T>() where T : View { foreach (var c in Device.Descendants(this)) if (c is T t) return t; return null; }
+        T FindTab<T>() where T : View { foreach (var c in Android.App.Device.Descendants(this)) if (c is T t) return t; return null; }
         T AddPart<T>(T part) where T : View { AddView(part); return part; }
 
         public event EventHandler<TabChangeEventArgs> TabChanged;
@@ -187,7 +187,7 @@ namespace Android.Widget
                 currentTab = value;
                 var tab = tabs[value];
                 if (tab.Indicator != null) tab.Indicator.Selected = true;
-                var view = tab.Content != null ? Device.ShowTab(this, tab.Tag, tab.Content) : null;
+                var view = tab.Content != null ? Android.App.Device.ShowTab(this, tab.Tag, tab.Content) : null;
                 TabContent.RemoveAllViews();
                 if (view != null) { view.ParentGroup?.RemoveView(view); TabContent.AddView(view); }
                 TabChanged?.Invoke(this, new TabChangeEventArgs(tab.Tag));

@@ -1,0 +1,352 @@
+// Stands in for the Android device: the activity stack, overlays, system services and the host's controls.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Android.Content;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.App
+{
+    public static partial class Device
+    {
+        public const int WidthPixels = 1080, HeightPixels = 1920;
+        public const float Density = 3f;
+        internal const int WrapSize = 120;
+
+        static readonly List<Activity> stack = new List<Activity>();
+        static readonly List<(object owner, View root)> overlays = new List<(object, View)>();
+        static readonly List<string> toasts = new List<string>();
+        static int toastsShown;
+        static readonly Dictionary<string, Java.Lang.Object> services = new Dictionary<string, Java.Lang.Object>();
+
+        internal static readonly IBinder WindowToken = new Android.OS.Binder();
+        internal static readonly Application Application = new Application();
+        internal static readonly Resources Resources = new Resources();
+        internal static readonly AssetManager Assets = new AssetManager();
+        internal static readonly ContentResolver ContentResolver = new DeviceContentResolver();
+        internal static readonly PackageManager PackageManager = new DevicePackageManager();
+
+        /// <summary>Intents the app sent outside itself (browser, dialer, mail, camera, gallery).</summary>
+        public static List<Intent> ExternalIntents { get; } = new List<Intent>();
+        /// <summary>Where Environment's public directories live.</summary>
+        public static string StorageDirectory { get; set; } = Path.Combine(Path.GetTempPath(), "standin-storage");
+
+        /// <summary>Installs the main looper on the calling thread and clears the device; the app assembly is where the Resource class and activities are found.</summary>
+        public static void Boot(Assembly app = null)
+        {
+            stack.Clear();
+            overlays.Clear();
+            toasts.Clear();
+            toastsShown = 0;
+            services.Clear();
+            ExternalIntents.Clear();
+            if (app != null) AppAssembly = app;
+            Looper.PrepareMain();
+        }
+
+        public static Activity CurrentActivity => stack.Count > 0 ? stack[stack.Count - 1] : null;
+        public static IReadOnlyList<Activity> Activities => stack;
+        /// <summary>The top dialog or popup shown over the screen (a Dialog, PopupWindow, ListPopupWindow or PopupMenu), or null.</summary>
+        public static object CurrentDialog => overlays.Count > 0 ? overlays[overlays.Count - 1].owner : null;
+        public static IReadOnlyList<string> Toasts => toasts;
+
+        /// <summary>Starts the activity whose [Activity] has MainLauncher=true and runs its start-up work.</summary>
+        public static Activity StartLauncher(Assembly app)
+        {
+            AppAssembly = app;
+            var type = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            StartActivity(new Intent(Application, type), null, -1);
+            RunPending();
+            return CurrentActivity;
+        }
+
+        // ---- clock ----
+        public static long Now => Looper.MainLooper.Now;
+        /// <summary>Runs the work queued on the main looper that is due now.</summary>
+        public static void RunPending() => Looper.MainLooper.Advance(0);
+        /// <summary>Moves the virtual clock forward, running delayed work as it falls due.</summary>
+        public static void Advance(long ms) => Looper.MainLooper.Advance(ms);
+        /// <summary>Waits real time for work other threads post (network results), then moves the clock by the same amount.</summary>
+        public static void Wait(long ms) { Looper.MainLooper.WaitFor((int)ms); Advance(ms); }
+
+        // ---- activities ----
+        internal static void StartActivity(Intent intent, Activity from, int requestCode) =>
+            new Handler(Looper.MainLooper).Post(() => Launch(intent, from, requestCode));
+
+        static void Launch(Intent intent, Activity from, int requestCode)
+        {
+            if (intent.Component == null) { External(intent, from, requestCode); return; }
+            if ((intent.Flags & ActivityFlags.ClearTop) != 0)
+            {
+                int i = stack.FindLastIndex(a => a.GetType() == intent.Component);
+                if (i >= 0) foreach (var a in stack.Skip(i).Reverse().ToList()) { stack.Remove(a); a.PerformDestroy(); }
+            }
+            var activity = (Activity)Activator.CreateInstance(intent.Component);
+            activity.Intent = intent;
+            activity.Caller = requestCode >= 0 ? from : null;
+            activity.RequestCode = requestCode;
+            var below = CurrentActivity;
+            below?.PerformPause();
+            stack.Add(activity);
+            activity.PerformCreate();
+            activity.PerformResume();
+            if (below != null && stack.Contains(below)) below.PerformStop();
+        }
+
+        internal static void Finish(Activity activity)
+        {
+            if (activity.Finishing) return;
+            if (activity.ParentActivity != null) { Finish(activity.ParentActivity); return; }
+            activity.Finishing = true;
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                if (!stack.Contains(activity)) return;
+                bool top = activity == CurrentActivity;
+                activity.PerformPause();
+                stack.Remove(activity);
+                var caller = activity.Caller;
+                if (caller != null && activity.RequestCode >= 0 && caller.LifeState != Activity.State.Destroyed)
+                    caller.PerformActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
+                if (top) CurrentActivity?.PerformResume();
+                activity.PerformDestroy();
+            });
+        }
+
+        /// <summary>The back key: closes the top dialog or popup, else calls the current activity's OnBackPressed.</summary>
+        public static void Back()
+        {
+            if (overlays.Count > 0)
+            {
+                switch (overlays[overlays.Count - 1].owner)
+                {
+                    case Dialog d: d.Back(); break;
+                    case PopupWindow p: if (p.Focusable) p.Dismiss(); break;
+                    case ListPopupWindow l: l.Dismiss(); break;
+                    case PopupMenu m: m.Dismiss(); break;
+                }
+            }
+            else CurrentActivity?.OnBackPressed();
+            RunPending();
+        }
+
+        internal static void Kill()
+        {
+            foreach (var a in stack.AsEnumerable().Reverse().ToList()) a.PerformDestroy();
+            stack.Clear();
+            overlays.Clear();
+        }
+
+        internal static View ShowTab(TabHost host, string tag, Intent intent)
+        {
+            var group = host.Context as Activity;
+            var child = group.Children.FirstOrDefault(c => c.TabTag == tag);
+            if (group.CurrentChild != null && group.CurrentChild != child) group.CurrentChild.PerformStop();
+            if (child == null)
+            {
+                child = (Activity)Activator.CreateInstance(intent.Component);
+                child.Intent = intent;
+                child.ParentActivity = group;
+                child.TabTag = tag;
+                group.Children.Add(child);
+                group.CurrentChild = child;
+                child.PerformCreate();
+            }
+            group.CurrentChild = child;
+            if (group.LifeState == Activity.State.Resumed) child.PerformResume(); else child.PerformStart();
+            return child.Content;
+        }
+
+        static void External(Intent intent, Activity from, int requestCode)
+        {
+            ExternalIntents.Add(intent);
+            if (from == null || requestCode < 0) return;
+            var result = Result.Canceled;
+            if (intent.Action == "android.media.action.IMAGE_CAPTURE" && intent.GetExtra("output") is Android.Net.Uri uri)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(uri.Path));
+                File.WriteAllBytes(uri.Path, new byte[0]);
+                result = Result.Ok;
+            }
+            from.PerformActivityResult(requestCode, result, null);
+        }
+
+        internal static ComponentName Resolve(Intent intent) => intent.Action == null ? null : new ComponentName(intent.Action);
+
+        internal static void GrantPermissions(Activity activity, string[] permissions, int requestCode) =>
+            new Handler(Looper.MainLooper).Post(() => activity.PerformRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray()));
+
+        internal static string LabelOf(Type type) => type.GetCustomAttribute<ActivityAttribute>()?.Label;
+
+        // ---- overlays and toasts ----
+        internal static void AddOverlay(object owner, View root) { overlays.RemoveAll(o => o.owner == owner); overlays.Add((owner, root)); }
+        internal static void RemoveOverlay(object owner) => overlays.RemoveAll(o => o.owner == owner);
+        internal static void ShowToast(string text) => toasts.Add(text);
+
+        // ---- services, metrics, location ----
+        internal static Java.Lang.Object GetSystemService(Context context, string name)
+        {
+            if (name == Context.LayoutInflaterService) return new DeviceLayoutInflater(context);
+            if (services.TryGetValue(name, out var service)) return service;
+            var type = name switch
+            {
+                Context.ClipboardService => typeof(ClipboardManager),
+                Context.InputMethodService => typeof(Android.Views.InputMethods.InputMethodManager),
+                Context.WifiService => typeof(Android.Net.Wifi.WifiManager),
+                Context.TelephonyService => typeof(Android.Telephony.TelephonyManager),
+                "location" => typeof(Android.Locations.LocationManager),
+                _ => null
+            };
+            return type == null ? null : services[name] = (Java.Lang.Object)Activator.CreateInstance(type, true);
+        }
+
+        internal static void FillMetrics(Android.Util.DisplayMetrics dm)
+        {
+            dm.Density = Density;
+            dm.ScaledDensity = Density;
+            dm.DensityDpi = (Android.Util.DisplayMetricsDensity)480;
+            dm.WidthPixels = WidthPixels;
+            dm.HeightPixels = HeightPixels;
+        }
+
+        internal static Android.Util.DisplayMetrics NewDisplayMetrics()
+        {
+            var dm = new Android.Util.DisplayMetrics();
+            FillMetrics(dm);
+            return dm;
+        }
+
+        internal static Android.Graphics.Drawables.Drawable NewDrawable(int id) =>
+            (Android.Graphics.Drawables.Drawable)Activator.CreateInstance(typeof(Android.Graphics.Drawables.AnimationDrawable), true);
+
+        /// <summary>Sets the device's position, as the location providers report it.</summary>
+        public static void SetLocation(double latitude, double longitude)
+        {
+            var manager = (Android.Locations.LocationManager)GetSystemService(Application, "location");
+            foreach (var provider in new[] { Android.Locations.LocationManager.GpsProvider, Android.Locations.LocationManager.NetworkProvider })
+                manager.SetTestProviderLocation(provider, new Android.Locations.Location(provider) { Latitude = latitude, Longitude = longitude });
+            RunPending();
+        }
+
+        // ---- the host's controls ----
+        static View ScreenRoot => overlays.Count > 0 ? overlays[overlays.Count - 1].root : CurrentActivity?.Content;
+
+        /// <summary>The current screen as text, a line a view: class, #id, 'text', and its state; the open dialog or popup follows.</summary>
+        public static string Dump()
+        {
+            var sb = new StringBuilder();
+            var a = CurrentActivity;
+            sb.AppendLine(a == null ? "(no activity)" : "Activity " + a.GetType().FullName);
+            if (a != null) DumpView(sb, a.Content, 1);
+            foreach (var (owner, root) in overlays)
+            {
+                sb.AppendLine(owner.GetType().Name + (owner is Dialog d && d.TitleText != null ? " '" + d.TitleText + "'" : ""));
+                DumpView(sb, root, 1);
+            }
+            for (; toastsShown < toasts.Count; toastsShown++) sb.AppendLine("Toast '" + toasts[toastsShown] + "'");
+            return sb.ToString();
+        }
+
+        static void DumpView(StringBuilder sb, View v, int depth)
+        {
+            sb.Append(' ', depth * 2).Append(v.GetType().Name);
+            var id = IdName(v.Id);
+            if (id != null) sb.Append(" #").Append(id);
+            if (v is TextView t && !string.IsNullOrEmpty(t.Text)) sb.Append(" '").Append(t.Text.Replace("\n", "\\n")).Append('\'');
+            else if (v is TextView h && !string.IsNullOrEmpty(h.Hint)) sb.Append(" hint='").Append(h.Hint).Append('\'');
+            if (v is CompoundButton c && c.Checked) sb.Append(" [checked]");
+            if (!v.Enabled) sb.Append(" [disabled]");
+            if (v.Visibility != ViewStates.Visible) sb.Append(" [").Append(v.Visibility.ToString().ToLowerInvariant()).Append(']');
+            sb.AppendLine();
+            if (v is ViewGroup g && v.Visibility != ViewStates.Gone)
+                foreach (var child in g.Children) DumpView(sb, child, depth + 1);
+        }
+
+        internal static IEnumerable<View> Descendants(View v)
+        {
+            yield return v;
+            if (v is ViewGroup g)
+                foreach (var c in g.Children.ToArray())
+                    foreach (var d in Descendants(c)) yield return d;
+        }
+
+        internal static T FirstOf<T>(View v) where T : View => v == null ? null : Descendants(v).OfType<T>().FirstOrDefault();
+
+        static bool Shown(View v)
+        {
+            for (; v != null; v = v.ParentGroup) if (v.Visibility != ViewStates.Visible) return false;
+            return true;
+        }
+
+        /// <summary>Finds a shown view on the top screen by id name, else by its exact text, else by text it contains.</summary>
+        public static View Find(string idOrText)
+        {
+            var views = Descendants(ScreenRoot ?? throw new InvalidOperationException("no screen")).Where(Shown).ToList();
+            return views.FirstOrDefault(v => IdName(v.Id) == idOrText)
+                ?? views.FirstOrDefault(v => v is TextView t && t.Text == idOrText)
+                ?? views.FirstOrDefault(v => v is TextView t && t.Text != null && t.Text.Contains(idOrText, StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException("no view '" + idOrText + "' on the screen");
+        }
+
+        /// <summary>A tap: touch down and up reach the view (or the parent that intercepts or takes them); a list row that nobody takes clicks the list item.</summary>
+        public static void Tap(string idOrText)
+        {
+            var target = Find(idOrText);
+            var chain = new List<View>();
+            for (View v = target; v != null; v = v.ParentGroup) chain.Insert(0, v);
+            var down = new MotionEvent(MotionEventActions.Down);
+            foreach (var v in chain) if (v is ViewGroup g && v != target && g.OnInterceptTouchEvent(down)) { target = v; break; }
+            View child = null;
+            for (View v = target; v != null; child = v, v = v.ParentGroup)
+            {
+                if (v is AdapterView list && child != null && !(v is AbsSpinner))
+                {
+                    if (list.PerformItemClick(child, list.Children.IndexOf(child))) break;
+                    continue;
+                }
+                if (v.DispatchTouchEvent(down)) { v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up)); break; }
+            }
+            RunPending();
+        }
+
+        public static void LongTap(string idOrText)
+        {
+            for (View v = Find(idOrText); v != null && !v.PerformLongClick(); v = v.ParentGroup) { }
+            RunPending();
+        }
+
+        /// <summary>Types text into a text field (its text is replaced).</summary>
+        public static void Type(string idOrText, string text)
+        {
+            var field = (TextView)Find(idOrText);
+            field.RequestFocus();
+            field.Text = text;
+            RunPending();
+        }
+
+        /// <summary>Presses a key on a view (its KeyPress handlers get the key down).</summary>
+        public static void Key(string idOrText, Keycode key)
+        {
+            Find(idOrText).DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, key));
+            RunPending();
+        }
+
+        /// <summary>Picks row n of a spinner (selects it) or a list (clicks the item).</summary>
+        public static void Pick(string idOrText, int n)
+        {
+            switch (Find(idOrText))
+            {
+                case AbsSpinner s: s.SetSelection(n); break;
+                case AdapterView l: l.PerformItemClick(l.GetChildAt(n), n); break;
+                default: throw new ArgumentException("'" + idOrText + "' is no list or spinner");
+            }
+            RunPending();
+        }
+    }
+}
