@@ -15,6 +15,7 @@ using Android.Animation;
 using Android.Views.Animations;
 using Square.Picasso;
 using SyteRo.Helper;
+using Geometry = TalreLio.Geometry;
 
 namespace SyteRo
 {

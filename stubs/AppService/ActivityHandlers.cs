@@ -39,10 +39,13 @@ namespace AppService
     public static class ActivityHandlers
     {
         static ActivityData A;
+        /// <summary>The club members and squads of teamcards.json, read here too.</summary>
+        internal static TeamCardData Cards;
 
         public static void Register(Service s)
         {
             A = CourseHandlers.LoadJson<ActivityData>("activities.json");
+            Cards = CourseHandlers.LoadJson<TeamCardData>("teamcards.json");
             s.Add("GetActivities", c => Activities(c, c.IntArg(0), a => a.EndTime >= DateTime.Now));
             s.Add("GetActivitiesByPeriod", c =>
             {
@@ -67,9 +70,9 @@ namespace AppService
         static IEnumerable<Signup> AllSignups() => A.Activities.SelectMany(a => a.Persons.Concat(a.Tasks.SelectMany(t => t.Persons))).Concat(A.ClubTasks.SelectMany(t => t.Persons));
         static string StatusName(int status) => status == 2 ? "Afmeldt" : "Tilmeldt";
 
-        /// <summary>A person belongs to a club as its contact, or as a contact, player or official of one of its teams.</summary>
+        /// <summary>A person belongs to a club as a member, its contact, or a contact, player or official of one of its teams.</summary>
         internal static bool IsMember(DataSet d, int clubId, int personId) =>
-            personId > 0 && (d.Club(clubId)?.Contacts.Any(k => k.PersonId == personId) == true || d.Teams.Any(t => t.ClubId == clubId &&
+            personId > 0 && (Cards.Members.Any(m => m.PersonId == personId && m.ClubId == clubId) || d.Club(clubId)?.Contacts.Any(k => k.PersonId == personId) == true || d.Teams.Any(t => t.ClubId == clubId &&
                 (t.Contacts.Any(k => k.PersonId == personId) || t.Players.Any(p => p.PersonId == personId) || t.Officials.Any(o => o.PersonId == personId))));
 
         /// <summary>The activities of the person's clubs, by start time (the app groups them by month).</summary>

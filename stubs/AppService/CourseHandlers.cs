@@ -1,4 +1,4 @@
-// The replacement of the app's web service: courses (search, modules, instructors, payment requests, my courses, saved search settings), from courses.json.
+// The replacement of the app's web service: courses (paying clubs, search, modules, instructors, payment requests, my courses, saved search settings), from courses.json.
 using System.Globalization;
 using System.Text.Json;
 using System.Xml.Linq;
@@ -39,6 +39,13 @@ namespace AppService
         public static void Register(Service s)
         {
             C = LoadJson<CourseData>("courses.json");
+            // The clubs that may pay for the user: the user's own club and the clubs the user's person is a member of.
+            s.Add("GetClubsByUser", c =>
+            {
+                var u = AccountHandlers.UserById(c.IntArg(0));
+                return c.Data.Clubs.Where(x => u != null && (x.Id == u.ClubId || ActivityHandlers.IsMember(c.Data, x.Id, u.PersonId)))
+                    .OrderBy(x => x.Name).Select(x => new { ID = x.Id.ToString(), x.Name }).ToList();
+            });
             s.Add("GetCategoryTypes", c => C.CategoryTypes.Select(t => new { t.Id, t.Name }));
             s.Add("GetCourseSearch", Search);
             s.Add("GetModulesByCourse", c => C.Courses.Where(x => x.Id == c.IntArg(0)).SelectMany(x => x.Modules.Select(m => ModuleDto(x, m, c.IntArg(1)))).ToList());

@@ -156,7 +156,7 @@ namespace SyteRo.Activities
             }
         }
 
-        void HandleLegacyUserMessages(InteractionContext<Command, Command.RecoveryOption> interaction)
+        void HandleLegacyUserMessages(IInteractionContext<Command, Command.RecoveryOption> interaction)
         {
             var command = interaction.Input;
 
@@ -608,7 +608,7 @@ namespace SyteRo.Activities
         protected virtual void UserTypesLoaded(bool success) { }
         #endregion
 
-        protected virtual async Task<Command.RecoveryOption> HandleRxInteraction(InteractionContext<Command, Command.RecoveryOption> interaction)
+        protected virtual async Task<Command.RecoveryOption> HandleRxInteraction(IInteractionContext<Command, Command.RecoveryOption> interaction)
         {
             // Completes at once and answers None. Subclasses override this to handle
             // ExceptionHandler interactions.

@@ -9,9 +9,9 @@ namespace SyteRo.Classes
 	public static class AppAnalyticsTracker
 	{
 		/// <summary>
-		/// Forwards to AnalyticsUtils. When only a page name is tracked, parameters are null.
+		/// Forwards to AnalyticsUtils.
 		/// </summary>
-		public static void TrackPageView (string pageName, AnalyticsTrackingParameter[] parameters = null)
+		public static void TrackPageView (string pageName, params AnalyticsTrackingParameter[] parameters)
 		{
 			AnalyticsUtils.TrackPageView (pageName, parameters);
 		}

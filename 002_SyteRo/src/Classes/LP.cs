@@ -8,8 +8,8 @@ namespace SyteRo.Classes
 	/// </summary>
 	public class LP
 	{
-		public static int MatchParent { get { return ViewGroup.LayoutParams.MatchParent; } }
-		public static int WrapContent { get{ return ViewGroup.LayoutParams.WrapContent; } }
+		public const int MatchParent = ViewGroup.LayoutParams.MatchParent;
+		public const int WrapContent = ViewGroup.LayoutParams.WrapContent;
 
 		public LP ()
 		{

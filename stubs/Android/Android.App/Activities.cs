@@ -139,7 +139,7 @@ namespace Android.App
             PerformPause();
             if (LifeState != State.Paused) return;
             foreach (var c in Children) c.PerformStop();
-            OnSaveInstanceState(new Bundle());
+            if (!Finishing) OnSaveInstanceState(new Bundle());
             OnStop();
             LifeState = State.Stopped;
         }
@@ -187,28 +187,18 @@ namespace Android.App
 
     public class Fragment : Java.Lang.Object
     {
-        internal Activity Activity;
-        View view;
+        internal Activity Activity { get; set; }
 
         public Context Context => Activity;
         public Android.Content.Res.Resources Resources => Activity?.Resources ?? Device.Resources;
-        public View View => view;
+        public View View { get; internal set; }
         public FragmentManager FragmentManager => Activity == null ? null : new FragmentManager();
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnResume() { }
 
-        internal void Attach(Activity activity, ViewGroup container)
-        {
-            Activity = activity;
-            OnCreate(null);
-            view = OnCreateView(LayoutInflater.From(activity), container, null);
-            if (view != null && view.ParentGroup == null) container?.AddView(view);
-            OnResume();
-        }
-
-        internal void Detach() { view?.ParentGroup?.RemoveView(view); view = null; Activity = null; }
+        internal void Detach() { View?.ParentGroup?.RemoveView(View); View = null; Activity = null; }
     }
 
     public class FragmentManager : Java.Lang.Object

@@ -86,7 +86,7 @@ namespace Android.App
             if ((intent.Flags & ActivityFlags.ClearTop) != 0)
             {
                 int i = stack.FindLastIndex(a => a.GetType() == intent.Component);
-                if (i >= 0) foreach (var a in stack.Skip(i).Reverse().ToList()) { stack.Remove(a); a.PerformDestroy(); }
+                if (i >= 0) foreach (var a in stack.Skip(i).Reverse().ToList()) Destroy(a);
             }
             var activity = (Activity)Activator.CreateInstance(intent.Component);
             activity.Intent = intent;
@@ -96,8 +96,19 @@ namespace Android.App
             below?.PerformPause();
             stack.Add(activity);
             activity.PerformCreate();
+            if (activity.Finishing) return;
             activity.PerformResume();
-            if (below != null && stack.Contains(below)) below.PerformStop();
+            if (below == null || !stack.Contains(below)) return;
+            if ((below.Intent.Flags & ActivityFlags.NoHistory) == 0) below.PerformStop(); else Destroy(below);
+        }
+
+        // Removes a finished activity with its dialogs and popups.
+        static void Destroy(Activity a)
+        {
+            stack.Remove(a);
+            a.Finishing = true;
+            a.PerformDestroy();
+            overlays.RemoveAll(o => o.root.Context is Activity x && (x == a || x.ParentActivity == a));
         }
 
         internal static void Finish(Activity activity)
@@ -115,11 +126,11 @@ namespace Android.App
                 if (caller != null && activity.RequestCode >= 0 && caller.LifeState != Activity.State.Destroyed)
                     caller.PerformActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
                 if (top) CurrentActivity?.PerformResume();
-                activity.PerformDestroy();
+                Destroy(activity);
             });
         }
 
-        /// <summary>The back key: closes the top dialog or popup, else calls the current activity's OnBackPressed.</summary>
+        /// <summary>The back key: closes the top dialog or popup, else calls OnBackPressed of the current activity (its current tab's, in a tab activity).</summary>
         public static void Back()
         {
             if (overlays.Count > 0)
@@ -132,14 +143,13 @@ namespace Android.App
                     case PopupMenu m: m.Dismiss(); break;
                 }
             }
-            else CurrentActivity?.OnBackPressed();
+            else (CurrentActivity?.CurrentChild ?? CurrentActivity)?.OnBackPressed();
             RunPending();
         }
 
         internal static void Kill()
         {
-            foreach (var a in stack.AsEnumerable().Reverse().ToList()) a.PerformDestroy();
-            stack.Clear();
+            foreach (var a in stack.AsEnumerable().Reverse().ToList()) Destroy(a);
             overlays.Clear();
         }
 
@@ -194,16 +204,15 @@ namespace Android.App
         {
             if (name == Context.LayoutInflaterService) return new DeviceLayoutInflater(context);
             if (services.TryGetValue(name, out var service)) return service;
-            var type = name switch
+            return services[name] = name switch
             {
-                Context.ClipboardService => typeof(ClipboardManager),
-                Context.InputMethodService => typeof(Android.Views.InputMethods.InputMethodManager),
-                Context.WifiService => typeof(Android.Net.Wifi.WifiManager),
-                Context.TelephonyService => typeof(Android.Telephony.TelephonyManager),
-                "location" => typeof(Android.Locations.LocationManager),
+                Context.ClipboardService => new ClipboardManager(),
+                Context.InputMethodService => new Android.Views.InputMethods.InputMethodManager(),
+                Context.WifiService => new Android.Net.Wifi.WifiManager(),
+                Context.TelephonyService => new Android.Telephony.TelephonyManager(),
+                "location" => new Android.Locations.LocationManager(),
                 _ => null
             };
-            return type == null ? null : services[name] = (Java.Lang.Object)Activator.CreateInstance(type, true);
         }
 
         internal static void FillMetrics(Android.Util.DisplayMetrics dm)
@@ -222,8 +231,8 @@ namespace Android.App
             return dm;
         }
 
-        internal static Android.Graphics.Drawables.Drawable NewDrawable(int id) =>
-            (Android.Graphics.Drawables.Drawable)Activator.CreateInstance(typeof(Android.Graphics.Drawables.AnimationDrawable), true);
+        // A drawable resource is a blank one; an animation list can be started.
+        internal static Android.Graphics.Drawables.Drawable NewDrawable(int id) => new Android.Graphics.Drawables.AnimationDrawable();
 
         /// <summary>Sets the device's position, as the location providers report it.</summary>
         public static void SetLocation(double latitude, double longitude)
@@ -284,12 +293,13 @@ namespace Android.App
             return true;
         }
 
-        /// <summary>Finds a shown view on the top screen by id name, else by its exact text, else by text it contains.</summary>
+        /// <summary>Finds a shown view on the top screen by id name, else by its exact text (or an empty field's hint), else by text it contains.</summary>
         public static View Find(string idOrText)
         {
             var views = Descendants(ScreenRoot ?? throw new InvalidOperationException("no screen")).Where(Shown).ToList();
             return views.FirstOrDefault(v => IdName(v.Id) == idOrText)
                 ?? views.FirstOrDefault(v => v is TextView t && t.Text == idOrText)
+                ?? views.FirstOrDefault(v => v is TextView t && t.Text == "" && t.Hint == idOrText)
                 ?? views.FirstOrDefault(v => v is TextView t && t.Text != null && t.Text.Contains(idOrText, StringComparison.OrdinalIgnoreCase))
                 ?? throw new ArgumentException("no view '" + idOrText + "' on the screen");
         }
@@ -337,14 +347,16 @@ namespace Android.App
             RunPending();
         }
 
-        /// <summary>Picks row n of a spinner (selects it) or a list (clicks the item).</summary>
+        /// <summary>Picks row n of the spinner (selects it) or list (clicks the item) that is or holds the view.</summary>
         public static void Pick(string idOrText, int n)
         {
-            switch (Find(idOrText))
+            View v = Find(idOrText);
+            while (v != null && !(v is AdapterView)) v = v.ParentGroup;
+            switch (v)
             {
                 case AbsSpinner s: s.SetSelection(n); break;
                 case AdapterView l: l.PerformItemClick(l.GetChildAt(n), n); break;
-                default: throw new ArgumentException("'" + idOrText + "' is no list or spinner");
+                default: throw new ArgumentException("'" + idOrText + "' is in no list or spinner");
             }
             RunPending();
         }

@@ -147,10 +147,12 @@ namespace Android.Text.Style
 {
     public abstract class CharacterStyle : Java.Lang.Object
     {
+        public virtual void UpdateDrawState(TextPaint tp) { }
     }
 
     public abstract class MetricAffectingSpan : CharacterStyle
     {
+        public virtual void UpdateMeasureState(TextPaint textPaint) { }
     }
 
     public class AbsoluteSizeSpan : MetricAffectingSpan

@@ -17,7 +17,7 @@ namespace Android.Widget
     {
     }
 
-    public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
+    public enum ChoiceMode { None = 0, Multiple = 2 }
     public enum SpinnerMode { Dialog = 0, Dropdown = 1 }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter

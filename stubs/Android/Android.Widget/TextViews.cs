@@ -26,6 +26,7 @@ namespace Android.Widget
         PropertyChangedEventHandler propertyChanged;
 
         public TextView(Context context) : base(context) { }
+        public TextView(Context context, IAttributeSet attrs) : base(context) { }
 
         event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged { add => propertyChanged += value; remove => propertyChanged -= value; }
         internal void RaisePropertyChanged(string name) => propertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));

@@ -612,7 +612,7 @@ namespace SyteRo.Activities.Base
         }
 
         private void HandleLegacyUserMessages(
-            ReactiveUI.InteractionContext<Command, Command.RecoveryOption> interaction)
+            ReactiveUI.IInteractionContext<Command, Command.RecoveryOption> interaction)
         {
             var command = interaction.Input;
 
@@ -723,7 +723,7 @@ namespace SyteRo.Activities.Base
         }
 
         protected virtual async Task<Command.RecoveryOption> HandleRxInteraction(
-            ReactiveUI.InteractionContext<Command, Command.RecoveryOption> interaction)
+            ReactiveUI.IInteractionContext<Command, Command.RecoveryOption> interaction)
         {
             // This awaits a delay of zero so the method has an await. Overrides return the option
             // the user chose.

@@ -642,7 +642,7 @@ namespace SyteRo.Activities.Base
         /// Legacy messages are fire-and-forget. Confirmation actions run later from the buttons,
         /// and the output is returned right away.
         /// </summary>
-        private void HandleLegacyUserMessages(InteractionContext<RxInteraction.Command, RxInteraction.Command.RecoveryOption> interaction)
+        private void HandleLegacyUserMessages(IInteractionContext<RxInteraction.Command, RxInteraction.Command.RecoveryOption> interaction)
         {
             var command = interaction.Input;
 
@@ -777,7 +777,7 @@ namespace SyteRo.Activities.Base
         /// The default does nothing and answers NoDefinedOption. Subclasses override it for custom
         /// commands.
         /// </summary>
-        protected virtual async Task<RxInteraction.Command.RecoveryOption> HandleRxInteraction(InteractionContext<RxInteraction.Command, RxInteraction.Command.RecoveryOption> interaction)
+        protected virtual async Task<RxInteraction.Command.RecoveryOption> HandleRxInteraction(IInteractionContext<RxInteraction.Command, RxInteraction.Command.RecoveryOption> interaction)
         {
             // Let inheriting activities/fragments.. handle custom interactions.
             await Task.Delay(0);

@@ -16,7 +16,7 @@ namespace SyteRo.Activities.Menu
     /// Wraps an Android PopupMenu. The item picked is written to the view model, and ItemSelected
     /// is raised after the delayed dismissal.
     /// </summary>
-    public class ContextMenu : RelativeLayout, ContextMenuViewModel.IContextMenu
+    public class ContextMenu : RelativeLayout, ContextMenuViewModel.IContextMenu, IViewFor<ContextMenuViewModel>
     {
         public ContextMenuViewModel ViewModel { get; set; }
         object IViewFor.ViewModel {
