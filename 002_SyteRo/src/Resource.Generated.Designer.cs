@@ -794,6 +794,12 @@ namespace SyteRo {
 			public const int visible_removing_fragment_view_tag = 2131296689;
 			public const int wide = 2131296690;
 			public const int yearLabel = 2131296691;
+			public const int post_subject = 2131296692;
+			public const int post_from = 2131296693;
+			public const int post_date = 2131296694;
+			public const int addPerson_username = 2131296695;
+			public const int addPerson_password = 2131296696;
+			public const int addPerson_button = 2131296697;
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -977,6 +983,9 @@ namespace SyteRo {
 			public const int venue_favorite_row = 2131493021;
 			public const int videoListItem = 2131493022;
 			public const int video_list_item = 2131493023;
+			public const int PostListItem = 2131493024;
+			public const int ClubTaskLayout = 2131493025;
+			public const int AddPersonLayout = 2131493026;
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}

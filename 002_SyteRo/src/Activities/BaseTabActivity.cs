@@ -367,7 +367,7 @@ namespace SyteRo.Activities
             // button is not, so the two never overlap.
             if (backButton)
             {
-                var backImage = new GradientButton(this, 55.Pixels(), 50.Pixels(), BH.BackArrow, GradientButton.ButtonType.BarButton, GradientButton.ColorProfile.BarDarkGrayOrangeBorder, 4.Pixels(), 4.Pixels(), true, 6.Pixels(), 10.Pixels(), 6.Pixels(), 10.Pixels())
+                var backImage = new GradientButton(this, 55.Pixels(), 50.Pixels(), BH.BackArrow, GradientButton.ButtonType.BarButton, GradientButton.ColorProfile.BarDarkGrayOrangeBorder, 4.Pixels(), 4.Pixels(), true, new int[] { 6.Pixels(), 10.Pixels(), 6.Pixels(), 10.Pixels() })
                 {
                     Id = 101
                 };
@@ -382,7 +382,7 @@ namespace SyteRo.Activities
 
             if (homeButton)
             {
-                var homeButtonGroup = new GradientButton(this, 55.Pixels(), 50.Pixels(), BH.Home, GradientButton.ButtonType.BarButton, GradientButton.ColorProfile.BarDarkGrayOrangeBorder, 4.Pixels(), 4.Pixels(), true, 6.Pixels(), 10.Pixels(), 6.Pixels(), 10.Pixels());
+                var homeButtonGroup = new GradientButton(this, 55.Pixels(), 50.Pixels(), BH.Home, GradientButton.ButtonType.BarButton, GradientButton.ColorProfile.BarDarkGrayOrangeBorder, 4.Pixels(), 4.Pixels(), true, new int[] { 6.Pixels(), 10.Pixels(), 6.Pixels(), 10.Pixels() });
                 (homeButtonGroup.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.CenterVertical);
                 (homeButtonGroup.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.AlignParentRight);
                 FindViewById<RelativeLayout>(Resource.Id.header_bar).AddView(homeButtonGroup);
@@ -394,7 +394,7 @@ namespace SyteRo.Activities
             }
             else if (addButton)
             {
-                addBtn = new GradientButton(this, 55.Pixels(), 50.Pixels(), BH.Plus, GradientButton.ButtonType.BarButton, GradientButton.ColorProfile.BarDarkGrayOrangeBorder, 4.Pixels(), 4.Pixels(), true, 6.Pixels(), 10.Pixels(), 6.Pixels(), 10.Pixels());
+                addBtn = new GradientButton(this, 55.Pixels(), 50.Pixels(), BH.Plus, GradientButton.ButtonType.BarButton, GradientButton.ColorProfile.BarDarkGrayOrangeBorder, 4.Pixels(), 4.Pixels(), true, new int[] { 6.Pixels(), 10.Pixels(), 6.Pixels(), 10.Pixels() });
                 (addBtn.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.CenterVertical);
                 (addBtn.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.AlignParentRight);
                 FindViewById<RelativeLayout>(Resource.Id.header_bar).AddView(addBtn);

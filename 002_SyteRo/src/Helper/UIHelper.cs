@@ -460,9 +460,9 @@ namespace SyteRo.Helper
                 int y,
                 int width,
                 Color color,
-                int fontSize,
-                bool bold,
-                GravityFlags textAlignment)
+                int fontSize = 14,
+                bool bold = false,
+                GravityFlags textAlignment = GravityFlags.Left)
             {
                 // A shadow is added for every colour except pure black.
                 var shadow = (color != Color.Black);

@@ -43,6 +43,10 @@ namespace Android.Webkit
 
         public WebSettings Settings { get; } = new WebViewSettings();
 
+        // Nothing is laid out, so the content is as tall as the view at scale 1.
+        public int ContentHeight => Height;
+        public float Scale => 1f;
+
         public void LoadUrl(string url) => LoadUrl(url, null);
 
         public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders)

@@ -342,7 +342,7 @@ namespace SyteRo.Activities.Base
             {
                 // 38 dp is converted to pixels for the current screen density.
                 int height = DisplayHelper.GetPixelsFromDips(38);
-                SubHeaderBar = UIHelper.SubHeaderBar.Create(this, Android.Views.ViewGroup.LayoutParams.MatchParent, height, title: title, textAlignment: textAlignment, cornerRadiusManual: 0, shadowManual: 0);
+                SubHeaderBar = UIHelper.SubHeaderBar.Create(this, Android.Views.ViewGroup.LayoutParams.MatchParent, height, title, textAlignment: textAlignment);
                 // The fixed id 50000 lets subclass layouts align below the sub header.
                 SubHeaderBar.Id = 50000;
                 MainView.AddView(SubHeaderBar);
@@ -358,7 +358,7 @@ namespace SyteRo.Activities.Base
             try
             {
                 int height = DisplayHelper.GetPixelsFromDips(38);
-                SubHeaderBar = UIHelper.SubHeaderBar.Create(this, Android.Views.ViewGroup.LayoutParams.MatchParent, height, titleLine1, titleLine2, textAlignment: textAlignment, cornerRadiusManual: 0, shadowManual: 0);
+                SubHeaderBar = UIHelper.SubHeaderBar.Create(this, Android.Views.ViewGroup.LayoutParams.MatchParent, height, titleLine1, titleLine2, textAlignment: textAlignment);
                 SubHeaderBar.Id = 50000;
                 MainView.AddView(SubHeaderBar);
 

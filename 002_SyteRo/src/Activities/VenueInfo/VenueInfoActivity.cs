@@ -453,12 +453,12 @@ namespace SyteRo.Activities.VenueInfo
             };
             (lineView.LayoutParameters as LinearLayout.LayoutParams).SetMargins(sideMargin, topMargin, sideMargin, topMargin * 2);
 
-            var nameView = TextViewFactory.Create(this, name, 0, 0, 0, Android.Graphics.Color.Black, 11, boldFont: false,
-                gravity: gravity);
+            var nameView = TextViewFactory.Create(this, name, 0, 0, 0, Android.Graphics.Color.Black, 11, bold: false,
+                textAlignment: gravity);
             nameView.LayoutParameters = new RelativeLayout.LayoutParams(LP.MatchParent, LP.MatchParent);
             lineView.AddView(nameView);
 
-            var valueView = TextViewFactory.Create(this, value, 0, 0, 0, Android.Graphics.Color.Black, 12, boldFont: true, gravity: gravity);
+            var valueView = TextViewFactory.Create(this, value, 0, 0, 0, Android.Graphics.Color.Black, 12, bold: true, textAlignment: gravity);
             valueView.LayoutParameters = new RelativeLayout.LayoutParams(LP.MatchParent, LP.MatchParent);
             (valueView.LayoutParameters as RelativeLayout.LayoutParams).TopMargin = DisplayHelper.GetPixelsFromDips(15);
             lineView.AddView(valueView);
@@ -485,14 +485,14 @@ namespace SyteRo.Activities.VenueInfo
 
             (lineView.LayoutParameters as LinearLayout.LayoutParams).SetMargins(sideMargin, topMargin, sideMargin, topMargin * 2);
 
-            var nameView = TextViewFactory.Create(this, name, 0, 0, 0, Android.Graphics.Color.Black, 11, boldFont: false,
-                gravity: gravity);
+            var nameView = TextViewFactory.Create(this, name, 0, 0, 0, Android.Graphics.Color.Black, 11, bold: false,
+                textAlignment: gravity);
             nameView.LayoutParameters = new RelativeLayout.LayoutParams(LP.MatchParent, LP.MatchParent);
             (nameView.LayoutParameters as RelativeLayout.LayoutParams).RightMargin = DisplayHelper.GetPixelsFromDips(40);
 
             lineView.AddView(nameView);
 
-            var valueView = TextViewFactory.Create(this, value, 0, 0, 0, Android.Graphics.Color.Black, 12, boldFont: true, gravity: gravity);
+            var valueView = TextViewFactory.Create(this, value, 0, 0, 0, Android.Graphics.Color.Black, 12, bold: true, textAlignment: gravity);
             valueView.LayoutParameters = new RelativeLayout.LayoutParams(LP.MatchParent, LP.MatchParent);
             (valueView.LayoutParameters as RelativeLayout.LayoutParams).TopMargin = DisplayHelper.GetPixelsFromDips(15);
             (valueView.LayoutParameters as RelativeLayout.LayoutParams).RightMargin = DisplayHelper.GetPixelsFromDips(50);
@@ -530,8 +530,8 @@ namespace SyteRo.Activities.VenueInfo
 
             (lineView.LayoutParameters as LinearLayout.LayoutParams).SetMargins(sideMargin, topMargin, sideMargin, topMargin * 2);
 
-            var nameView = TextViewFactory.Create(this, name, 0, 0, 0, Android.Graphics.Color.Black, 11, boldFont: false,
-                gravity: gravity);
+            var nameView = TextViewFactory.Create(this, name, 0, 0, 0, Android.Graphics.Color.Black, 11, bold: false,
+                textAlignment: gravity);
             nameView.LayoutParameters = new RelativeLayout.LayoutParams(LP.MatchParent, LP.MatchParent);
             (nameView.LayoutParameters as RelativeLayout.LayoutParams).RightMargin = DisplayHelper.GetPixelsFromDips(40);
             (nameView.LayoutParameters as RelativeLayout.LayoutParams).TopMargin = DisplayHelper.GetPixelsFromDips(10);

@@ -549,11 +549,11 @@ namespace SyteRo.Activities.Club.TabBarSubViews
             lineView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             ((LinearLayout.LayoutParams)lineView.LayoutParameters).SetMargins(marginPixels, tinyMarginPixels, marginPixels, tinyMarginPixels * 2);
 
-            var title = UIHelper.TextViewFactory.Create(this, name, leftMargin: 0, rightMargin: 0, bottomMargin: 0, textColor: Android.Graphics.Color.Black, textSize: 11, bold: false, gravity: gravityFlags);
+            var title = UIHelper.TextViewFactory.Create(this, name, 0, 0, -2, Android.Graphics.Color.Black, 11, false, gravityFlags);
             title.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             lineView.AddView(title);
             
-            var valueView = UIHelper.TextViewFactory.Create(this, value, leftMargin: 0, rightMargin: 0, bottomMargin: 0, textColor: Android.Graphics.Color.Black, textSize: 12, bold: true, gravity: gravityFlags);
+            var valueView = UIHelper.TextViewFactory.Create(this, value, 0, 0, -2, Android.Graphics.Color.Black, 12, true, gravityFlags);
             valueView.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             ((RelativeLayout.LayoutParams)valueView.LayoutParameters).TopMargin = DisplayHelper.GetPixelsFromDips(15);
             lineView.AddView(valueView);
@@ -576,12 +576,12 @@ namespace SyteRo.Activities.Club.TabBarSubViews
             lineView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             ((LinearLayout.LayoutParams)lineView.LayoutParameters).SetMargins(marginPixels, tinyMarginPixels, marginPixels, tinyMarginPixels * 2);
 
-            var title = UIHelper.TextViewFactory.Create(this, name, leftMargin: 0, rightMargin: 0, bottomMargin: 0, textColor: Android.Graphics.Color.Black, textSize: 11, bold: false, gravity: gravityFlags);
+            var title = UIHelper.TextViewFactory.Create(this, name, 0, 0, -2, Android.Graphics.Color.Black, 11, false, gravityFlags);
             title.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             ((RelativeLayout.LayoutParams)title.LayoutParameters).RightMargin = DisplayHelper.GetPixelsFromDips(40);
             lineView.AddView(title);
             
-            var valueView = UIHelper.TextViewFactory.Create(this, value, leftMargin: 0, rightMargin: 0, bottomMargin: 0, textColor: Android.Graphics.Color.Black, textSize: 12, bold: true, gravity: gravityFlags);
+            var valueView = UIHelper.TextViewFactory.Create(this, value, 0, 0, -2, Android.Graphics.Color.Black, 12, true, gravityFlags);
             valueView.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             ((RelativeLayout.LayoutParams)valueView.LayoutParameters).TopMargin = DisplayHelper.GetPixelsFromDips(15);
             ((RelativeLayout.LayoutParams)valueView.LayoutParameters).RightMargin = DisplayHelper.GetPixelsFromDips(50);

@@ -173,7 +173,7 @@ namespace SyteRo.Activities.Course.CourseSubViews
 
 		public void RenderNoData()
 		{
-			noContent = TextViewFactory.Create(this, "Du har ikke nogen kurser", fontSize: 14);
+			noContent = TextViewFactory.Create(this, "Du har ikke nogen kurser", 0, 14.Pixels(), LinearLayout.LayoutParams.WrapContent, Android.Graphics.Color.Black, 14);
 
 			(noContent.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.CenterInParent);
 			tn.AddView(noContent);

@@ -151,7 +151,7 @@ namespace SyteRo.Activities.Course.CourseSubViews
         public void RenderNoData()
         {
             GravityFlags textGravity = GravityFlags.CenterVertical | GravityFlags.Center;
-            noContent = TextViewFactory.Create(this, "Du har endnu ikke tilmeldt dig et kursus", 0, 14.Pixels(), LinearLayout.LayoutParams.WrapContent, Android.Graphics.Color.Black, 14, bold: false, gravity: textGravity);
+            noContent = TextViewFactory.Create(this, "Du har endnu ikke tilmeldt dig et kursus", 0, 14.Pixels(), LinearLayout.LayoutParams.WrapContent, Android.Graphics.Color.Black, 14, bold: false, textAlignment: textGravity);
 
             (noContent.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.CenterInParent);
             container.AddView(noContent);

@@ -500,7 +500,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             linearLayout.SetPadding(DisplayHelper.GetPixelsFromDips(5), 0, DisplayHelper.GetPixelsFromDips(5), 0);
             // Team names are kept to one line and cut off with an ellipsis at the end, so both
             // halves stay the same height.
-            var nameTV =  UIHelper.TextViewFactory.Create(this, name, 0, 0, LP.MatchParent, Color.White, fontSize: 16, isBoldFace: true, gravityFlags: GravityFlags.Center);
+            var nameTV =  UIHelper.TextViewFactory.Create(this, name, 0, 0, LP.MatchParent, Color.White, fontSize: 16, bold: true, textAlignment: GravityFlags.Center);
             nameTV.SetSingleLine(true);
             nameTV.Ellipsize = Android.Text.TextUtils.TruncateAt.End;
             linearLayout.AddView(nameTV);
@@ -518,7 +518,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             var backgroundView = UIHelper.Graphics.CreateGradientRect(this, LP.MatchParent, LP.MatchParent, new float[] { radius, radius, radius, radius, radius, radius, radius, radius }, new Color[] { Color.White, Color.White }, 0, Color.Transparent);
             scoreLayout.AddView(backgroundView);
 
-            var resultTV = UIHelper.TextViewFactory.Create(this, score, 0, 0, LP.MatchParent, Color.Black, fontSize: 36, isBoldFace: true, gravityFlags: GravityFlags.Center);
+            var resultTV = UIHelper.TextViewFactory.Create(this, score, 0, 0, LP.MatchParent, Color.Black, fontSize: 36, bold: true, textAlignment: GravityFlags.Center);
             scoreLayout.AddView(resultTV);
 
             return linearLayout;

@@ -142,18 +142,18 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
       if (model.TeamInfo.RowName.HasVisibleCharacters())
       {
         rowContentView.AddView(
-          UIHelper.TextViewFactory.Create(this, "Række", curX, curY, Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 11, gravity: GravityFlags.Left));
+          UIHelper.TextViewFactory.Create(this, "Række", curX, curY, Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 11, textAlignment: GravityFlags.Left));
         rowContentView.AddView(
-          UIHelper.TextViewFactory.Create(this, model.TeamInfo.RowName, curX, curY + 18.ToPixels(), Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 12, true, gravity: GravityFlags.Left));
+          UIHelper.TextViewFactory.Create(this, model.TeamInfo.RowName, curX, curY + 18.ToPixels(), Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 12, true, textAlignment: GravityFlags.Left));
         curY += inc;
       }
 
       if (model.TeamInfo.PoolName.HasVisibleCharacters())
       {
         rowContentView.AddView(
-          UIHelper.TextViewFactory.Create(this, "Pulje", curX, curY, Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 11, gravity: GravityFlags.Left));
+          UIHelper.TextViewFactory.Create(this, "Pulje", curX, curY, Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 11, textAlignment: GravityFlags.Left));
         rowContentView.AddView(
-          UIHelper.TextViewFactory.Create(this, model.TeamInfo.PoolName, curX, curY + 18.ToPixels(), Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 12, true, gravity: GravityFlags.Left));
+          UIHelper.TextViewFactory.Create(this, model.TeamInfo.PoolName, curX, curY + 18.ToPixels(), Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 12, true, textAlignment: GravityFlags.Left));
         curY += inc;
       }
 
@@ -161,9 +161,9 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
       if (uniform1Text.HasVisibleCharacters())
       {
         rowContentView.AddView(
-          UIHelper.TextViewFactory.Create(this, "Spilletøj 1", curX, curY, Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 11, gravity: GravityFlags.Left));
+          UIHelper.TextViewFactory.Create(this, "Spilletøj 1", curX, curY, Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 11, textAlignment: GravityFlags.Left));
         rowContentView.AddView(
-          UIHelper.TextViewFactory.Create(this, uniform1Text, curX, curY + 18.ToPixels(), Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 12, true, gravity: GravityFlags.Left));
+          UIHelper.TextViewFactory.Create(this, uniform1Text, curX, curY + 18.ToPixels(), Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 12, true, textAlignment: GravityFlags.Left));
         curY += inc;
       }
 
@@ -172,9 +172,9 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
       if (uniform2Text.HasVisibleCharacters())
       {
         rowContentView.AddView(
-          UIHelper.TextViewFactory.Create(this, "Spilletøj 2", curX, curY, Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 11, gravity: GravityFlags.Left));
+          UIHelper.TextViewFactory.Create(this, "Spilletøj 2", curX, curY, Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 11, textAlignment: GravityFlags.Left));
         rowContentView.AddView(
-          UIHelper.TextViewFactory.Create(this, uniform2Text, curX, curY + 18.ToPixels(), Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 12, true, gravity: GravityFlags.Left));
+          UIHelper.TextViewFactory.Create(this, uniform2Text, curX, curY + 18.ToPixels(), Android.Views.ViewGroup.LayoutParams.MatchParent, Color.Black, 12, true, textAlignment: GravityFlags.Left));
         curY += inc;
       }
     }

@@ -59,7 +59,7 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
                      SyteRo.CustomUIControl.GradientButton.ButtonType.BarButton,
                      SyteRo.CustomUIControl.GradientButton.ColorProfile.BarDarkGrayOrangeBorder,
                       AndroidViewExtensions.Pixels(4), AndroidViewExtensions.Pixels(4),
-                     true, AndroidViewExtensions.Pixels(6), AndroidViewExtensions.Pixels(10), AndroidViewExtensions.Pixels(6), AndroidViewExtensions.Pixels(10));
+                     true, new int[] { AndroidViewExtensions.Pixels(6), AndroidViewExtensions.Pixels(10), AndroidViewExtensions.Pixels(6), AndroidViewExtensions.Pixels(10) });
 
             (button.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.CenterVertical);
             (button.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.AlignParentRight);
