@@ -52,6 +52,7 @@ namespace Android.App
         public virtual IWindowManager WindowManager => windowManager;
         public string Title { get => title ?? Device.LabelOf(GetType()); set => title = value; }
         public View CurrentFocus => Content.FindFocus();
+        public FragmentManager FragmentManager => new FragmentManager(this);
 
         public View FindViewById(int id) => Content.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => Content.FindViewById<T>(id);
@@ -192,7 +193,7 @@ namespace Android.App
         public Context Context => Activity;
         public Android.Content.Res.Resources Resources => Activity?.Resources ?? Device.Resources;
         public View View { get; internal set; }
-        public FragmentManager FragmentManager => Activity == null ? null : new FragmentManager();
+        public FragmentManager FragmentManager => Activity == null ? null : new FragmentManager(Activity);
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
@@ -203,15 +204,35 @@ namespace Android.App
 
     public class FragmentManager : Java.Lang.Object
     {
-        internal FragmentManager() { }
-        public FragmentTransaction BeginTransaction() => new FragmentTransaction();
+        readonly Activity activity;
+        internal FragmentManager(Activity activity) { this.activity = activity; }
+        public FragmentTransaction BeginTransaction() => new FragmentTransaction(activity);
     }
 
     public class FragmentTransaction : Java.Lang.Object
     {
+        readonly Activity activity;
         readonly List<Fragment> removed = new List<Fragment>();
-        internal FragmentTransaction() { }
+        readonly List<(int Container, Fragment Fragment)> added = new List<(int, Fragment)>();
+        internal FragmentTransaction(Activity activity) { this.activity = activity; }
+        public FragmentTransaction Add(int containerViewId, Fragment fragment) { added.Add((containerViewId, fragment)); return this; }
         public FragmentTransaction Remove(Fragment fragment) { removed.Add(fragment); return this; }
-        public int Commit() { new Handler(Looper.MainLooper).Post(() => removed.ForEach(f => f.Detach())); return 0; }
+        public int Commit()
+        {
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                removed.ForEach(f => f.Detach());
+                foreach (var (id, f) in added)
+                {
+                    var container = activity.FindViewById<ViewGroup>(id);
+                    f.Activity = activity;
+                    f.OnCreate(null);
+                    f.View = f.OnCreateView(LayoutInflater.From(activity), container, null);
+                    if (f.View != null) container.AddView(f.View);
+                    f.OnResume();
+                }
+            });
+            return 0;
+        }
     }
 }

@@ -74,6 +74,7 @@ namespace Android.Text
             s = Regex.Replace(s, @"<br\s*/?>", "\n", RegexOptions.IgnoreCase);
             s = Regex.Replace(s, @"</(p|div|h[1-6])\s*>", "\n\n", RegexOptions.IgnoreCase);
             s = Regex.Replace(s, @"<[^>]*>", "");
+            s = Regex.Replace(s, @" *\n *", "\n");
             return new SpannableStringBuilder(WebUtility.HtmlDecode(s));
         }
     }

@@ -75,7 +75,13 @@ namespace SyteRo.Activities.IdentityCards
             valueObservables.Add(ViewModel
                            .WhenAnyValue(x => x.IsBusy)
                            .ObserveOn(SynchronizationContext.Current)
-                           .Subscribe(busy => busy.ShowHUD(this)));
+                           .Subscribe(busy =>
+                           {
+                               if (busy)
+                                   this.ShowSpinnerHud();
+                               else
+                                   this.DismissHud();
+                           }));
 
             valueObservables.Add(ViewModel
                            .WhenAnyValue(vm => vm.IdentityCardDTOs)

@@ -556,7 +556,7 @@ namespace SyteRo.Activities.Planner
 		{
 			// After a dismiss that leads to another action, cleanup waits 1500 ms, presumably so
 			// that action can start before the popup is disposed. Otherwise cleanup runs at once.
-			var delay = (loginView.ActionAfterDismiss != ActionAfterDismiss.Nothing);
+			var delay = (loginView.ActionAfterDismiss != BaseLoginView.DismissAction.None);
 
 			if (delay)
 			{

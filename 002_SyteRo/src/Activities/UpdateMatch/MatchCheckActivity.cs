@@ -5,6 +5,7 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Views;
+using LayoutParams = Android.Views.ViewGroup.LayoutParams;
 using Android.Widget;
 using Android.Text;
 using Android.Graphics;

@@ -101,7 +101,13 @@ namespace SyteRo.Activities.clubTasks
             valueObservables.Add(ViewModel
                            .WhenAnyValue(x => x.IsBusy)
                            .ObserveOn(SynchronizationContext.Current)
-                           .Subscribe(busy => busy.ShowHUD(this)));
+                           .Subscribe(busy =>
+                           {
+                               if (busy)
+                                   this.ShowSpinnerHud();
+                               else
+                                   this.DismissHud();
+                           }));
 
             // UpdateClubTasks reloads the list; the task is taken from it again by its id.
             valueObservables.Add(ViewModel

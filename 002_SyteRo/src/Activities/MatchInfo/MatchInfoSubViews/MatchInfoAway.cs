@@ -10,6 +10,7 @@ using Android.Content;
 using Android.Widget;
 using Android.Graphics;
 using ReactiveUI;
+using TalreLio;
 
 namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
 {

@@ -1151,7 +1151,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
         private void LoginView_DismissEventsEvent(object sender, EventArgs e)
         {
 
-            if (loginView.ActionAfterDismiss != Constant.LeaveViewAction.None)
+            if (loginView.ActionAfterDismiss != BaseLoginView.DismissAction.None)
             {
 
                 // When the login view has an action to run after it closes, cleanup waits 1500 ms.

@@ -4,6 +4,7 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
 	using Android.Content;
 	using Android.OS;
 	using Android.Widget;
+	using Android.Views;
 	using SyteRo.Classes;
 	using SyteRo.CustomUIControl;
 	using SyteRo.Factories;

@@ -21,6 +21,7 @@ using System.Linq;
 using static SyteRo.Helper.UIHelper.ComboButtonFactory;
 using ComboButton = SyteRo.CustomUIControl.ComboButton;
 using EditText = Android.Widget.EditText;
+using LayoutParams = Android.Views.ViewGroup.LayoutParams;
 
 namespace SyteRo.Activities.TeamCard.PresentableViews
 {
