@@ -231,6 +231,46 @@ namespace TalreLio
             return t.StartsWith("+") ? "+" + digits : digits;
         }
 
+        public static string RemoveSpacesAndTrim(this string s)
+        {
+            return s.Replace(" ", "").Trim();
+        }
+
+        public static bool IsEmail(this string s)
+        {
+            return s != null && System.Text.RegularExpressions.Regex.IsMatch(s, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        }
+
+        public static string EmptyIfNull(this string s)
+        {
+            return s ?? "";
+        }
+
+        public static int ToInt(this double d)
+        {
+            return (int)d;
+        }
+
+        public static int Clamp(this int value, int min, int max)
+        {
+            return Math.Clamp(value, min, max);
+        }
+
+        public static void Raise(this EventHandler<EventArgs> handler, object sender)
+        {
+            handler?.Invoke(sender, EventArgs.Empty);
+        }
+
+        public static void InvokeIfSet(this Action action)
+        {
+            action?.Invoke();
+        }
+
+        public static void InvokeIfSet<T>(this Action<T> action, T arg)
+        {
+            action?.Invoke(arg);
+        }
+
         public static string RemoveSpacesAndCommasAndTrim(this string s)
         {
             return s.Replace(" ", "").Replace(",", "").Trim();
@@ -303,7 +343,7 @@ namespace TalreLio
             return DateHelper.GetLongDateString(dt);
         }
 
-        public static DateTime Time(this DateTime dt, int hour, int minute, int second = 0, int millisecond = 0)
+        public static DateTime Time(this DateTime dt, int hour = 0, int minute = 0, int second = 0, int millisecond = 0)
         {
             return new DateTime(dt.Year, dt.Month, dt.Day, hour, minute, second, millisecond, dt.Kind);
         }

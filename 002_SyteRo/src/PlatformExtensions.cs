@@ -25,6 +25,21 @@ namespace SyteRo
 	/// </summary>
 	public static class PlatformExtensions
 	{
+		public static T As<T>(this ViewGroup.LayoutParams lp) where T : ViewGroup.LayoutParams
+		{
+			return lp as T;
+		}
+
+		public static T Cast<T>(this ViewGroup.LayoutParams lp) where T : ViewGroup.LayoutParams
+		{
+			return (T)lp;
+		}
+
+		public static int GetPixelsFromDips(this int dips)
+		{
+			return DisplayHelper.GetPixelsFromDips(dips);
+		}
+
 		/// <summary>
 		/// Lets the group take focus ahead of its children, so a child such as a text field does
 		/// not grab focus when the screen opens.
@@ -161,7 +176,7 @@ namespace SyteRo
         /// FillAfter keeps the final alpha once the animation ends; the view's Alpha property
         /// itself is left unchanged.
         /// </summary>
-        public static void Fade(this View v, float alphaFrom, float alphaTo, long duration)
+        public static void Fade(this View v, float alphaFrom, float alphaTo, long duration = 500)
         {
             var a = new Android.Views.Animations.AlphaAnimation(alphaFrom, alphaTo) { Duration = duration, FillAfter = true };
             v.StartAnimation(a);
@@ -469,6 +484,14 @@ namespace SyteRo
         public static void ShowAlertDialog(this Context ctx, string message, string title)
         {
             DialogHelper.ShowAlertDialog(ctx, message, title);
+        }
+
+        public static void ShowHUD(this bool busy, Context context)
+        {
+            if (busy)
+                context.ShowSpinnerHud();
+            else
+                context.DismissHud();
         }
 
         public static void ShowSpinnerHud(this Context context)

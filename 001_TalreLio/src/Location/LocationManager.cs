@@ -35,6 +35,7 @@ namespace TalreLio.Location
         public bool ServicesEnabled { get; protected set; }
         public List<Provider> AvailableProviders { get; protected set; }
         public Provider CurrentProvider { get; protected set; }
+        public TalreLio.GeoCoding.GeoPoint Location { get; protected set; }
 
         public event Action<string> ProviderEnabled;
         public event Action<string> ProviderDisabled;

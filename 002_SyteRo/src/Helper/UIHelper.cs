@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Database;
 using Android.Graphics;
 using Android.Graphics.Drawables;
+using Android.Graphics.Drawables.Shapes;
 using Android.Text;
 using Android.Views;
 using Android.Views.InputMethods;

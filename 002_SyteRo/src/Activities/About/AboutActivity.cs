@@ -41,7 +41,7 @@ namespace SyteRo.Activities.About
             var dp = DisplayHelper.GetPixelsFromDips(16);
             // Width and height of -1 mean match parent, so the panel fills the container apart
             // from the 16dp margins set next.
-            var transparentRelativeLayout = UIHelper.Graphics.CreateRoundedRect(context: this, width: -1, height: -1, cornerRadius: DisplayHelper.GetPixelsFromDips(7), color: Android.Graphics.Color.Black);
+            var transparentRelativeLayout = UIHelper.Graphics.CreateRoundedRect(context: this, width: -1, height: -1, radius: DisplayHelper.GetPixelsFromDips(7), color: Android.Graphics.Color.Black);
             (transparentRelativeLayout.LayoutParameters as RelativeLayout.LayoutParams).SetMargins(dp, dp, dp, dp);
             transparentRelativeLayout.SetAlpha(0.35f);
             // Index 0 puts the panel behind the text views already in the container, so at 35%

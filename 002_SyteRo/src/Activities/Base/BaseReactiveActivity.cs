@@ -20,6 +20,7 @@ using AlreTor.BLL.RxUI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Task = System.Threading.Tasks.Task;

@@ -156,7 +156,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
             //Layout list view
             myActivitiesView=SyteRo.Helper.UIHelper.ListViewFactory.CreateRoundedExtended(this,
                                                                                              new Margins(GlobalUI.Instance.BaseSideMargin, topmargin, GlobalUI.Instance.BaseSideMargin, 60.Pixels()),
-                                                                                             listView:out myActivitiesListView);
+                                                                                             null, null, null, null, 0f, listView:out myActivitiesListView);
             // Rows are inflated fresh for every position instead of reusing convertView.
             myActivitiesListView.ScrollingCacheEnabled = false;
             tn.AddView(myActivitiesView);

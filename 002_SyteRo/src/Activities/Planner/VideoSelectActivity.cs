@@ -316,8 +316,8 @@ namespace SyteRo.Activities.Planner
                         // play button added whether or not the download succeeds.
                         imageView.DownloadAsync(
                             thumbnailMedium.AbsoluteUri,
-                            error: () => HandleImageLoaded(imageView, progress, videoPlaceholder, video),
-                            success: () => HandleImageLoaded(imageView, progress, videoPlaceholder, video)
+                            failureAction: () => HandleImageLoaded(imageView, progress, videoPlaceholder, video),
+                            completeAction: () => HandleImageLoaded(imageView, progress, videoPlaceholder, video)
                         );
                     }
                     catch (System.Exception ex)

@@ -92,7 +92,7 @@ namespace SyteRo.Activities.clubTasks
             // current Persons list.
             if (personsListView == null)
             {
-                personsView = UIHelper.ListViewFactory.CreateRoundedExtended(this, GlobalUI.Instance.BaseSideMargin, new[] { "Deltager", "Status" }, new[] { GravityFlags.Left | GravityFlags.CenterVertical, GravityFlags.Left | GravityFlags.CenterVertical }, new[] { DisplayHelper.GetPixelsFromDips(10), DisplayHelper.GetPixelsFromDips(10) }, new[] { 2f, 1f }, defaultRowTopMargin: 3, lv: out personsListView);
+                personsView = UIHelper.ListViewFactory.CreateRoundedExtended(this, GlobalUI.Instance.BaseSideMargin, new[] { "Deltager", "Status" }, new[] { GravityFlags.Left | GravityFlags.CenterVertical, GravityFlags.Left | GravityFlags.CenterVertical }, new[] { DisplayHelper.GetPixelsFromDips(10), DisplayHelper.GetPixelsFromDips(10) }, new[] { 2f, 1f }, labelContainerWeightSum: 3, listView: out personsListView);
                 personsListView.ScrollingCacheEnabled = false; //Prevent double scrolling 
                 tn.AddView(personsView);
 

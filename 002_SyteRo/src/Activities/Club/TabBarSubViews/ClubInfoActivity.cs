@@ -147,7 +147,7 @@ namespace SyteRo.Activities.Club.TabBarSubViews
                 
                 switch (model.LoadedDataType)
                 {
-                    case ClubInfoViewModel.DataType.ClubInfoData:
+                    case ClubInfoViewModel.DataType.ClubInfo:
                         if (segmentedControl.SelectedSegment.Tag.ToString() == "general")
                         {
                             ShowGeneral();
@@ -200,7 +200,7 @@ namespace SyteRo.Activities.Club.TabBarSubViews
 
                 switch (model.LoadedDataType)
                 {
-                    case ClubInfoViewModel.DataType.ClubInfoData:
+                    case ClubInfoViewModel.DataType.ClubInfo:
                         ShowNoGeneral();
                         break;
 

@@ -114,7 +114,7 @@ namespace SyteRo.Activities.Course.CourseSubViews
             GravityFlags listGravity = GravityFlags.CenterVertical | GravityFlags.Left;
             int listHeight = DisplayHelper.GetPixelsFromDips(15);
 
-            container.AddView(ListViewFactory.CreateRoundedExtended(this, 10.Pixels(), null, null, null, null, 0f, out listView, border: 11f));
+            container.AddView(ListViewFactory.CreateRoundedExtended(this, 10.Pixels(), null, null, null, null, 0f, out listView, labelTextSize: 11f));
             listView.Adapter = new RowsListAdapter(this, new List<CourseDTO>());
             listView.ItemClick += delegate (object sender, Android.Widget.AdapterView.ItemClickEventArgs e) {
                 ListView lv = (ListView)sender;

@@ -294,7 +294,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                 ShowImageSpinner();
             };
 
-            ComboButtonFactory.Configure(this, img);
+            ComboButtonFactory.Configure(this, img, SpinnerMode.Dialog);
             box.AddView(img);
 
 
@@ -579,7 +579,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 
         private void ResetFields()
         {
-            RunOnMainThread(() =>
+            this.RunOnMainThread(() =>
             {
                 selectedSquad = -1;
                 selectedDivision = -1;

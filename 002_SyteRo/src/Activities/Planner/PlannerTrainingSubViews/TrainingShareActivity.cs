@@ -462,7 +462,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             // optional, and squadId stays 0 when none is chosen.
             if (selectedClubIndex > 0)
             {
-                clubId = ViewModel.UserClubs[selectedClubIndex - 1].ID;
+                clubId = ViewModel.UserClubs[selectedClubIndex - 1].ID.ToInt();
             }
             else
             {

@@ -448,9 +448,9 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
                     HideProgress();
                     var intent = new Intent(this, typeof(SyteRo.Activities.MatchInfo.MatchInfoTabViews));
                     intent.PutExtra("matchId", matchID);
-                    intent.PutExtra("hasMatchResult", matchModel.MatchtObj.IsMatchResult);
-                    if (matchModel.MatchtObj.isbeach.IsNotNull())
-                        intent.PutExtra("isBeach", matchModel.MatchtObj.isbeach);
+                    intent.PutExtra("hasMatchResult", matchModel.MatchObj.IsMatchResult);
+                    if (matchModel.MatchObj.isbeach.IsNotNull())
+                        intent.PutExtra("isBeach", matchModel.MatchObj.isbeach);
                     StartActivity(intent);
                 });
             }

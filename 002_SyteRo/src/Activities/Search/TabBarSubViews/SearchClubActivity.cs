@@ -103,7 +103,7 @@ namespace SyteRo.Activities.Search.TabBarSubViews
 			var grey = new Color(225, 225, 225);
 			var size = 40.ToPixels();
 
-			searchBox = UIHelper.Graphics.CreateGradientRect(this, -1, -2, null, new Color[] { white, grey, white });
+			searchBox = UIHelper.Graphics.CreateGradientRect(this, -1, -2, new Color[] { white, grey, white });
 			searchBox.Id = 101;
 
 			searchInput = LayoutHelper.Inflater.GetTextInput(this);

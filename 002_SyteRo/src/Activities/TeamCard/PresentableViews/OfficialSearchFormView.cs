@@ -62,7 +62,7 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
 
         #region Constructors
 
-        public OfficialSearchFormView(Activity context) : base(context)
+        public OfficialSearchFormView(Activity context) : base(context, (Action)null)
         {
             this.activityContext = context;
 

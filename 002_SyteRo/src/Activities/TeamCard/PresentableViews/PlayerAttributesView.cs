@@ -158,7 +158,7 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
             (this.numberInput.LayoutParameters as LinearLayout.LayoutParams).SetMargins(0, vMargin, 0, vMargin);
 			scrollInputRoot.AddView(this.numberInput);
             
-            (this.numberInput.Control as TextView).Click += (s, e) => this.ShowPlayerNumberPicker(this.numberInput.Control);
+            (this.numberInput.Control as View).Click += (s, e) => this.ShowPlayerNumberPicker(this.numberInput.Control);
 
             this.saveButton = new ShinyButton(Context, TXT.Get("save", "changes"), 20f)
             {

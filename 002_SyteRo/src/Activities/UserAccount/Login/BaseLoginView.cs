@@ -58,8 +58,7 @@ namespace SyteRo.Activities.UserAccount.Login
             LoggedIn,
             ForgotCredentials,
             ResetPassword,
-            CreateAccount,
-            RefreshIfProfileCompleted
+            CreateAccount
         }
         public enum LoginType { Normal, ExistingRemembered, NewAccount }
         public enum ViewID { LoginTypeSelection, BasicLogin, SupplyCredentials }

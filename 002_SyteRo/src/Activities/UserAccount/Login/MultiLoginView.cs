@@ -432,10 +432,10 @@ namespace SyteRo.Activities.UserAccount.Login
                     {
                         Global.Instance.LoginViewModel.With(vm => {
                             // Passing the checkbox state lets the remember choice be stored with
-                            // the login; the view closes only after this, with a refresh requested
-                            // if User.Validate() passes.
+                            // the login; the view closes only after this, as logged in when
+                            // User.Validate() passes, so the host goes on to the screen asked for.
                             vm.FinalizeLogin(1, cbRememberMe.Checked);
-                            this.ActionAfterDismiss = vm.User.Validate() ? DismissAction.RefreshIfProfileCompleted : DismissAction.None;
+                            this.ActionAfterDismiss = vm.User.Validate() ? DismissAction.LoggedIn : DismissAction.None;
                             this.RaiseClose();
                         });
                     }

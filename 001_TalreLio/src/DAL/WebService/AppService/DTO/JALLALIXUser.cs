@@ -59,6 +59,11 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 
 		public DBReturnDTO DBReturn { get; private set; }
 
+		public bool Validate()
+		{
+			return UserId > 0 && PersonId > 0;
+		}
+
 		public JALLALIXUser()
 		{
 			// This is set once, when the object is built, from the developer flag of the running

@@ -218,6 +218,21 @@ namespace AlreTor.BLL.CurrentPlatform.Utilities
         }
 
         /// <summary>
+        /// One button: acceptAction on the button, cancelAction on the back key or a touch outside,
+        /// dismissAction when the dialog goes away by neither.
+        /// </summary>
+        public static Android.App.AlertDialog ShowConfirmation(Android.Content.Context context, string title, string message, string buttonTitle,
+            Action<Android.App.AlertDialog> acceptAction, Action<Android.App.AlertDialog> cancelAction, Action<Android.App.AlertDialog> dismissAction)
+        {
+            bool answered = false;
+            Android.App.AlertDialog dialog = null;
+            dialog = ShowConfirmation(context, title, message, buttonTitle, null,
+                (d) => { answered = true; acceptAction?.Invoke(d); }, null, (d) => { answered = true; cancelAction?.Invoke(d); });
+            dialog.DismissEvent += (sender, args) => { if (!answered) dismissAction?.Invoke(dialog); };
+            return dialog;
+        }
+
+        /// <summary>
         /// Button 1 is positive, button 2 neutral and button 3 negative. The platform places
         /// buttons by role, not by argument order.
         /// </summary>
