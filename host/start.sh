@@ -4,8 +4,8 @@
 set -e
 cd "$(dirname "$0")/.."
 PORT=${PORT:-5080}
-dotnet build stubs/AppService/AppService.csproj -v q -nologo >/dev/null
-dotnet build host/Host.csproj -v q -nologo >/dev/null
+dotnet build stubs/AppService/AppService.csproj -v q -nologo >&2
+dotnet build host/Host.csproj -v q -nologo >&2
 dotnet stubs/AppService/bin/Debug/net10.0/AppService.dll --urls "http://127.0.0.1:$PORT" >/dev/null &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using TalreLio.DAL.SQLite;
+using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.DAL.WebService.AppService.DTO.Enums;
 using TalreLio.Messaging.TinyMessenger;
@@ -81,10 +83,13 @@ namespace TalreLio
         public static bool HasInstance => instance != null;
 
         /// <summary>
-        /// The context is the starting platform screen; the core keeps no reference to it.
+        /// The context is the starting platform screen; the core keeps no reference to it. The
+        /// app's database lives in its files folder, where the app keeps its other files.
         /// </summary>
         public static Global Init(object ctx)
         {
+            DbFactory.Instance.Initialize(Environment.GetFolderPath(Environment.SpecialFolder.Personal), new[] { typeof(UserAccount), typeof(CoreSettings),
+                typeof(FavoriteTeam), typeof(FavoriteVenue), typeof(UserType), typeof(SessionLog), typeof(FacebookUser) });
             return GetInstance();
         }
 

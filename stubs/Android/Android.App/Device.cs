@@ -48,6 +48,8 @@ namespace Android.App
             services.Clear();
             ExternalIntents.Clear();
             if (app != null) AppAssembly = app;
+            // The app's files folder (Environment.SpecialFolder.Personal on Android) exists on a phone.
+            System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.Create);
             Looper.PrepareMain();
         }
 
