@@ -31,7 +31,7 @@ namespace Android.App
         {
             get => resourceType ?? (resourceType = AppAssembly?.GetType("SyteRo.Resource")
                 ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("SyteRo.Resource")).FirstOrDefault(t => t != null));
-            set { resourceType = value; idNames = null; layoutNames = null; ids = null; values = null; }
+            set { resourceType = value; drawableNames = null; idNames = null; layoutNames = null; ids = null; values = null; }
         }
 
         static Dictionary<int, string> Names(string nested)
@@ -53,6 +53,11 @@ namespace Android.App
             ids["android:tabs"] = TabHost.TabsId;
             ids["android:tabcontent"] = TabHost.TabContentId;
         }
+
+        static Dictionary<int, string> drawableNames;
+
+        /// <summary>The name of a drawable (Resource.Drawable field), or null.</summary>
+        public static string DrawableName(int id) => (drawableNames ??= Names("Drawable")).TryGetValue(id, out var n) ? n : null;
 
         /// <summary>The name of a view id (Resource.Id field or layout "@+id/name"), or null.</summary>
         public static string IdName(int id)

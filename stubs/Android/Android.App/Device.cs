@@ -271,6 +271,7 @@ namespace Android.App
             if (id != null) sb.Append(" #").Append(id);
             if (v is TextView t && !string.IsNullOrEmpty(t.Text)) sb.Append(" '").Append(t.Text.Replace("\n", "\\n")).Append('\'');
             else if (v is TextView h && !string.IsNullOrEmpty(h.Hint)) sb.Append(" hint='").Append(h.Hint).Append('\'');
+            if (v is ImageView i && DrawableName(i.ImageResource) is string image) sb.Append(" @").Append(image);
             if (v is CompoundButton c && c.Checked) sb.Append(" [checked]");
             if (!v.Enabled) sb.Append(" [disabled]");
             if (v.Visibility != ViewStates.Visible) sb.Append(" [").Append(v.Visibility.ToString().ToLowerInvariant()).Append(']');
@@ -295,12 +296,13 @@ namespace Android.App
             return true;
         }
 
-        /// <summary>Finds a shown view on the top screen by id name, else by its exact text (or an empty field's hint), else by text it contains.</summary>
+        /// <summary>Finds a shown view on the top screen by id name, else by its exact text, its image (@name of its drawable), an empty field's hint, else by text it contains.</summary>
         public static View Find(string idOrText)
         {
             var views = Descendants(ScreenRoot ?? throw new InvalidOperationException("no screen")).Where(Shown).ToList();
             return views.FirstOrDefault(v => IdName(v.Id) == idOrText)
                 ?? views.FirstOrDefault(v => v is TextView t && t.Text == idOrText)
+                ?? views.FirstOrDefault(v => v is ImageView i && "@" + DrawableName(i.ImageResource) == idOrText)
                 ?? views.FirstOrDefault(v => v is TextView t && t.Text == "" && t.Hint == idOrText)
                 ?? views.FirstOrDefault(v => v is TextView t && t.Text != null && t.Text.Contains(idOrText, StringComparison.OrdinalIgnoreCase))
                 ?? throw new ArgumentException("no view '" + idOrText + "' on the screen");
