@@ -1,6 +1,6 @@
 // The start: does the Android host's part for the app on the stand-in device (stubs/Android).
 // It boots the device, starts the [Activity(MainLauncher = true)] activity and reads one command a line:
-// screen, tap ID|TEXT, longtap ID|TEXT, type ID TEXT, pick ID N, back, wait MS, quit.
+// screen, tap ID|TEXT|@IMAGE, longtap ID|TEXT|@IMAGE, type ID TEXT, pick ID N, back, wait MS, quit.
 using System;
 using Android.App;
 
