@@ -142,7 +142,8 @@ namespace TalreLio
         public bool IsNavigatingToRoot { get; set; }
         public string DeviceId { get; set; }
         public string TelephonyDeviceId { get; set; }
-        public string PreferredDeviceId { get; set; }
+        string preferredDeviceId;
+        public string PreferredDeviceId { get => preferredDeviceId ?? (string.IsNullOrEmpty(TelephonyDeviceId) ? DeviceId : TelephonyDeviceId); set => preferredDeviceId = value; }
         public string TempDownloadFolderPath { get; set; }
         public LoginViewModel LoginViewModel { get; set; }
         #endregion
@@ -162,7 +163,6 @@ namespace TalreLio
         public PlannerTeam PlannerTeam { get; set; }
         public List<CourseDTO> CourseSearchResult { get; set; }
         public Match currentlySelectedMatch { get; set; }
-        public int MatchInfoMatchId { get; set; }
         public RefereeCardViewModel refViewModel { get; set; }
         public MatchReportModel MatchReport { get; set; }
         #endregion
@@ -184,7 +184,6 @@ namespace TalreLio
             Row = savedData.Row;
             SinglePooledRow = savedData.SinglePooledRow;
             KindOfPool = savedData.KindOfPool;
-            MatchInfoMatchId = savedData.MatchInfoMatchId;
         }
 
         public string GetSavedInstanceStateData()
@@ -202,8 +201,7 @@ namespace TalreLio
                 Pools = Pools,
                 Row = Row,
                 SinglePooledRow = SinglePooledRow,
-                KindOfPool = KindOfPool,
-                MatchInfoMatchId = MatchInfoMatchId
+                KindOfPool = KindOfPool
             };
 
             return JsonConvert.SerializeObject(savedData);
@@ -222,7 +220,6 @@ namespace TalreLio
             public Row Row { get; set; }
             public bool SinglePooledRow { get; set; }
             public PoolKind KindOfPool { get; set; }
-            public int MatchInfoMatchId { get; set; }
         }
         #endregion
     }

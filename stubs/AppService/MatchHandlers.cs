@@ -32,6 +32,19 @@ namespace AppService
                     IsCarpoolingPossible = m != null && m.Referees.Count > 1 && m.Referees.Any(r => r.PersonId == c.IntArg(1))
                 };
             });
+            s.Add("UpdateCarPooling", c =>
+            {
+                int matchId = Int(c.Field("MatchId")), personId = Int(c.Field("PersonId"));
+                var m = c.Data.Match(matchId);
+                if (m == null || !m.Referees.Any(r => r.PersonId == personId))
+                    return new { Message = "Du er ikke dommer på denne kamp", Value = 0, IsSuccess = false, Data = (string)null };
+                var cp = c.Data.CarPoolings.FirstOrDefault(x => x.MatchId == matchId && x.PersonId == personId);
+                if (cp == null) c.Data.CarPoolings.Add(cp = new CarPooling { Id = c.Data.CarPoolings.Select(x => x.Id).DefaultIfEmpty(9000).Max() + 1, MatchId = matchId, PersonId = personId });
+                cp.IsCarPool = bool.TryParse(c.Field("IsCarPooling"), out var car) && car;
+                cp.IsDiet = bool.TryParse(c.Field("IsDiet"), out var diet) && diet;
+                cp.Kilometer = decimal.TryParse(c.Field("Km").Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out var km) ? km : 0;
+                return new { Message = "Kørsel og diæt er gemt", Value = cp.Id, IsSuccess = true, Data = (string)null };
+            });
             s.Add("GetRefereeCard", c =>
             {
                 var r = c.Data.Referees.FirstOrDefault(x => x.PersonId == c.IntArg(0)) ?? new Referee();

@@ -13,6 +13,8 @@ foreach (var type in Assembly.GetExecutingAssembly().GetTypes())
     type.GetMethod("Register", BindingFlags.Public | BindingFlags.Static, new[] { typeof(Service) })?.Invoke(null, new object[] { service });
 
 app.MapGet("/maps/api/geocode/xml", (HttpContext ctx) => { lock (service.Data) return service.Reply(ctx, GeoCoder.Geocode(service.Data, ctx.Request.Query["address"].ToString())); });
+// The pictures the data set names (banner, thumbnails, files) are missing art: a blank 1x1 PNG stands for each.
+app.MapGet("/files/{**name}", () => Results.Bytes(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg=="), "image/png"));
 app.Map("/{**path}", async (HttpContext ctx) =>
 {
     var raw = ctx.Features.Get<IHttpRequestFeature>().RawTarget;

@@ -13,6 +13,8 @@ namespace App.Tests
         public static void Start()
         {
             Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+            // A fresh process each start: the database's tables are made anew in the new files folder.
+            typeof(TalreLio.DAL.SQLite.DbFactory).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Device.Boot(App);
             Device.StartLauncher(App);
             Device.Wait(300);

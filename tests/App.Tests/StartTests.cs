@@ -1,6 +1,8 @@
 using Android.App;
+using Android.Views;
 using SyteRo.Activities.About;
 using SyteRo.Activities.Main;
+using TalreLio.DAL.SQLite.Entity;
 using Xunit;
 
 namespace App.Tests
@@ -22,6 +24,30 @@ namespace App.Tests
 
             Device.Back();
             Phone.Current<MainActivity>();
+        }
+
+        /// <summary>The banner comes from the server and opens its link; back on the home screen a signed-in user's unread posts show as the badge.</summary>
+        [Fact]
+        public void BannerOpensItsLinkAndTheBadgeCountsUnreadPosts()
+        {
+            Phone.Start();
+            var main = Phone.Current<MainActivity>();
+            var banner = (View)typeof(MainActivity).GetField("bannerLayout", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(main);
+            var until = DateTime.Now.AddSeconds(10);
+            while (!banner.PerformClick())
+            {
+                Assert.True(DateTime.Now < until, "the banner never became tappable");
+                Device.Wait(100);
+            }
+            Device.Wait(100);
+            Assert.Equal("https://haandbold.example/vinterstaevne", Device.ExternalIntents.Last().Data.ToString());
+
+            new UserAccount { UserId = 9002, PersonId = 731, Username = "peterl", Password = "Træner7", LoggedIn = 1 }.Save();
+            Device.Tap("@InfoIcon");
+            Phone.Current<AboutActivity>();
+            Device.Back();
+            Phone.Current<MainActivity>();
+            Assert.Matches(@"@BadgeBackground\n\s+TextView '[1-9]\d*'", Phone.WaitFor("@BadgeBackground"));
         }
     }
 }

@@ -95,7 +95,7 @@ namespace SyteRo.Activities
                                     }
                                 });
                                 break;
-                            case Command.InteractionTypes.SimpleDialog:
+                            case Command.InteractionTypes.ConfirmationDialog:
                                 waiting = true;
 
                                 await Task.Run(() =>
@@ -165,12 +165,12 @@ namespace SyteRo.Activities
                 case Command.InteractionTypes.AlertDialog:
                     new Handler(Looper.MainLooper).Post(() => { DialogUtils.ShowAlert(this, command.Message, command.Caption); });
                     break;
-                case Command.InteractionTypes.SimpleDialog:
+                case Command.InteractionTypes.ConfirmationDialog:
                     new Handler(Looper.MainLooper).Post(() => { DialogUtils.ShowConfirmation(this, command.Caption, command.Message, command.RecoveryCommand1.CommandName, command.RecoveryCommand2.CommandName
                                                                                              , dialog => { command.RecoveryCommand1.CommandAction?.Invoke(); }
                                                                                              , dialog => { command.RecoveryCommand2.CommandAction?.Invoke(); }); });
                     break;
-                case Command.InteractionTypes.ToastNotification:
+                case Command.InteractionTypes.Toast:
                     // Durations above 2000 map to the long toast and anything up to 2000 to the
                     // short one. For example, 2000 gives Short and 2001 gives Long.
                     var interval = command.DisplayDuration > 2000 ? ToastLength.Long : ToastLength.Short;

@@ -45,7 +45,8 @@ namespace Android.App
             overlays.Clear();
             toasts.Clear();
             toastsShown = 0;
-            services.Clear();
+            // The location service outlives a boot: the app keeps its location manager in a static (GlobalUI) across runs in one process.
+            foreach (var name in services.Keys.Where(k => k != "location").ToList()) services.Remove(name);
             ExternalIntents.Clear();
             if (app != null) AppAssembly = app;
             // The app's files folder (Environment.SpecialFolder.Personal on Android) exists on a phone.
@@ -65,6 +66,19 @@ namespace Android.App
             AppAssembly = app;
             var type = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             StartActivity(new Intent(Application, type), null, -1);
+            RunPending();
+            return CurrentActivity;
+        }
+
+        /// <summary>A link opened from outside the app (a mail, a browser): the system starts the app's activity whose intent filter takes it.</summary>
+        public static Activity Open(string url)
+        {
+            var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
+            var uri = new System.Uri(url);
+            intent.Component = AppAssembly.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action)
+                && (f.DataScheme == null || f.DataScheme == uri.Scheme) && (f.DataHost == null || f.DataHost == uri.Host)
+                && (f.DataPathPrefix == null || uri.AbsolutePath.StartsWith(f.DataPathPrefix)))) ?? throw new ArgumentException("no activity takes " + url);
+            StartActivity(intent, null, -1);
             RunPending();
             return CurrentActivity;
         }
@@ -272,6 +286,7 @@ namespace Android.App
             if (v is TextView t && !string.IsNullOrEmpty(t.Text)) sb.Append(" '").Append(t.Text.Replace("\n", "\\n")).Append('\'');
             else if (v is TextView h && !string.IsNullOrEmpty(h.Hint)) sb.Append(" hint='").Append(h.Hint).Append('\'');
             if (v is ImageView i && DrawableName(i.ImageResource) is string image) sb.Append(" @").Append(image);
+            if (v is Android.Webkit.WebView w && w.LoadedUrl != null) sb.Append(" url=").Append(w.LoadedUrl);
             if (v is CompoundButton c && c.Checked) sb.Append(" [checked]");
             if (!v.Enabled) sb.Append(" [disabled]");
             if (v.Visibility != ViewStates.Visible) sb.Append(" [").Append(v.Visibility.ToString().ToLowerInvariant()).Append(']');

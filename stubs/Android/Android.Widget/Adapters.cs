@@ -93,19 +93,33 @@ namespace Android.Widget
         {
             old?.Observers.Remove(this);
             adapter?.Observers.Add(this);
+            // A new adapter recycles none of the old adapter's rows.
+            if (old != adapter) RemoveAllViews();
             OnDataChanged();
         }
 
-        // Builds one row per item through the adapter, as a list that shows every row would.
+        // As on Android the rows are built in the next layout pass, one per item, as a list that shows every row would.
         internal virtual void OnDataChanged()
         {
-            RemoveAllViews();
+            if (layoutPosted) return;
+            layoutPosted = true;
+            new Handler(Looper.MainLooper).Post(Relayout);
+        }
+
+        bool layoutPosted;
+
+        // The layout pass gets each row through the adapter, with the row shown at that place to recycle.
+        void Relayout()
+        {
+            layoutPosted = false;
             var a = BoundAdapter;
-            if (a == null) return;
-            for (int i = 0; i < a.ItemCount; i++)
+            int count = a?.ItemCount ?? 0;
+            while (ChildCount > count) RemoveView(GetChildAt(ChildCount - 1));
+            for (int i = 0; i < count; i++)
             {
-                var row = a.RowView(i, null, this);
-                if (row != null) { row.ParentGroup?.RemoveView(row); AddView(row); }
+                var old = GetChildAt(i);
+                var row = a.RowView(i, old, this);
+                if (row != null && row != old) { row.ParentGroup?.RemoveView(row); if (old != null) RemoveView(old); AddView(row, i); }
             }
         }
 
@@ -229,5 +243,25 @@ namespace Android.Widget
         public Spinner(Context context, SpinnerMode mode) : base(context) { Mode = mode; }
         internal readonly SpinnerMode Mode = SpinnerMode.Dropdown;
         public string Prompt { get; set; }
+
+        // As on Android a click opens the list of choices (a dropdown or a dialog); the picked row becomes the selection.
+        public override bool PerformClick()
+        {
+            base.PerformClick();
+            if (BoundAdapter == null) return true;
+            var popup = new ListPopupWindow(Context) { AnchorView = this, Modal = true };
+            popup.SetAdapter(BoundAdapter);
+            popup.SetOnItemClickListener(new Pick(this, popup));
+            popup.Show();
+            return true;
+        }
+
+        sealed class Pick : Java.Lang.Object, IOnItemClickListener
+        {
+            readonly Spinner spinner;
+            readonly ListPopupWindow popup;
+            public Pick(Spinner spinner, ListPopupWindow popup) { this.spinner = spinner; this.popup = popup; }
+            public void OnItemClick(AdapterView parent, View view, int position, long id) { popup.Dismiss(); spinner.SetSelection(position); }
+        }
     }
 }

@@ -114,6 +114,7 @@ namespace Android.Widget
     public class RadioGroup : LinearLayout
     {
         int checkedId = -1;
+        static int nextGeneratedId = 1;
 
         public RadioGroup(Context context) : base(context) { Orientation = Orientation.Vertical; }
 
@@ -122,6 +123,8 @@ namespace Android.Widget
 
         internal void OnChildChecked(RadioButton button)
         {
+            // As Android's RadioGroup does for a child added without an id, it gets a generated one.
+            if (button.Id == -1) button.Id = nextGeneratedId++;
             if (checkedId == button.Id) return;
             foreach (var c in Children) if (c is RadioButton r && r != button && r.Checked) r.Checked = false;
             checkedId = button.Id;

@@ -85,7 +85,8 @@ namespace Android.Widget
 
     public class EditText : TextView
     {
-        public EditText(Context context) : base(context) { FocusableInTouchMode = true; }
+        // The theme gives an edit text its background (the underline).
+        public EditText(Context context) : base(context) { FocusableInTouchMode = true; Background = Android.App.Device.NewDrawable(0); }
     }
 
     public class AutoCompleteTextView : EditText

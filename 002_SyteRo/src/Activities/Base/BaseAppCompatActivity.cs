@@ -491,7 +491,7 @@ namespace SyteRo.Activities.Base
 
                         switch (command.InteractionType)
                         {
-                            case Command.InteractionTypes.Message:
+                            case Command.InteractionTypes.AlertDialog:
                                 waiting = true;
                                 // The dialog is posted to the main looper while a pool thread
                                 // waits, so the UI thread stays free to draw and run the button
@@ -526,9 +526,9 @@ namespace SyteRo.Activities.Base
                                     });
                                 await alertTask;
                                 break;
-                            case Command.InteractionTypes.Confirmation:
+                            case Command.InteractionTypes.ConfirmationDialog:
                                 waiting = true;
-                                // This has the same shape as the Message case. The dialog is
+                                // This has the same shape as the AlertDialog case. The dialog is
                                 // stored in alertDialog so the waiting loop can close it if the
                                 // screen unregisters while the question is still open.
                                 alertTask = Task.Run(
@@ -618,14 +618,14 @@ namespace SyteRo.Activities.Base
 
             switch (command.InteractionType)
             {
-                case Command.InteractionTypes.Message:
+                case Command.InteractionTypes.AlertDialog:
                     new Handler(Looper.MainLooper).Post(
                         () => DialogUtils.ShowAlert(
                             this,
                             command.Message,
                             command.Caption));
                     break;
-                case Command.InteractionTypes.Confirmation:
+                case Command.InteractionTypes.ConfirmationDialog:
                     new Handler(Looper.MainLooper).Post(
                         () => DialogUtils.ShowConfirmation(
                             this,
@@ -653,7 +653,7 @@ namespace SyteRo.Activities.Base
                             toast.Show();
                         });
                     break;
-                case Command.InteractionTypes.HudMessage:
+                case Command.InteractionTypes.Hud:
                     // These subscriptions go into valueObservables and are disposed only in
                     // OnDestroy, so the spinner keeps following the view model while the screen is
                     // paused.

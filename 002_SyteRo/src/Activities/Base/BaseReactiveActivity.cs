@@ -500,7 +500,7 @@ namespace SyteRo.Activities.Base
 
                     switch (command.InteractionType)
                     {
-                        case RxInteraction.Command.InteractionTypes.Alert:
+                        case RxInteraction.Command.InteractionTypes.AlertDialog:
                             // The dialog's callback clears this flag. The background task holds
                             // the interaction open until it changes.
                             bool waiting = true;
@@ -545,7 +545,7 @@ namespace SyteRo.Activities.Base
 
                             break;
 
-                        case RxInteraction.Command.InteractionTypes.Confirmation:
+                        case RxInteraction.Command.InteractionTypes.ConfirmationDialog:
                             waiting = true;
                             await Task.Run(() =>
                             {
@@ -649,7 +649,7 @@ namespace SyteRo.Activities.Base
 
             switch (command.InteractionType)
             {
-                case RxInteraction.Command.InteractionTypes.Alert:
+                case RxInteraction.Command.InteractionTypes.AlertDialog:
                     new Handler(Looper.MainLooper).Post(() =>
                     {
 
@@ -660,7 +660,7 @@ namespace SyteRo.Activities.Base
 
                     break;
 
-                case RxInteraction.Command.InteractionTypes.Confirmation:
+                case RxInteraction.Command.InteractionTypes.ConfirmationDialog:
                     new Handler(Looper.MainLooper).Post(() =>
                     {
 
@@ -708,7 +708,7 @@ namespace SyteRo.Activities.Base
                     });
                     break;
 
-                case RxInteraction.Command.InteractionTypes.HudSpinner:
+                case RxInteraction.Command.InteractionTypes.Hud:
                     // The initial null message is skipped. Each later message replaces the
                     // spinner, with the old one dismissed before the new one is shown.
                     valueObservables.Add(

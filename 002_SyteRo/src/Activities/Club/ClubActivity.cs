@@ -27,9 +27,9 @@ namespace SyteRo.Activities.Club
             this.SetupNavigationBar(true, true, false);
             if (this.Intent.HasExtra("club_id"))
             {
-                // The id arrives as an int but is stored as a string, so both tab activities
-                // receive club_id as a string extra and must read it with GetString.
-                this.clubId = this.Intent.Extras.GetInt("club_id").ToString();
+                // The id arrives as a string, and both tab activities receive club_id as a string
+                // extra and must read it with GetString.
+                this.clubId = this.Intent.Extras.GetString("club_id");
             }
             if (this.Intent.HasExtra("club_name"))
             {

@@ -357,10 +357,10 @@ namespace SyteRo.Activities.Course
             intent.PutExtra("LocalCity", course.LocalCity);
             intent.PutExtra("Name", course.Stadium);
             intent.PutExtra("Zip", course.Zip);
-            // The coordinates are passed as strings. StadiumActivity is opened with ShowMap set so
+            // The coordinates are passed as doubles. StadiumActivity is opened with ShowMap set so
             // it shows the map for this address.
-            intent.PutExtra("Latitude", course.Latitude.ToString());
-            intent.PutExtra("Longitude", course.Longitude.ToString());
+            intent.PutExtra("Latitude", course.Latitude ?? 0);
+            intent.PutExtra("Longitude", course.Longitude ?? 0);
             intent.PutExtra("ShowMap", true);
             StartActivity(intent);
 

@@ -553,6 +553,7 @@ namespace SyteRo.Activities.Favorites
 				case BaseLoginView.DismissAction.CreateAccount:
 					{
 						var intent = new Intent (this, typeof(SyteRo.Activities.UserAccount.CreateUserAccount.CreateUserAccountActivity));
+						intent.PutExtra ("fromTab", 0);
 						StartActivity (intent);
 					}
 					;

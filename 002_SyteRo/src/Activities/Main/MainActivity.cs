@@ -128,6 +128,7 @@ namespace SyteRo.Activities.Main
 				InitGlobals();
 
 				TalreLio.Localization.TranslationManager.CountryCode = "da";
+				TalreLio.Localization.TranslationManager.InitStrings();
 				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("da-DK");
 
 				TalreLio.Localization.TranslationManager.StorageFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
@@ -335,6 +336,8 @@ namespace SyteRo.Activities.Main
                     }
                 }
             }
+
+            UpdateDeviceToken(Firebase.Iid.FirebaseInstanceId.Instance.Token);
 
             AppAnalyticsTracker.TrackPageView("Frontpage");
 			PrintHashes();

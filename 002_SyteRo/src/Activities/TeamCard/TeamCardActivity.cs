@@ -169,11 +169,11 @@ namespace SyteRo.Activities.TeamCard
             }, (ActionMessage m) => m.Event == ActionMessage.ActionEvent.TeamCardPlayerListUpdated));
             messageTokens.Add(Global.Instance.MessengerHub.Subscribe<ActionMessage>(delegate (ActionMessage m) {
                 ShowSearchButton();
-            }, (ActionMessage m) => m.Event == ActionMessage.ActionEvent.ShowFloatingButtonSearch));
+            }, (ActionMessage m) => m.Event == ActionMessage.ActionEvent.TeamCardEditOfficials));
             
             messageTokens.Add(Global.Instance.MessengerHub.Subscribe<ActionMessage>(delegate (ActionMessage m) {
                 RemoveTitleBarRightTextButton();
-            }, (ActionMessage m) => m.Event == ActionMessage.ActionEvent.TitleBarRightTextButton_RemoveButton));
+            }, (ActionMessage m) => m.Event == ActionMessage.ActionEvent.TeamCardViewOfficials));
         }
 
         private void UnsubscribeMessaging()
@@ -428,14 +428,14 @@ namespace SyteRo.Activities.TeamCard
             switch ((sender as View).Tag.ToString()) {
                 case "search":
                     if (this.TabHost.CurrentTab == 0) {
-                        Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.ShowSearchPlayerDialog));
+                        Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.ShowPlayerSearch));
                     }
                     if (TabHost.CurrentTab == 3) {
-                        Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.OfficialsAddPressed));
+                        Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.TeamCardAddOfficialInitiated));
                     }
                     break;
                 case "fictitious":
-                    Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.ShowFictitiousDialog));
+                    Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.TeamCardAddFictitiousPlayer));
                     break;
             }
         }

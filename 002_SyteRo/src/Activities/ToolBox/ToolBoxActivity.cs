@@ -398,7 +398,7 @@ namespace SyteRo.Activities.ToolBox {
         }
         break;
       case BaseLoginView.DismissAction.CreateAccount:
-        this.StartActivity (new Intent (this, typeof (CreateUserAccountActivity)));
+        this.StartActivity (new Intent (this, typeof (CreateUserAccountActivity)).PutExtra ("fromTab", 0));
         break;
       }
 

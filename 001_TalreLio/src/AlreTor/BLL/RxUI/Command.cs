@@ -109,20 +109,13 @@ namespace AlreTor.BLL.RxUI
                 Hud,
                 SnackBar,
                 Descriptor,
-                Alert,
                 AppReview,
                 CalendarSync,
-                Confirmation,
                 Dispose,
                 EmailSend,
                 ErrorOccurred,
                 ExceptionHandler,
-                HudMessage,
-                HudSpinner,
                 Login,
-                Message,
-                SimpleDialog,
-                ToastNotification,
                 ViewModelAction
             }
 

@@ -29,9 +29,9 @@ namespace SyteRo.Activities.Course.CourseSubViews
 			SetupNavigationBar(true, true);
 			SetTitle("Info");
 
-			// Tab index requests arrive on the "GoToTab" bus message; the subscription is disposed
+			// Tab index requests arrive on the "GoToCourseInfoTab" bus message; the subscription is disposed
 			// in OnDestroy so a closed screen never switches tabs.
-			disposable = MessageBus.Current.Listen<int>("GoToTab").Subscribe(x => ChangeTab(x));
+			disposable = MessageBus.Current.Listen<int>("GoToCourseInfoTab").Subscribe(x => ChangeTab(x));
 			// Without the "CourseItem" extra, course stays null and ToJson in SetupTabBar throws,
 			// which the catch swallows, leaving no tabs.
 			if (Intent.HasExtra("CourseItem"))

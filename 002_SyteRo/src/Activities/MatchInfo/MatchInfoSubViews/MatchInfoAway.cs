@@ -389,7 +389,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             {
                 // Tracking errors are swallowed so that analytics can never stop the squad from
                 // showing.
-                Classes.AppAnalyticsTracker.TrackPageView("MatchInfo/MatchInfoAway", new AlreTor.Analytics.Core.AnalyticsTrackingParameter("MatchId", TalreLio.Global.GetInstance().MatchInfoMatchId));
+                Classes.AppAnalyticsTracker.TrackPageView("MatchInfo/MatchInfoAway", new AlreTor.Analytics.Core.AnalyticsTrackingParameter("MatchId", TalreLio.Global.GetInstance().currentlySelectedMatch.ID));
             }
             catch (Exception) { }
         }

@@ -385,7 +385,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             {
                 // Any error from tracking is swallowed so that analytics never stops the screen.
                 AppAnalyticsTracker.TrackPageView("MatchInfo/MatchInfoHome"
-                                                  , new AlreTor.Analytics.Core.AnalyticsTrackingParameter("MatchId", Global.GetInstance().MatchInfoMatchId));
+                                                  , new AlreTor.Analytics.Core.AnalyticsTrackingParameter("MatchId", Global.GetInstance().currentlySelectedMatch.ID));
             }
             catch (Exception)
             {

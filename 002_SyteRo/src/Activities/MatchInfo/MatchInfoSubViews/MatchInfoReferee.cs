@@ -95,8 +95,8 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
 
             this.Title = "Diæt m.v.";
 
-            this.SetupRXValueObservables();
             this.PrepareContent();
+            this.SetupRXValueObservables();
 
             // Each "MatchInfoRefUpdate" message from the message bus triggers a save of the
             // current screen state. The subscription is kept in valueObservables with the other

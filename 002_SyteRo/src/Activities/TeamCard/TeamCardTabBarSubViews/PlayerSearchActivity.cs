@@ -103,7 +103,7 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
                         DialogHelper.ShowAlertDialog(this, resp.Item2, TXT.Get("error"));
                     }
                 });
-            }, (m) => m.Event == ActionMessage.ActionEvent.ApplyTeamCardResponsible));
+            }, (m) => m.Event == ActionMessage.ActionEvent.TeamCardResponsibilityConfirm));
 
             // Copy team card from previous
             messageTokens.Add(Global.Instance.MessengerHub.Subscribe<ActionMessage>((m) =>
@@ -126,7 +126,7 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
                         this.ShowAlertDialog(resp.Item2, TXT.Get("error"));
                     }
                 });
-            }, (m) => m.Event == ActionMessage.ActionEvent.PreviousTeamCardSelectByUser));
+            }, (m) => m.Event == ActionMessage.ActionEvent.TeamCardSetFromPreviousConfirm));
 
             messageTokens.Add(Global.Instance.MessengerHub.Subscribe<ActionMessage>((m) =>
             {
@@ -305,9 +305,9 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
                                 }
 
                                 checkBox.Checked = true;
-                                // Other views listen for PlayerListUpdate to refresh the card. It
+                                // The team card listens for TeamCardPlayerListUpdated to refresh its badges. It
                                 // is published only on success.
-                                Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.PlayerListUpdate));
+                                Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.TeamCardPlayerListUpdated));
                             });
                         }, (ex, err) =>
                         {
@@ -342,7 +342,7 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
                         // Nothing on this screen sets IsOnTeamCard directly.
                         player.TeamCardPlayerID = 0;
                         checkBox.Checked = false;
-                        Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.PlayerListUpdate));
+                        Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.TeamCardPlayerListUpdated));
                     });
                 }, (ex, err) => 
                 {

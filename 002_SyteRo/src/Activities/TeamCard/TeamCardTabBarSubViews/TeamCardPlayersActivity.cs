@@ -208,7 +208,7 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
                         DialogHelper.ShowAlertDialog(this, result.Item2, TXT.Get("error"));
                     }
                 });
-            }, m => m.Event == ActionMessage.ActionEvent.TeamCardApplyResponsibilityInitiated));
+            }, m => m.Event == ActionMessage.ActionEvent.TeamCardResponsibilityConfirm));
             messageTokens.Add(Global.Instance.MessengerHub.Subscribe<ActionMessage>(m =>
             {
                 UpdateView();
@@ -352,13 +352,13 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
 
         private void OpenPlayerAttributesView(TeamCardPlayerDTO player)
         {
-            // After a delete, the view refreshes and TeamCardPlayersChanged is published so that
-            // other team card screens can reload.
+            // After a delete, the view refreshes and TeamCardPlayerListUpdated is published so that
+            // the team card refreshes its badges.
             var view = new PlayerAttributesView(this, "---", player,
                 onSubmit: () =>
                 {
                     this.UpdateView();
-                    Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.TeamCardPlayersChanged));
+                    Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.TeamCardPlayerListUpdated));
                 });
             view.HostView = contentLayout;
             view.Show();
@@ -370,7 +370,7 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
                 () =>
                 {
                     this.UpdateView();
-                    Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.TeamCardPlayersChanged));
+                    Global.Instance.MessengerHub.Publish(new ActionMessage(this, ActionMessage.ActionEvent.TeamCardPlayerListUpdated));
                 });
 
             view.HostView = contentLayout;

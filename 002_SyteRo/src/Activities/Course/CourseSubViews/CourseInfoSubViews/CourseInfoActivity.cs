@@ -301,9 +301,8 @@ namespace SyteRo.Activities.Course.CourseSubViews.CourseInfoSubViews
                 (continueBtn.LayoutParameters as RelativeLayout.LayoutParams).BottomMargin = AndroidViewExtensions.Pixels(5);
                 continueBtn.Click += (sender, e) =>
                 {
-                    // Booking is requested by sending tab index 1 on the "GoToTab" message
-                    // channel; any subscriber to that contract handles the switch.
-                    MessageBus.Current.SendMessage<int>(1, "GoToTab");
+                    // Booking is requested by sending tab index 1 (modules) to CourseInfoTabActivity.
+                    MessageBus.Current.SendMessage<int>(1, "GoToCourseInfoTab");
                 };
             }
             else
@@ -400,8 +399,7 @@ namespace SyteRo.Activities.Course.CourseSubViews.CourseInfoSubViews
         }
         /// <summary>
         /// Opens the venue screen with the course address fields and coordinates; coordinates are
-        /// sent as strings from ToString, so the receiver must parse them in the same culture
-        /// format.
+        /// sent as the doubles StadiumActivity reads, 0 when the course has none.
         /// </summary>
         private void GoToMap()
         {
@@ -413,8 +411,8 @@ namespace SyteRo.Activities.Course.CourseSubViews.CourseInfoSubViews
             intent.PutExtra("Name", course.Stadium);
             intent.PutExtra("Zip", course.Zip);
 
-            intent.PutExtra("Latitude", course.Latitude.ToString());
-            intent.PutExtra("Longitude", course.Longitude.ToString());
+            intent.PutExtra("Latitude", course.Latitude ?? 0);
+            intent.PutExtra("Longitude", course.Longitude ?? 0);
             intent.PutExtra("ShowMap", true);
 
             StartActivity(intent);

@@ -1,0 +1,116 @@
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using SyteRo.Activities.UserAccount.CreateUserAccount;
+using SyteRo.Activities.UserAccount.Login;
+using SyteRo.CustomUIControl;
+using TalreLio.DAL.SQLite.Entity;
+using Xunit;
+
+namespace App.Tests
+{
+    /// <summary>The account jobs: logging in (by the form and by an e-mail link), the profile tabs, creating an account, messages.</summary>
+    [Collection("Server")]
+    public class AccountJobTests
+    {
+        static void LogIn(string username, string password)
+        {
+            Phone.WaitFor("Brugernavn");
+            Device.Type("Indtast brugernavn eller håndbold-ID", username);
+            Device.Type("Indtast password", password);
+            ButtonOf(((LoginDialog)Device.CurrentDialog).LoginView, "Login").PerformClick();
+        }
+
+        [Fact]
+        public void J36_MyProfile_AnEditedAddressIsSavedOnTheServer()
+        {
+            Phone.Start();
+            SignedIn(9003, 741, "louiseb", "Ida&Oscar");
+            Device.Tap("Min profil");
+            Phone.WaitFor("Skovbrynet");
+            Device.Type("Skovbrynet", "Skovvejen");
+            Device.Tap("Gem");
+            Phone.WaitFor("Dine oplysninger er gemt");
+            Device.Tap("OK");
+            Phone.WaitFor("Beskeder");
+            Device.Tap("Min profil");
+            Phone.WaitFor("Skovvejen");
+        }
+
+        [Fact]
+        public void J37_HandballPassTab_ShowsThePassPageOfTheUser()
+        {
+            Phone.Start();
+            SignedIn(9001, 711);
+            Device.Tap("Min profil");
+            Phone.WaitFor("Idrætsvej");
+            Device.Tap("Håndboldpas");
+            Phone.WaitFor("url=http://127.0.0.1:");
+            Phone.WaitFor("/haandboldpas/HP7K2M711");
+        }
+
+        [Fact]
+        public void J38_ContactPersonsTab_ListsTheChildren_TickingOneActsForThem()
+        {
+            Phone.Start();
+            SignedIn(9003, 741, "louiseb", "Ida&Oscar");
+            Device.Tap("Min profil");
+            Phone.WaitFor("Kontaktpersoner");
+            Device.Tap("Kontaktpersoner");
+            Console.WriteLine(Phone.WaitFor("Klik på +"));
+            Device.Back();
+            Console.WriteLine(Phone.WaitFor("Oscar"));
+            var row = (ViewGroup)Device.Find("Ida").Parent;
+            Descendants(row).OfType<SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams>>().Single().Toggle();
+            Console.WriteLine(Phone.WaitFor("Nu administrerer du for Ida"));
+            Assert.Equal((742, "Ida Bak"), (TalreLio.Global.Instance.contaktPersonId, TalreLio.Global.Instance.contactPersonName));
+        }
+
+        /// <summary>The account as the app stores it after a login.</summary>
+        static void SignedIn(int userId, int personId, string username = "annemarie", string password = "Håndbold2026!") =>
+            new UserAccount { UserId = userId, PersonId = personId, Username = username, Password = password, LoggedIn = 1 }.Save();
+
+        /// <summary>The button (a view holding the text) on the form; the form's title reads the same as its login button.</summary>
+        static View ButtonOf(View v, string text) => v is ShinyButton b && Texts(b).Contains(text) ? b
+            : Kids(v).Select(c => ButtonOf(c, text)).FirstOrDefault(x => x != null);
+
+        static IEnumerable<string> Texts(View v) => v is TextView t ? new[] { t.Text } : Kids(v).SelectMany(Texts);
+
+        static IEnumerable<View> Descendants(View v) => new[] { v }.Concat(Kids(v).SelectMany(Descendants));
+
+        static IEnumerable<View> Kids(View v) => v is ViewGroup g ? Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt) : Enumerable.Empty<View>();
+
+        [Fact]
+        public void J2_LinkFromAMail_StoresTheAccountOfItsTokenAndOpensTheProfile()
+        {
+            Phone.Start();
+            Device.Open("https://link.sportsapp.example/login?token=Xr3Tb8Nw2Qe5Kd1");
+            Phone.Current<UserAccoutTabBar>();
+            Phone.WaitFor("traener@oesterbrohk.example");
+            Assert.Equal((9002, 731, "peterl", 1), (UserAccount.GetUserId(), UserAccount.GetPersonId(), UserAccount.GetFirst().Username, UserAccount.GetFirst().LoggedIn));
+        }
+
+        [Fact]
+        public void J2_ARefusedToken_LogsTheStoredUserOut_TheProfileOpensToCreateOne()
+        {
+            Phone.Start();
+            SignedIn(9001, 711);
+            Device.Open("http://linktest.sportsapp.example/login?token=udloebet");
+            Phone.Current<UserAccoutTabBar>();
+            Phone.WaitFor("Opret bruger");
+            Assert.False(UserAccount.IsLoggedIn());
+        }
+
+        [Fact]
+        public void J3_LogInFromMyProfile_StoresTheAccountAndOpensTheProfile()
+        {
+            Phone.Start();
+            Phone.WaitFor("Min profil");
+            Device.Tap("Min profil");
+            LogIn("annemarie", "Håndbold2026!");
+            Phone.Current<UserAccoutTabBar>();
+            Console.WriteLine(Phone.WaitFor("Idrætsvej"));
+            Assert.Equal((9001, 711), (UserAccount.GetUserId(), UserAccount.GetPersonId()));
+        }
+    }
+}

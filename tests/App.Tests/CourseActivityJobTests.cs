@@ -1,0 +1,59 @@
+using Android.App;
+using TalreLio.DAL.SQLite.Entity;
+using Android.Views;
+using Android.Widget;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace App.Tests
+{
+    [Collection("Server")]
+    public class CourseActivityJobTests
+    {
+        readonly ITestOutputHelper output;
+        public CourseActivityJobTests(ITestOutputHelper output) => this.output = output;
+
+        static void ToolBox(int userId = 9001, int personId = 711)
+        {
+            Phone.Start();
+            Phone.WaitFor("Sportstasken");
+            Device.Wait(5500); // the home screen asks for the permissions (location among them) after 5 s
+            new UserAccount { UserId = userId, PersonId = personId, Username = "annemarie", Password = "Håndbold2026!", LoggedIn = 1 }.Save();
+            Device.Tap("Sportstasken");
+            Phone.WaitFor("Foreningsopgaver");
+        }
+
+        // The first shown view of a kind (with the text) beside the anchor view: spinners and buttons built in code have no id.
+        static T Near<T>(string anchor, string text = null) where T : View => Shown<T>((View)Device.Find(anchor).Parent, text);
+
+        static T Shown<T>(View v, string text) where T : View
+        {
+            if (v.Visibility != ViewStates.Visible) return null;
+            if (v is T t && (text == null || (v as TextView)?.Text == text)) return t;
+            for (int i = 0; v is ViewGroup g && i < g.ChildCount; i++)
+                if (Shown<T>(g.GetChildAt(i), text) is T found) return found;
+            return null;
+        }
+
+        static void TapNear(string anchor, string text)
+        {
+            for (View v = Near<TextView>(anchor, text); v != null && !v.PerformClick(); v = (View)v.Parent) { }
+            Device.RunPending();
+        }
+
+        [Fact]
+        public void Explore()
+        {
+            ToolBox();
+            Device.Tap("Kursus");
+            Phone.WaitFor("Forstået");
+            Device.Tap("Forstået");
+            Device.Tap("Ikke valgt");
+            Device.Tap("0-40 km");
+            TapNear("Distance", "Søg");
+            Device.SetLocation(55.70, 12.57);
+            Device.Wait(3000);
+            output.WriteLine(Device.Dump());
+        }
+    }
+}

@@ -1,0 +1,112 @@
+using Android.App;
+using SyteRo.Activities.clubTasks;
+using SyteRo.Activities.IdentityCards;
+using SyteRo.Activities.Planner.PlannerTrainingSubViews;
+using SyteRo.Activities.UserAccount.CreateUserAccount;
+using SyteRo.Activities.UserAccount.Post;
+using TalreLio.DAL.SQLite.Entity;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace App.Tests
+{
+    /// <summary>The screens the first commit starts but did not define, reached from the home screen.</summary>
+    [Collection("Server")]
+    public class MissingScreenTests
+    {
+        readonly ITestOutputHelper output;
+        public MissingScreenTests(ITestOutputHelper output) { this.output = output; }
+
+        static void StartSignedIn(int userId, int personId)
+        {
+            Phone.Start();
+            new UserAccount { UserId = userId, PersonId = personId, Username = "u" + userId, Password = "p", LoggedIn = 1 }.Save();
+            Phone.WaitFor("Sportstasken");
+        }
+
+        static void Open(string button, string shows)
+        {
+            Phone.WaitFor(button);
+            Device.Tap(button);
+            Phone.WaitFor(shows);
+        }
+
+        [Fact]
+        public void Messages_ListsThePosts_ATapOpensThePost()
+        {
+            StartSignedIn(9001, 711);
+            Device.Tap("Beskeder");
+            Phone.Current<PostListActivity>();
+            var list = Phone.WaitFor("Spørgeskema om træningstider");
+            Assert.Contains("Velkommen til sæsonen 2026/27", list);
+            Assert.DoesNotContain("Forældremøde U13", list);
+
+            Device.Tap("Velkommen til sæsonen 2026/27");
+            Phone.Current<PostActivity>();
+            Phone.WaitFor("Sæsonen starter");
+        }
+
+        [Fact]
+        public void MyCards_ListsTheCards_ATapShowsTheCardUntilClosed()
+        {
+            StartSignedIn(9001, 711);
+            Open("Sportstasken", "Mine kort");
+            Open("Mine kort", "Lederkort 2026/27");
+            Phone.Current<IdentityCardListActivity>();
+
+            Device.Tap("VIP-kort landskampe");
+            Phone.WaitFor("VIP-KORT LANDSKAMPE");
+            Device.Tap("Luk");
+            Assert.DoesNotContain("VIP-KORT LANDSKAMPE", Device.Dump());
+        }
+
+        [Fact]
+        public void ClubTask_OpensFromTheList_SignUpShowsTheNewState()
+        {
+            StartSignedIn(9001, 711);
+            Open("Sportstasken", "Foreningsopgaver");
+            Open("Foreningsopgaver", "Forårsrengøring");
+            Open("Forårsrengøring", "Klubhuset gøres rent inden sæsonen");
+            Phone.Current<ClubTasksActivity>();
+
+            Device.Tap("Sign Up");
+            Phone.WaitFor("DU ER TILMELDT");
+            Phone.Current<ClubTasksActivity>();
+        }
+
+        [Fact]
+        public void AddPerson_WithTheChildsLogin_MakesTheUserItsContactPerson()
+        {
+            StartSignedIn(9001, 711);
+            Open("Min profil", "Log ud");
+            Open("Kontaktpersoner", "Klik på +");
+            Device.Wait(1000);
+            Device.Tap("OK");
+            SyteRo.GlobalUI.GetInstance().navigationAdBtn.PerformClick();
+            Phone.Current<AddPersonActivity>();
+
+            Device.Type("addPerson_username", "idabak");
+            Device.Type("addPerson_password", "forkert");
+            Device.Tap("Tilføj");
+            Phone.WaitFor("Forkert brugernavn eller adgangskode");
+            Device.Tap("Ok");
+            Phone.Current<AddPersonActivity>();
+
+            Device.Type("addPerson_password", "Kaptajn13");
+            Device.Tap("Tilføj");
+            Phone.WaitFor("Du er nu kontaktperson for Ida Bak");
+        }
+
+        [Fact]
+        public void TeamTraining_ShowsTheTappedTeam()
+        {
+            StartSignedIn(9001, 711);
+            Open("Sportstasken", "Aldersrelateret træning");
+            Open("Aldersrelateret træning", "Hold");
+            Open("Hold", "Østerbro U13 piger");
+            Device.Tap("Østerbro U13 piger");
+            Phone.Current<TeamTrainingActivity>();
+            Assert.Contains("TextView #lblTitle 'Østerbro U13 piger'", Phone.WaitFor("Rediger hold"));
+        }
+    }
+}
