@@ -116,7 +116,7 @@ namespace AppService
         public int Id, PoolId, VenueId, FieldId, HomeTeamId, AwayTeamId;
         public string Number, Round, State = "", StateShort = "";
         public DateTime Date;
-        public int? HomeScore, AwayScore, HalfTimeHomeScore, HalfTimeAwayScore;
+        public int? HomeScore, AwayScore, HalfTimeHomeScore, HalfTimeAwayScore, SecondHalfHomeScore, SecondHalfAwayScore, ShootOutHomeScore, ShootOutAwayScore;
         public List<MatchReferee> Referees = new();
         public bool HasResult => HomeScore.HasValue && AwayScore.HasValue;
     }

@@ -40,6 +40,7 @@ namespace AppService
         static TeamCardData T;
         const int MaxPlayers = 16;
         const string ActivatedColor = "#2E7D32";
+        const string NotActivatedColor = "#C62828";
 
         public static void Register(Service s)
         {
@@ -192,7 +193,7 @@ namespace AppService
         static bool IsOpen(Match m) => m != null && !m.HasResult && m.State == "";
         static int Reportable(Match m) => m == null || m.State != "" ? 0 : m.HasResult ? -1 : 1;
         static ClubMember Member(int personId) => T.Members.FirstOrDefault(x => x.PersonId == personId && personId > 0);
-        static string Color(ClubMember m) => m != null && m.PassportActivated ? ActivatedColor : "";
+        static string Color(ClubMember m) => m != null && m.PassportActivated ? ActivatedColor : NotActivatedColor;
         static int NextPlayerId() => T.TeamCards.SelectMany(k => k.Players).Select(p => p.Id).DefaultIfEmpty(8200).Max() + 1;
         static bool SamePlayer(CardPlayer a, CardPlayer b) => a.IsFictitious ? b.IsFictitious && a.FirstName == b.FirstName && a.LastName == b.LastName : a.PersonId == b.PersonId;
         static int Age(DateTime born) => DateTime.Today.Year - born.Year - (DateTime.Today.DayOfYear < born.DayOfYear ? 1 : 0);

@@ -3,6 +3,7 @@ using Android.Views;
 using Android.Widget;
 using SyteRo.Activities.UserAccount.CreateUserAccount;
 using SyteRo.Activities.UserAccount.Login;
+using SyteRo.Activities.UserAccount.Post;
 using SyteRo.CustomUIControl;
 using TalreLio.DAL.SQLite.Entity;
 using Xunit;
@@ -66,9 +67,42 @@ namespace App.Tests
             Assert.Equal((742, "Ida Bak"), (TalreLio.Global.Instance.contaktPersonId, TalreLio.Global.Instance.contactPersonName));
         }
 
+        [Fact]
+        public void J40_Messages_AReadPostIsMarkedRead_ItsSurveyIsAnswered()
+        {
+            Phone.Start();
+            SignedIn(9002, 731, "peterl", "Træner7");
+            Device.Tap("Beskeder");
+            Console.WriteLine(Phone.WaitFor("Spørgeskema om træningstider"));
+            Device.Tap("Spørgeskema om træningstider");
+            Console.WriteLine(Phone.WaitFor("Besvar spørgeskemaet her"));
+            Device.Tap("Besvar spørgeskemaet her");
+            Phone.WaitFor("Hvilken dag passer dig bedst");
+            Device.Tap("Onsdag");
+            Phone.WaitFor("Har du andre kommentarer?");
+            Descendants((View)Device.Find("Har du andre kommentarer?").Parent.Parent).OfType<EditText>().Single().Text = "Gerne sent";
+            Device.Tap("Næste");
+            Phone.WaitFor("Tak for din besvarelse");
+            Device.Back();
+            Device.Back();
+            Phone.Current<PostListActivity>();
+            NoDialog();
+            Device.Back();
+            Phone.Current<SyteRo.Activities.Main.MainActivity>();
+            Device.Wait(1000);
+            Console.WriteLine(Device.Dump());
+        }
+
         /// <summary>The account as the app stores it after a login.</summary>
         static void SignedIn(int userId, int personId, string username = "annemarie", string password = "Håndbold2026!") =>
             new UserAccount { UserId = userId, PersonId = personId, Username = username, Password = password, LoggedIn = 1 }.Save();
+
+        /// <summary>Waits until no dialog (a progress dialog, a login form) is over the screen.</summary>
+        static void NoDialog()
+        {
+            for (var until = DateTime.Now.AddSeconds(10); Device.CurrentDialog != null; Device.Wait(100))
+                Assert.True(DateTime.Now < until, "still a dialog:\n" + Device.Dump());
+        }
 
         /// <summary>The button (a view holding the text) on the form; the form's title reads the same as its login button.</summary>
         static View ButtonOf(View v, string text) => v is ShinyButton b && Texts(b).Contains(text) ? b

@@ -23,21 +23,21 @@ namespace App.Tests
             Phone.WaitFor("Foreningsopgaver");
         }
 
-        // The first shown view of a kind (with the text) beside the anchor view: spinners and buttons built in code have no id.
-        static T Near<T>(string anchor, string text = null) where T : View => Shown<T>((View)Device.Find(anchor).Parent, text);
+        // The first shown view of a kind that matches, beside the anchor view: the spinners, buttons and check boxes built in code have no id.
+        static T Near<T>(string anchor, Func<T, bool> match) where T : View => Shown((View)Device.Find(anchor).Parent, match);
 
-        static T Shown<T>(View v, string text) where T : View
+        static T Shown<T>(View v, Func<T, bool> match) where T : View
         {
             if (v.Visibility != ViewStates.Visible) return null;
-            if (v is T t && (text == null || (v as TextView)?.Text == text)) return t;
+            if (v is T t && match(t)) return t;
             for (int i = 0; v is ViewGroup g && i < g.ChildCount; i++)
-                if (Shown<T>(g.GetChildAt(i), text) is T found) return found;
+                if (Shown(g.GetChildAt(i), match) is T found) return found;
             return null;
         }
 
         static void TapNear(string anchor, string text)
         {
-            for (View v = Near<TextView>(anchor, text); v != null && !v.PerformClick(); v = (View)v.Parent) { }
+            for (View v = Near<TextView>(anchor, t => t.Text == text); v != null && !v.PerformClick(); v = (View)v.Parent) { }
             Device.RunPending();
         }
 
@@ -52,7 +52,15 @@ namespace App.Tests
             Device.Tap("0-40 km");
             TapNear("Distance", "Søg");
             Device.SetLocation(55.70, 12.57);
-            Device.Wait(3000);
+            Phone.WaitFor("Træner 1 – Børn og unge");
+            Device.Tap("Træner 1 – Børn og unge");
+            Phone.WaitFor("Medbring indendørssko");
+            Device.Tap("Tilmeld");
+            Phone.WaitFor("Videre");
+            Near<CheckBox>("Modul 2: Spil og leg", c => c.Id == 1102).Checked = true;
+            Device.Tap("Videre");
+            Phone.WaitFor("Vælg forening");
+            Device.Tap("Vælg forening");
             output.WriteLine(Device.Dump());
         }
     }

@@ -1,5 +1,7 @@
 using Android.App;
 using Android.Content;
+using Android.Views;
+using Android.Widget;
 using SyteRo.Activities.TeamCard;
 using TalreLio;
 using TalreLio.DAL.SQLite.Entity;
@@ -14,6 +16,33 @@ namespace App.Tests
     {
         readonly ITestOutputHelper output;
         public MismatchTests(ITestOutputHelper output) { this.output = output; }
+
+        /// <summary>Taps the last shown view with the text (a button below a tab or label of the same text).</summary>
+        static void TapLast(string text)
+        {
+            View last = null;
+            void Walk(View v) { if (v.Visibility != ViewStates.Visible) return; if ((v as TextView)?.Text == text) last = v; if (v is ViewGroup g) for (int i = 0; i < g.ChildCount; i++) Walk(g.GetChildAt(i)); }
+            Walk(Device.CurrentActivity.Window.DecorView);
+            for (var v = last; v != null && !v.PerformClick(); v = v.Parent as View) { }
+            Device.RunPending();
+        }
+
+        [Fact]
+        public void ExploreCourse()
+        {
+            Phone.Start();
+            new UserAccount { UserId = 9001, PersonId = 711, Username = "annemarie", Password = "p", LoggedIn = 1 }.Save();
+            Phone.WaitFor("Beskeder");
+            Device.Tap("Sportstasken");
+            Device.Tap("Kursus");
+            Phone.WaitFor("Forstået");
+            Device.Tap("Forstået");
+            TapLast("Søg");
+            Phone.WaitFor("Træner 1 – Børn og unge");
+            Device.Tap("Træner 1 – Børn og unge");
+            Phone.WaitFor("Medbring indendørssko");
+            output.WriteLine(Device.Dump());
+        }
 
         [Fact]
         public void Explore()
@@ -36,6 +65,9 @@ namespace App.Tests
             Device.Tap("Annuller");
             Device.Tap("Søg");
             Device.Wait(1000);
+            Device.Tap("Luk");
+            Device.Wait(1000);
+            output.WriteLine(Device.Dump());
             Device.CurrentActivity.FindViewById(50009).PerformClick();
             Device.Wait(2000);
             output.WriteLine(Device.Dump());

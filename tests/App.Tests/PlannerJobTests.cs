@@ -14,6 +14,19 @@ namespace App.Tests
         static void SignIn(int userId, int personId, string password = "x") =>
             new UserAccount { UserId = userId, PersonId = personId, Username = "u", Password = password, LoggedIn = 1 }.Save();
 
+        /// <summary>Types into the field that follows the label.</summary>
+        static void TypeAfter(string label, string text)
+        {
+            var l = Device.Find(label);
+            var g = (Android.Views.ViewGroup)l.Parent;
+            int i = 0;
+            while (g.GetChildAt(i) != l) i++;
+            var field = (Android.Widget.EditText)g.GetChildAt(i + 1);
+            field.RequestFocus();
+            field.Text = text;
+            Device.RunPending();
+        }
+
         static Android.Views.View Root(Android.Views.View v) { while (v.Parent is Android.Views.View p) v = p; return v; }
 
         static IEnumerable<Android.Views.View> Views(Android.Views.View v)
@@ -45,6 +58,7 @@ namespace App.Tests
                         case "type": var t = arg.Split(' ', 2); Device.Type(t[0], t.Length > 1 ? t[1] : ""); break;
                         case "pick": var pk = arg.Split(' ', 2); Device.Pick(pk[0], int.Parse(pk[1])); break;
                         case "back": Device.Back(); break;
+                        case "typeafter": var ta = arg.Split('|'); TypeAfter(ta[0], ta[1]); break;
                         case "click": var ck = arg.Split(' ', 3); Views(Root(Device.Find(ck[2]))).Where(v => v.GetType().Name == ck[0]).ElementAt(int.Parse(ck[1])).PerformClick(); Device.RunPending(); break;
                         case "wait": Device.Wait(long.Parse(arg)); break;
                     }

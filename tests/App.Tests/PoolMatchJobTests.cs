@@ -26,6 +26,7 @@ namespace App.Tests
                     {
                         case "signin": new UserAccount { UserId = int.Parse(a[1]), PersonId = int.Parse(a[2]), Username = "u", Password = "", LoggedIn = 1 }.Save(); break;
                         case "usertype": UserType.Save(new List<UserType> { new UserType { TypeID = int.Parse(a[1]) } }); break;
+                        case "fav": new FavoriteTeam { TeamId = a[1], TeamName = a[2], PoolId = a[3], PoolName = "Pulje 1", RowId = "301", RowName = "Herre 2. division Øst", SinglePooledRow = 1 }.Save(); break;
                         case "screen": output.WriteLine(Device.Dump()); break;
                         case "toasts": output.WriteLine(string.Join(" | ", Device.Toasts)); break;
                         case "tap": Device.Tap(a[1]); break;

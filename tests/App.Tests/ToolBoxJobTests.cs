@@ -73,18 +73,8 @@ namespace App.Tests
         public void Explore()
         {
             Phone.Start();
-            SignIn(9002, 731, 1, 2);
-            Device.Tap("Sportstasken");
-            Device.Tap("Holdkort");
-            Device.Wait(3000);
-            Device.Tap("Østerbro HK 1 - Valby HK 1");
-            Phone.WaitFor("Kopier");
-            Device.Tap("Annuller");
-            Device.Wait(3000);
-            output.WriteLine(Device.Dump());
-            Device.Tap("Søg");
-            Device.Wait(3000);
-            output.WriteLine(Device.Dump());
+            var dto = new SquadDTO();
+            output.WriteLine("R=" + Reply.Of(dto, () => dto.GetSquads(9002)) + " " + dto.ListOutput?.Count + " " + dto.RawResponse);
         }
     }
 }
