@@ -68,6 +68,20 @@ namespace App.Tests
         }
 
         [Fact]
+        public void J39_CreateAnAccountFromTheLoginForm()
+        {
+            Phone.Start();
+            Device.Tap("Min profil");
+            Phone.WaitFor("Opret bruger");
+            Device.Tap("Opret bruger");
+            Phone.Current<CreateUserAccountActivity>();
+            NoDialog();
+            Console.WriteLine(Device.Dump());
+            Device.Tap("Vælg køn");
+            Console.WriteLine(Device.Dump());
+        }
+
+        [Fact]
         public void J40_Messages_AReadPostIsMarkedRead_ItsSurveyIsAnswered()
         {
             Phone.Start();
@@ -89,8 +103,10 @@ namespace App.Tests
             NoDialog();
             Device.Back();
             Phone.Current<SyteRo.Activities.Main.MainActivity>();
-            Device.Wait(1000);
-            Console.WriteLine(Device.Dump());
+            View messages = Device.Find("Beskeder");
+            while (!(messages is RoundButton)) messages = (View)messages.Parent;
+            for (var until = DateTime.Now.AddSeconds(10); !Texts(messages).Contains("1"); Device.Wait(100))
+                Assert.True(DateTime.Now < until, "unread: " + string.Join(",", Texts(messages)));
         }
 
         /// <summary>The account as the app stores it after a login.</summary>

@@ -59,8 +59,12 @@ namespace App.Tests
             Phone.WaitFor("Videre");
             Near<CheckBox>("Modul 2: Spil og leg", c => c.Id == 1102).Checked = true;
             Device.Tap("Videre");
-            Phone.WaitFor("Vælg forening");
+            Phone.WaitFor("Send anmodning");
             Device.Tap("Vælg forening");
+            output.WriteLine(Device.Dump());
+            Device.Pick("Vælg forening", 1);
+            Device.Tap("Send anmodning");
+            Device.Wait(2000);
             output.WriteLine(Device.Dump());
         }
     }

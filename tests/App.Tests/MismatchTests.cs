@@ -17,13 +17,20 @@ namespace App.Tests
         readonly ITestOutputHelper output;
         public MismatchTests(ITestOutputHelper output) { this.output = output; }
 
-        /// <summary>Taps the last shown view with the text (a button below a tab or label of the same text).</summary>
-        static void TapLast(string text)
+        /// <summary>Clicks the first shown view of type T that shows the text (buttons built in code have no id).</summary>
+        static void Click<T>(string text) where T : View
         {
-            View last = null;
-            void Walk(View v) { if (v.Visibility != ViewStates.Visible) return; if ((v as TextView)?.Text == text) last = v; if (v is ViewGroup g) for (int i = 0; i < g.ChildCount; i++) Walk(g.GetChildAt(i)); }
-            Walk(Device.CurrentActivity.Window.DecorView);
-            for (var v = last; v != null && !v.PerformClick(); v = v.Parent as View) { }
+            View root = Device.Find(text);
+            while (root.Parent is View p) root = p;
+            T Walk(View v)
+            {
+                if (v.Visibility != ViewStates.Visible) return null;
+                if (v is T t && Has(v)) return t;
+                for (int i = 0; v is ViewGroup g && i < g.ChildCount; i++) if (Walk(g.GetChildAt(i)) is T f) return f;
+                return null;
+            }
+            bool Has(View v) => (v as TextView)?.Text == text || v is ViewGroup g && Enumerable.Range(0, g.ChildCount).Any(i => Has(g.GetChildAt(i)));
+            Walk(root).PerformClick();
             Device.RunPending();
         }
 
@@ -37,7 +44,7 @@ namespace App.Tests
             Device.Tap("Kursus");
             Phone.WaitFor("Forstået");
             Device.Tap("Forstået");
-            TapLast("Søg");
+            Click<SyteRo.CustomUIControl.ComboButtonWhite>("Søg");
             Phone.WaitFor("Træner 1 – Børn og unge");
             Device.Tap("Træner 1 – Børn og unge");
             Phone.WaitFor("Medbring indendørssko");

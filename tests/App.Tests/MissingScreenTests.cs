@@ -6,7 +6,6 @@ using SyteRo.Activities.UserAccount.CreateUserAccount;
 using SyteRo.Activities.UserAccount.Post;
 using TalreLio.DAL.SQLite.Entity;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace App.Tests
 {
@@ -14,9 +13,6 @@ namespace App.Tests
     [Collection("Server")]
     public class MissingScreenTests
     {
-        readonly ITestOutputHelper output;
-        public MissingScreenTests(ITestOutputHelper output) { this.output = output; }
-
         static void StartSignedIn(int userId, int personId)
         {
             Phone.Start();
@@ -80,7 +76,7 @@ namespace App.Tests
             StartSignedIn(9001, 711);
             Open("Min profil", "Log ud");
             Open("Kontaktpersoner", "Klik på +");
-            Device.Wait(1000);
+            Device.Wait(1000); // the contact list load shows a HUD over the info
             Device.Tap("OK");
             SyteRo.GlobalUI.GetInstance().navigationAdBtn.PerformClick();
             Phone.Current<AddPersonActivity>();

@@ -1,46 +1,238 @@
 using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using SyteRo.Activities.MatchInfo;
+using SyteRo.Activities.MatchProgram;
+using SyteRo.Activities.Pool;
+using SyteRo.Activities.PoolSelect;
 using TalreLio.DAL.SQLite.Entity;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace App.Tests
 {
+    /// <summary>J10-J19: rows, pools (fixtures, standings, info, teams), match details and the match programme.</summary>
     [Collection("Server")]
     public class PoolMatchJobTests
     {
-        readonly ITestOutputHelper output;
-        public PoolMatchJobTests(ITestOutputHelper output) { this.output = output; }
+        /// <summary>Home "Række": searches rows by club name and taps the row.</summary>
+        static void OpenRow(string club, string row)
+        {
+            Phone.Start();
+            Phone.WaitFor("Række");
+            Device.Tap("Række");
+            Device.Type("Indtast foreningsnavn", club);
+            Device.Tap("Søg");
+            Phone.WaitFor(row);
+            Device.Tap(row);
+        }
+
+        static void OpenMatch(string match, string shown)
+        {
+            OpenRow("Hellerup", "Herre 2. division Øst");
+            Phone.WaitFor(match);
+            Device.Tap(match);
+            Phone.WaitFor(shown);
+        }
+
+        /// <summary>Sets the match programme's start date through its date picker.</summary>
+        static void StartFrom(string date)
+        {
+            Device.Tap("Fra:");
+            Device.Type(DateTime.Now.ToString("yyyy-MM-dd"), date);
+            Device.Tap("OK");
+        }
+
+        static ViewGroup Up(View v, int n) => n == 1 ? (ViewGroup)v.Parent : Up((View)v.Parent, n - 1);
+
+        static string Text(View v) => v is TextView t ? t.Text : v is ViewGroup g ? string.Concat(Enumerable.Range(0, g.ChildCount).Select(i => Text(g.GetChildAt(i)))) : "";
+
+        static View Sibling(View v, int step)
+        {
+            var parent = (ViewGroup)v.Parent;
+            int i = 0;
+            while (parent.GetChildAt(i) != v) i++;
+            return parent.GetChildAt(i + step);
+        }
 
         [Fact]
-        public void Explore()
+        public void J10_RowWithTwoPools_OpensPoolSelect_ThenThePool()
         {
-            if (!File.Exists("/tmp/pm/script")) return;
+            OpenRow("Amager", "Beach Herrer - (20)");
+            Phone.Current<PoolSelectActivity>();
+            Phone.WaitFor("Pulje A");
+            Device.Tap("Pulje B");
+            Phone.Current<PoolActivity>();
+            var fixtures = Phone.WaitFor("Amager Beach 3 - Amager Beach 4");
+            Assert.DoesNotContain("Amager Beach 1 - Amager Beach 2", fixtures);
+        }
+
+        [Fact]
+        public void J10_SearchWithoutFederationOrClub_IsRefused()
+        {
             Phone.Start();
+            Phone.WaitFor("Række");
+            Device.Tap("Række");
+            Device.Tap("Søg");
+            Phone.WaitFor("Du skal vælge forbund/kreds eller indtaste navnet på en forening!");
+            Assert.IsType<SyteRo.Activities.SearchRow.SearchRowActivity>(Device.CurrentActivity);
+        }
+
+        [Fact]
+        public void J11_SinglePoolRow_OpensFixturesAtTheNextUnplayedMatch_TapOpensTheMatch()
+        {
+            OpenRow("Hellerup", "Herre 2. division Øst");
+            Phone.Current<PoolActivity>();
+            Phone.WaitFor("Østerbro HK 1 - Valby HK 1");
+            Assert.Equal(4, ((ListView)Up(Device.Find("Østerbro HK 1 - Hellerup IK 1"), 2)).FirstVisiblePosition);
+            Assert.Contains("'28 - 25'", Device.Dump());
+
+            Device.Tap("Valby HK 1 - Hellerup IK 1");
+            var match = Phone.Current<MatchInfoTabViews>();
+            Assert.Equal(("8006", false), (match.Intent.Extras.GetString("matchId"), match.Intent.Extras.GetBoolean("hasMatchResult")));
+        }
+
+        [Fact]
+        public void J12_StandingsCountedFromResults_TapATeamOpensThePoolInTeamMode()
+        {
+            OpenRow("Hellerup", "Herre 2. division Øst");
+            Phone.WaitFor("Stilling");
+            Device.Tap("Stilling");
+            Phone.WaitFor("Valby HK 1");
+            var rows = Up(Device.Find("Østerbro HK 1"), 2);
+            string Cell(int row, int id) => ((TextView)rows.GetChildAt(row).FindViewById(id)).Text;
+            Assert.Equal(new[] { "Østerbro HK 1 5 +6", "Hellerup IK 1 2 -3", "Valby HK 1 1 -3" }, Enumerable.Range(0, 3).Select(r =>
+                $"{Cell(r, SyteRo.Resource.Id.Position_Team_Name)} {Cell(r, SyteRo.Resource.Id.Position_Point)} {Cell(r, SyteRo.Resource.Id.Position_Goal_Difference)}"));
+
+            Device.Tap("Valby HK 1");
+            Phone.WaitFor("Vis pulje");
+            Assert.Equal(2, Device.Activities.Count(a => a is PoolActivity));
+            var team = Phone.WaitFor("Valby HK 1 - Hellerup IK 1");
+            Assert.DoesNotContain("Østerbro HK 1 - Hellerup IK 1", team);
+
+            Device.Tap("Vis pulje");
+            Phone.WaitFor("Østerbro HK 1 - Hellerup IK 1");
+            Phone.WaitFor("Vis hold");
+        }
+
+        [Fact]
+        public void J13_PoolInfo_DistrictContactCommentAndBookings_BadgeAndDialer()
+        {
+            OpenRow("Hellerup", "Herre 2. division Øst");
+            var pool = Phone.Current<PoolActivity>();
+            Phone.WaitFor("Pulje info");
+            Device.Tap("Pulje info");
+            var info = Phone.WaitFor("Region Øst");
+            Assert.Contains("Nr. 1 rykker op i 1. division.", info);
+            Assert.Contains("Rasmus Friis", info);
+            Assert.Equal(new[] { ViewStates.Gone, ViewStates.Gone, ViewStates.Visible, ViewStates.Gone },
+                Enumerable.Range(0, 4).Select(i => pool.TabHost.TabWidget.GetChildAt(i).FindViewById(SyteRo.Resource.Id.badge).Visibility));
+
+            var buttons = (ViewGroup)Sibling(Device.Find("2100 København Ø"), 1);
+            buttons.GetChildAt(0).PerformClick();
+            Device.RunPending();
+            Assert.Equal("tel:33 12 45 67", Device.ExternalIntents.Last().Data.ToString());
+        }
+
+        [Fact]
+        public void J14_PoolTeams_UniformsAndComment()
+        {
+            OpenRow("Hellerup", "Herre 2. division Øst");
+            Phone.WaitFor("Hold info");
+            Device.Tap("Hold info");
+            var teams = Phone.WaitFor("Hvid/Blå");
+            foreach (var text in new[] { "Rød/Sort", "Orange/Sort", "Hjemmebane i Østerbrohallen, hal 1." })
+                Assert.Contains(text, teams);
+        }
+
+        [Fact]
+        public void J15_MatchDetails_TeamsScoreVenueReferees_LongPressCopiesTheNumber()
+        {
+            OpenMatch("Valby HK 1 - Østerbro HK 1", "Kampnr: 260102");
+            var details = Phone.WaitFor("Søren Bach");
+            foreach (var text in new[] { "'Valby HK 1'", "'Østerbro HK 1'", "'24'", "Valbyhallen", "2500 Valby", "Bane: Hal 1" })
+                Assert.Contains(text, details);
+            Assert.DoesNotContain("Diæt m.v.", details);
+            Assert.DoesNotContain("Delresultater", details);
+
+            Device.LongTap("Kampnr: 260102");
+            Phone.WaitFor("Kampnummer 260102 blev kopieret til udklipsholder");
+            Assert.Equal("260102", ((ClipboardManager)Device.CurrentActivity.GetSystemService(Context.ClipboardService)).Text);
+        }
+
+        [Fact]
+        public void J16_Squads_HomeAndAwayTabs()
+        {
+            OpenMatch("Valby HK 1 - Østerbro HK 1", "Kampnr: 260102");
+            Device.Tap("Hjemmehold");
+            var home = Phone.WaitFor("Emil Brandt");
+            Assert.Contains("Bo Winther", home);
+            Device.Tap("Udehold");
+            var away = Phone.WaitFor("Mads Poulsen");
+            Assert.Contains("Peter Lauridsen", away);
+        }
+
+        [Fact]
+        public async Task J17_RefereeCarPooling_KmAndDietSavedOnUpdate()
+        {
+            Phone.Start();
+            new UserAccount { UserId = 9005, PersonId = 701, Username = "larsn", Password = "", LoggedIn = 1 }.Save();
+            UserType.Save(new List<UserType> { new UserType { TypeID = 2 } });
             Phone.WaitFor("Sportstasken");
-            foreach (var line in File.ReadAllLines("/tmp/pm/script"))
-            {
-                var a = line.Split('|');
-                try
-                {
-                    switch (a[0])
-                    {
-                        case "signin": new UserAccount { UserId = int.Parse(a[1]), PersonId = int.Parse(a[2]), Username = "u", Password = "", LoggedIn = 1 }.Save(); break;
-                        case "usertype": UserType.Save(new List<UserType> { new UserType { TypeID = int.Parse(a[1]) } }); break;
-                        case "fav": new FavoriteTeam { TeamId = a[1], TeamName = a[2], PoolId = a[3], PoolName = "Pulje 1", RowId = "301", RowName = "Herre 2. division Øst", SinglePooledRow = 1 }.Save(); break;
-                        case "screen": output.WriteLine(Device.Dump()); break;
-                        case "toasts": output.WriteLine(string.Join(" | ", Device.Toasts)); break;
-                        case "tap": Device.Tap(a[1]); break;
-                        case "longtap": Device.LongTap(a[1]); break;
-                        case "type": Device.Type(a[1], a[2]); break;
-                        case "pick": Device.Pick(a[1], int.Parse(a[2])); break;
-                        case "back": Device.Back(); break;
-                        case "wait": Device.Wait(long.Parse(a[1])); break;
-                        case "waitfor": Phone.WaitFor(a[1]); break;
-                        case "ext": foreach (var i in Device.ExternalIntents) output.WriteLine("" + i.Data); break;
-                    }
-                }
-                catch (Exception ex) { output.WriteLine("error: " + line + ": " + ex); }
-            }
+            Device.Tap("Sportstasken");
+            Device.Tap("Dommer Kampprogram");
+            Phone.Current<MatchProgramActivity>();
+            StartFrom("2027-01-10");
+            Phone.WaitFor("Østerbro HK 1 - Valby HK 1");
+            Device.Tap("Østerbro HK 1 - Valby HK 1");
+            Phone.WaitFor("Diæt m.v.");
+            Device.Tap("Diæt m.v.");
+            Phone.WaitFor("42,5");
+            Device.Type("42,5", "60");
+            var diet = (CheckBox)Sibling(Device.Find("Diæt"), 1);
+            diet.PerformClick();
+            Assert.True(diet.Checked);
+            Device.Tap("Opdater");
+            Device.Wait(1500);
+
+            using var http = new HttpClient();
+            var saved = await http.GetStringAsync(Environment.GetEnvironmentVariable("APP_SERVICE_URL") + "/GetRefereeMatchInfo/8005/701/json");
+            Assert.Contains("\"IsDiet\":true,\"IsCarPool\":true,\"Kilometer\":60", saved);
+        }
+
+        [Fact]
+        public void J18_BeachMatch_HasSetResultsTab()
+        {
+            OpenRow("Amager", "Beach Herrer - (20)");
+            Phone.WaitFor("Pulje A");
+            Device.Tap("Pulje A");
+            Phone.WaitFor("Amager Beach 1 - Amager Beach 2");
+            Device.Tap("Amager Beach 1 - Amager Beach 2");
+            Phone.WaitFor("Delresultater");
+            Device.Tap("Delresultater");
+            Phone.WaitFor("Shoot Out");
+            Assert.Equal(new[] { "18 - 16", "14 - 20", "6 - 4" }, new[] { "Set 1", "Set 2", "Shoot Out" }.Select(set => Text(Sibling(Up(Device.Find(set), 3), 1))));
+        }
+
+        [Fact]
+        public void J19_FavouriteTeamsProgramme_SearchesFurtherIn14DaySteps()
+        {
+            Phone.Start();
+            new FavoriteTeam { TeamId = "501", TeamName = "Østerbro HK 1", PoolId = "401", PoolName = "Pulje 1", RowId = "301", RowName = "Herre 2. division Øst", SinglePooledRow = 1 }.Save();
+            Phone.WaitFor("Favoritter");
+            Device.Tap("Favoritter");
+            Phone.WaitFor("Samlet program");
+            Device.Tap("Samlet program");
+            Phone.Current<MatchProgramActivity>();
+            StartFrom("2026-12-20");
+            Phone.WaitFor("3. jan");
+            Device.Tap("Søg 14 dage længere frem");
+            Phone.WaitFor("Østerbro HK 1 - Valby HK 1");
+            Assert.Contains("Hent 14 dage længere frem", Device.Dump());
+
+            Device.Tap("Østerbro HK 1 - Valby HK 1");
+            Phone.WaitFor("Kampnr: 260105");
+            Assert.DoesNotContain("Diæt m.v.", Device.Dump());
         }
     }
 }

@@ -73,8 +73,23 @@ namespace App.Tests
         public void Explore()
         {
             Phone.Start();
-            var dto = new SquadDTO();
-            output.WriteLine("R=" + Reply.Of(dto, () => dto.GetSquads(9002)) + " " + dto.ListOutput?.Count + " " + dto.RawResponse);
+            SignIn(9002, 731, 1, 2);
+            Device.Tap("Sportstasken");
+            Device.Tap("Holdkort");
+            Device.Wait(3000);
+            Device.Tap("Østerbro HK 1 - Valby HK 1");
+            Phone.WaitFor("Kopier");
+            Device.Tap("Annuller");
+            Phone.WaitFor("Påsæt mig");
+            Device.Tap("Annuller");
+            Device.Tap("Søg");
+            Device.Wait(6000);
+            output.WriteLine("SQUADS " + TalreLio.Global.GetTeamCardViewModel(false).Squads?.Count + " user " + UserAccount.GetUserId());
+            var vm = TalreLio.Global.GetTeamCardViewModel(false);
+            string r = null;
+            vm.GetSquads(() => r = "ok", (ex, err) => r = "fail " + ex + err);
+            Device.Wait(3000);
+            output.WriteLine("R " + r + " " + vm.Squads?.Count);
         }
     }
 }

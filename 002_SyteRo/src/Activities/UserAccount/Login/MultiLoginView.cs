@@ -264,6 +264,23 @@ namespace SyteRo.Activities.UserAccount.Login
                 {
                     ShowForgotPasswordView();
                 };
+
+                // The form closes asking the host for the create-account screen.
+                ShinyButton newAccountButton = new ShinyButton(Context, "Opret bruger", 16.0f)
+                {
+                    LayoutParameters = new RelativeLayout.LayoutParams(LP.MatchParent, DisplayHelper.GetPixelsFromDips(60)),
+                    Id = 209
+                };
+                ((RelativeLayout.LayoutParams)newAccountButton.LayoutParameters).With(lp => {
+                    lp.SetMargins(margins, margins, margins, margins);
+                    lp.AddRule(LayoutRules.Below, createButton.Id);
+                });
+                llContainer.AddView(newAccountButton);
+                newAccountButton.Click += (sender, e) =>
+                {
+                    this.ActionAfterDismiss = DismissAction.CreateAccount;
+                    this.RaiseClose();
+                };
             }
         }
 
