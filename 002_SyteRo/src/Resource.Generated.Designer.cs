@@ -800,6 +800,9 @@ namespace SyteRo {
 			public const int addPerson_username = 2131296695;
 			public const int addPerson_password = 2131296696;
 			public const int addPerson_button = 2131296697;
+			public const int teamTraining_name = 2131296698;
+			public const int teamTraining_date = 2131296699;
+			public const int teamTraining_time = 2131296700;
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -986,6 +989,7 @@ namespace SyteRo {
 			public const int PostListItem = 2131493024;
 			public const int ClubTaskLayout = 2131493025;
 			public const int AddPersonLayout = 2131493026;
+			public const int TeamTrainingRow = 2131493027;
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}

@@ -113,6 +113,13 @@ namespace AppService
                 return t == null || t.UserId != UserField(c) ? CourseHandlers.Dbr(0, false, "Holdet findes ikke") : SaveTeam(c, t);
             });
             s.Add("InsertTeamTraining", AddTeamTraining);
+            s.Add("GetTeamTrainings", c =>
+            {
+                var team = P.Teams.FirstOrDefault(x => x.Id == c.IntArg(0));
+                return (from tt in P.TeamTrainings where tt.TeamId == team?.Id join t in P.Trainings on tt.TrainingId equals t.Id
+                        orderby tt.Date ?? DateTime.MaxValue, tt.FromTime
+                        select new { Id = tt.Id.ToString(), TeamId = tt.TeamId.ToString(), tt.Date, tt.FromTime, tt.ToTime, Training = TrainingDto(c, t, PersonOf(team.UserId)) }).ToList();
+            });
         }
 
         static int PersonField(Call c) => CourseHandlers.Int(c.Field("Person"));

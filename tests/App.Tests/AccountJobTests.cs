@@ -76,9 +76,31 @@ namespace App.Tests
             Device.Tap("Opret bruger");
             Phone.Current<CreateUserAccountActivity>();
             NoDialog();
+            foreach (var (label, text) in new[] { ("Fornavn", "Kasper"), ("Efternavn", "Holm"), ("Vej", "Strandvejen"), ("Postnr", "2900"),
+                ("By", "Hellerup"), ("E-mail", "kasper@mail.example"), ("Brugernavn", "kasperh"), ("Adgangskode", "Sommer2027") })
+                ((EditText)Field(label)).Text = text;
+            Device.Tap("Ikke valgt");
             Console.WriteLine(Device.Dump());
-            Device.Tap("Vælg køn");
+            Device.Tap("Mand");
+            Field("Fødselsdato").PerformClick();
+            Device.RunPending();
             Console.WriteLine(Device.Dump());
+            Device.Type(DateTime.Now.ToString("yyyy-MM-dd"), "1990-02-03");
+            Device.Tap("OK");
+            Device.Tap("Opret");
+            Console.WriteLine(Phone.WaitFor("Dine oplysninger er gemt"));
+            Device.Tap("OK");
+            Phone.WaitFor("Beskeder");
+            Assert.Equal(("kasperh", 1), (UserAccount.GetFirst().Username, UserAccount.GetFirst().LoggedIn));
+        }
+
+        /// <summary>The input on the row of a form's label (labels and inputs stand in two columns).</summary>
+        static View Field(string label)
+        {
+            var l = Device.Find(label);
+            var labels = (ViewGroup)l.Parent;
+            var inputs = (ViewGroup)((ViewGroup)labels.Parent).GetChildAt(1);
+            return inputs.GetChildAt(Kids(labels).ToList().IndexOf(l));
         }
 
         [Fact]

@@ -61,9 +61,15 @@ namespace App.Tests
             Device.Tap("Videre");
             Phone.WaitFor("Send anmodning");
             Device.Tap("Vælg forening");
-            output.WriteLine(Device.Dump());
-            Device.Pick("Vælg forening", 1);
+            Device.Tap("Østerbro Håndboldklub");
             Device.Tap("Send anmodning");
+            Phone.WaitFor("Anmodningen om betaling er sendt til Østerbro Håndboldklub");
+            Device.Tap("Ok");
+            Phone.WaitFor("Afslut");
+            output.WriteLine(Device.Dump());
+            Device.Tap("Afslut");
+            Phone.WaitFor("Ret indstillinger");
+            Device.Tap("Mine");
             Device.Wait(2000);
             output.WriteLine(Device.Dump());
         }

@@ -1,3 +1,4 @@
+using System.Reactive.Linq;
 using Android.App;
 using SyteRo.Activities.clubTasks;
 using SyteRo.Activities.IdentityCards;
@@ -94,15 +95,25 @@ namespace App.Tests
         }
 
         [Fact]
-        public void TeamTraining_ShowsTheTappedTeam()
+        public void TeamTraining_ShowsTheTappedTeamAndItsTrainings_ATapOpensTheTraining()
         {
             StartSignedIn(9001, 711);
+            var training = new TalreLio.ViewModel.TrainingViewModel { userId = "9001" };
+            Assert.True(training.AddTeamTraining.Execute(new TalreLio.DAL.WebService.AppService.DTO.PlannerTeamTraining
+            {
+                TeamId = "7001", Training = new TalreLio.DAL.WebService.AppService.DTO.PlannerTraining { Id = "6002" }, FromTime = "17:00", ToTime = "18:30"
+            }).Wait());
             Open("Sportstasken", "Aldersrelateret træning");
             Open("Aldersrelateret træning", "Hold");
             Open("Hold", "Østerbro U13 piger");
             Device.Tap("Østerbro U13 piger");
             Phone.Current<TeamTrainingActivity>();
             Assert.Contains("TextView #lblTitle 'Østerbro U13 piger'", Phone.WaitFor("Rediger hold"));
+            Assert.Contains("17:00 - 18:30", Phone.WaitFor("Forsvar og målmand"));
+
+            Device.Tap("Forsvar og målmand");
+            Phone.Current<TrainingActivity>();
+            Phone.WaitFor("Forsvaret og målmanden træner sammen");
         }
     }
 }

@@ -2,23 +2,25 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using Service.Tests;
+using SyteRo.Activities.MatchProgram;
+using SyteRo.Activities.Referee;
+using SyteRo.Activities.TeamCard;
+using SyteRo.Activities.ToolBox;
 using SyteRo.Activities.UpdateMatch;
 using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace App.Tests
 {
+    /// <summary>The sports bag (ToolBox) and what it opens: result report, team card, referee programme and card.</summary>
     [Collection("Server")]
     public class ToolBoxJobTests
     {
-        readonly ITestOutputHelper output;
-        public ToolBoxJobTests(ITestOutputHelper output) { this.output = output; }
-
         /// <summary>Stores the account and its user types as the app does after a login.</summary>
         static void SignIn(int userId, int personId, params int[] types)
         {
+            new UserAccount().ClearTable();
             new UserAccount { UserId = userId, PersonId = personId, Username = "u" + userId, Password = "p", LoggedIn = 1 }.Save();
             UserType.Save(types.Select(t => new UserType { TypeID = t }).ToList());
         }
@@ -36,11 +38,34 @@ namespace App.Tests
             Device.RunPending();
         }
 
+        static string OpenToolBox()
+        {
+            Device.Tap("Sportstasken");
+            Phone.Current<ToolBoxActivity>();
+            return Device.Dump();
+        }
+
+        [Fact]
+        public void SportsBag_ShowsTeamCardAndRefereeButtonsByTheUsersTypes()
+        {
+            Phone.Start();
+            SignIn(9002, 731, 1, 2);
+            var bag = OpenToolBox();
+            foreach (var button in new[] { "Indberet resultat", "Holdkort", "Foreningsopgaver", "Mine kort", "Dommer Kampprogram", "Dommerkort" })
+                Assert.Contains("'" + button + "'", bag);
+
+            Device.Back();
+            SignIn(9003, 741, 4);
+            Assert.DoesNotContain("Dommer", OpenToolBox());
+            Device.Tap("Holdkort");
+            Phone.WaitFor("Du har ikke adgang til holdkort-redigering");
+        }
+
         [Fact]
         public void ReportResult_ByMatchNumber_StandingsCountIt()
         {
             Phone.Start();
-            Device.Tap("Sportstasken");
+            OpenToolBox();
             Device.Tap("Indberet resultat");
             Phone.Current<MatchCheckActivity>();
             TypeAfter("Kamp nr:", "999999");
@@ -56,7 +81,6 @@ namespace App.Tests
             TypeAfter("Aarhus Fremad", "27");
             Device.Tap("Gem");
             Phone.WaitFor("Bekræft kilde");
-            output.WriteLine(Device.Dump());
             Device.Tap("Bekræft");
             Phone.WaitFor("Indberetning gennemført");
             Device.Tap("Ok");
@@ -70,26 +94,69 @@ namespace App.Tests
         }
 
         [Fact]
-        public void Explore()
+        public void TeamCard_SearchAPlayerAndPutHimOnTheCardThenTakeHimOff()
         {
             Phone.Start();
             SignIn(9002, 731, 1, 2);
-            Device.Tap("Sportstasken");
+            OpenToolBox();
             Device.Tap("Holdkort");
-            Device.Wait(3000);
+            Phone.Current<TeamCardMatchListActivity>();
+            Phone.WaitFor("Østerbro HK 1 - Valby HK 1");
             Device.Tap("Østerbro HK 1 - Valby HK 1");
-            Phone.WaitFor("Kopier");
+            Phone.Current<TeamCardActivity>();
+            Phone.WaitFor("Vil du kopiere holdkortet");
             Device.Tap("Annuller");
-            Phone.WaitFor("Påsæt mig");
+            Phone.WaitFor("Ønsker du at påsætte dig selv?");
             Device.Tap("Annuller");
+
             Device.Tap("Søg");
-            Device.Wait(6000);
-            output.WriteLine("SQUADS " + TalreLio.Global.GetTeamCardViewModel(false).Squads?.Count + " user " + UserAccount.GetUserId());
-            var vm = TalreLio.Global.GetTeamCardViewModel(false);
-            string r = null;
-            vm.GetSquads(() => r = "ok", (ex, err) => r = "fail " + ex + err);
-            Device.Wait(3000);
-            output.WriteLine("R " + r + " " + vm.Squads?.Count);
+            Phone.WaitFor("Håndbold-ID");
+            TypeAfter("Navn", "Poulsen");
+            Device.Tap("Søg");
+            Phone.WaitFor("'721'");
+            Device.Tap("Mads Poulsen");
+            Device.Tap("Holdkort");
+            Assert.Contains("#nameTextView 'Mads Poulsen'", Phone.WaitFor("#badge_text_view '1'"));
+
+            Device.Tap("Søg");
+            Phone.WaitFor("SØG");
+            Device.Tap("Luk");
+            Device.Tap("Mads Poulsen");
+            Device.Tap("Holdkort");
+            Phone.WaitFor("ingen spillere på holdkortet");
+        }
+
+        [Fact]
+        public void Referee_SeesOwnMatchesAndFullScreenCard()
+        {
+            Phone.Start();
+            SignIn(9005, 701, 2);
+            OpenToolBox();
+            Device.Tap("Dommer Kampprogram");
+            Phone.Current<MatchProgramActivity>();
+            Phone.WaitFor("Fra:");
+            Device.Tap("Fra:");
+            Device.Type(DateTime.Today.ToString("yyyy-MM-dd"), "2026-09-01");
+            Device.Tap("OK");
+            Assert.Contains("'28 - 25'", Phone.WaitFor("Østerbro HK 1 - Hellerup IK 1"));
+
+            Device.Back();
+            Device.Tap("Dommerkort");
+            Phone.Current<RefereeCardActivity>();
+            var card = Phone.WaitFor("Lars Mikkel Nørgaard");
+            Assert.Contains("'4711 (ØST)'", card);
+            Assert.Contains("'Landsdommer'", card);
+        }
+
+        [Fact]
+        public void RefereeCard_ForAUserWithNoRefereeRecord_SaysItCannotBeFetched()
+        {
+            Phone.Start();
+            SignIn(9002, 731, 1, 2);
+            OpenToolBox();
+            Device.Tap("Dommerkort");
+            Phone.WaitFor("Kunne ikke hente dommerkort");
+            Assert.IsType<ToolBoxActivity>(Device.CurrentActivity);
         }
     }
 }

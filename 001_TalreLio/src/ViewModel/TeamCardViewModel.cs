@@ -198,8 +198,7 @@ namespace TalreLio.ViewModel
                 completeAction();
             };
 
-            dto.OnFailure += (sender, e) => { Console.WriteLine("DBGSQ fail " + e.ErrorDescription + e.Exception); failureAction(e.Exception, e.ErrorDescription); };
-            Console.WriteLine("DBGSQ start " + UserAccount.GetUserId());
+            dto.OnFailure += (sender, e) => failureAction(e.Exception, e.ErrorDescription);
             dto.GetSquads(UserAccount.GetUserId());
         }
 

@@ -50,6 +50,7 @@ namespace TalreLio.ViewModel
         private List<VideoCategory> videoCategories;
         private List<PlannerTraining> trainingList;
         private List<TrainingShares> trainingShares;
+        private List<PlannerTeamTraining> teamTrainings;
         private List<PersonDTO> personsForShare;
         private PlannerTraining selectedTraining;
         private PlannerTrainingCategory selectedTrainingCategory;
@@ -100,6 +101,12 @@ namespace TalreLio.ViewModel
         {
             get { return trainingShares; }
             set { this.RaiseAndSetIfChanged(ref trainingShares, value); }
+        }
+
+        public List<PlannerTeamTraining> TeamTrainings
+        {
+            get { return teamTrainings; }
+            set { this.RaiseAndSetIfChanged(ref teamTrainings, value); }
         }
 
         public List<PersonDTO> PersonsForShare
@@ -188,6 +195,7 @@ namespace TalreLio.ViewModel
         public ReactiveCommand<int, bool> GetTrainingByCat { get; private set; }
         public ReactiveCommand<int, bool> GetTraningById { get; private set; }
         public ReactiveCommand<int, bool> GetTrainingShares { get; private set; }
+        public ReactiveCommand<int, bool> GetTeamTrainings { get; private set; }
         public ReactiveCommand<string, bool> TrainingSearch { get; private set; }
         public ReactiveCommand<string, bool> VideoSearch { get; private set; }
         public ReactiveCommand<string, bool> AddTrainingPerson { get; private set; }
@@ -211,6 +219,7 @@ namespace TalreLio.ViewModel
             GetTrainingByCat = ReactiveCommand.CreateFromTask<int, bool>(id => Run(() => GetTrainingByCatImpl(id)));
             GetTraningById = ReactiveCommand.CreateFromTask<int, bool>(id => Run(() => GetTrainingByIdImpl(id)));
             GetTrainingShares = ReactiveCommand.CreateFromTask<int, bool>(id => Run(() => GetTrainingSharesImpl(id)));
+            GetTeamTrainings = ReactiveCommand.CreateFromTask<int, bool>(id => Run(() => GetTeamTrainingsImpl(id)));
             TrainingSearch = ReactiveCommand.CreateFromTask<string, bool>(name => Run(() => TrainingSearchImpl(name)));
             VideoSearch = ReactiveCommand.CreateFromTask<string, bool>(name => Run(() => VideoSearchImpl(name)));
             AddTrainingPerson = ReactiveCommand.CreateFromTask<string, bool>(id => Run(() => AddTrainingPersonImpl(id)));
@@ -321,6 +330,11 @@ namespace TalreLio.ViewModel
         private async Task<bool> GetTrainingSharesImpl(int trainingId)
         {
             return SetIfNotNull(await GetJson<List<TrainingShares>>("GetTrainingShares", trainingId), x => TrainingShares = x);
+        }
+
+        private async Task<bool> GetTeamTrainingsImpl(int teamId)
+        {
+            return SetIfNotNull(await GetJson<List<PlannerTeamTraining>>("GetTeamTrainings", teamId), x => TeamTrainings = x);
         }
 
         private async Task<bool> TrainingSearchImpl(string name)

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Reactive.Linq;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -10,18 +14,30 @@ using SyteRo.CustomUIControl;
 using SyteRo.Helper;
 using TalreLio;
 using TalreLio.DAL.WebService.AppService.DTO;
+using TalreLio.ViewModel;
+using ReactiveUI;
 
 namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 {
     /// <summary>
     /// The team chosen in TeamActivity, handed over in Global.Instance.PlannerTeam. "Rediger hold"
     /// opens AddTeamActivity in edit mode, which writes the saved team back to that instance, so the
-    /// team is shown again from it on every resume.
+    /// team is shown again from it on every resume, above its trainings (TrainingViewModel); a tap opens the training.
     /// </summary>
     [Activity(Label = "TeamTrainingActivity", ScreenOrientation = ScreenOrientation.Portrait)]
     public class TeamTrainingActivity : BaseReactiveActivity
     {
         private View teamView;
+        private ListView listView;
+        private TrainingViewModel viewModel;
+
+        protected override void SetupRXValueObservables()
+        {
+            valueObservables.Add(viewModel.WhenAnyValue(vm => vm.TeamTrainings).SkipWhile(x => x == null).ObserveOn(SynchronizationContext.Current).Subscribe(x =>
+            {
+                listView.Adapter = new TeamTrainingListAdapter(this, x);
+            }));
+        }
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -30,12 +46,16 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 
             HideBottomBar();
             SetupNavigationBar(true, true, false);
+
+            viewModel = TrainingViewModel.GetNewInstance();
+            SetupRXValueObservables();
         }
 
         protected override void OnResume()
         {
             base.OnResume();
             Render();
+            viewModel.GetTeamTrainings.Execute(Global.Instance.PlannerTeam.Id).Subscribe();
             AppAnalyticsTracker.TrackPageView("Planner/TeamTraining");
         }
 
@@ -48,7 +68,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                 tn.RemoveView(teamView);
 
             var layout = new LinearLayout(this) { Orientation = Orientation.Vertical };
-            layout.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
+            layout.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             layout.SetPadding(10.Pixels(), 10.Pixels(), 10.Pixels(), 10.Pixels());
             teamView = layout;
             tn.AddView(layout);
@@ -76,6 +96,48 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                 intent.PutExtra("editTeam", true);
                 StartActivity(intent);
             };
+
+            listView = UIHelper.ListViewFactory.Create(this);
+            listView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, 0, 1f) { TopMargin = 10.Pixels() };
+            layout.AddView(listView);
+            listView.ItemClick += (sender, e) =>
+            {
+                var item = ((TeamTrainingListAdapter)listView.Adapter).Items[e.Position];
+                var intent = new Intent(this, typeof(TrainingActivity));
+                intent.PutExtra("Id", item.Training.Id.ToInt());
+                StartActivity(intent);
+            };
+        }
+
+        /// <summary>
+        /// One row per training on the team: its name, the date (blank when undated) and from-to time.
+        /// </summary>
+        public class TeamTrainingListAdapter : ArrayAdapter<PlannerTeamTraining>
+        {
+            Context context;
+            public List<PlannerTeamTraining> Items { get; set; }
+
+            public TeamTrainingListAdapter(Context context, List<PlannerTeamTraining> items) : base(context, Resource.Layout.TeamTrainingRow, items)
+            {
+                this.context = context;
+                Items = items;
+            }
+
+            public override View GetView(int position, View convertView, ViewGroup parent)
+            {
+                View view = convertView;
+                if (view == null)
+                {
+                    LayoutInflater inflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
+                    view = inflater.Inflate(Resource.Layout.TeamTrainingRow, parent, false);
+                }
+
+                PlannerTeamTraining item = Items[position];
+                view.FindViewById<TextView>(Resource.Id.teamTraining_name).Text = item.Training.Name;
+                view.FindViewById<TextView>(Resource.Id.teamTraining_date).Text = item.Date.HasValue ? item.Date.Value.ToShortDateString() : String.Empty;
+                view.FindViewById<TextView>(Resource.Id.teamTraining_time).Text = item.FromTime.HasVisibleCharacters() || item.ToTime.HasVisibleCharacters() ? item.FromTime + " - " + item.ToTime : String.Empty;
+                return view;
+            }
         }
     }
 }

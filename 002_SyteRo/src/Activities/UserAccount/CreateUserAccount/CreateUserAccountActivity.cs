@@ -462,7 +462,7 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 
 				// The value comes from the stored local account, not from the checkbox on this
 				// screen.
-				communicationDecidedValue = UserAccount.GetFirst().CommunicationDecided == 1;
+				communicationDecidedValue = UserAccount.GetFirst()?.CommunicationDecided == 1;
 
                 // Turns the 0-based local gender back into the server's 1-based value. Not chosen
                 // (-1) would become 0, but Validate rejects that case first.
