@@ -35,7 +35,7 @@ namespace TalreLio
 
         public enum ViewContext { View, Do, TeamCardPlayerList, TeamCardPlayerListHasIllegalTeam }
 
-        public enum WwwSourceType { Direct, DirectUrl, Html, HtmlText }
+        public enum WwwSourceType { Direct, DirectUrl = Direct, Html, HtmlText = Html }
 
         /// <summary>
         /// Cast to ActionMessage.ActionEvent by the views, so the values follow that enum.

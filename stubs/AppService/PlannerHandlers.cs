@@ -45,7 +45,8 @@ namespace AppService
         {
             P = CourseHandlers.LoadJson<PlannerData>("planner.json");
             s.Add("GetVideosCategories", c => X.List("Category", P.Categories.Select(x => X.El("Category", ("Id", x.Id), ("Name", x.Name)))));
-            s.Add("GetVideos", c => X.List("Video", FindVideos(0, c.Arg(0), c.Arg(1), 0, false, false).Select(v => VideoEl(c, v))));
+            // The video search screen sends name "0" for no name and category "-1" for all categories.
+            s.Add("GetVideos", c => X.List("Video", FindVideos(0, c.Arg(0) == "0" ? "" : c.Arg(0), c.Arg(1) == "-1" ? "" : c.Arg(1), 0, false, false).Select(v => VideoEl(c, v))));
             s.Add("GetVideosThemes", c => P.Themes.Select(t => new { t.Id, t.Name }).ToList());
             s.Add("SearchVideos", c => FindVideos(PersonField(c), c.Field("Name"), c.Field("Category"), CourseHandlers.Int(c.Field("Theme")),
                 c.Field("ShowFavorite") == "True", c.Field("ShowPrivate") == "True").Select(v => VideoDto(c, v)).ToList());

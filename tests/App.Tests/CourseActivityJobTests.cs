@@ -2,17 +2,15 @@ using Android.App;
 using TalreLio.DAL.SQLite.Entity;
 using Android.Views;
 using Android.Widget;
+using SyteRo.Activities.clubTasks;
+using SyteRo.Activities.ToolBox;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace App.Tests
 {
     [Collection("Server")]
     public class CourseActivityJobTests
     {
-        readonly ITestOutputHelper output;
-        public CourseActivityJobTests(ITestOutputHelper output) => this.output = output;
-
         static void ToolBox(int userId = 9001, int personId = 711)
         {
             Phone.Start();
@@ -35,24 +33,25 @@ namespace App.Tests
             return null;
         }
 
-        static void TapNear(string anchor, string text)
+        static void TapNear(string anchor, Func<View, bool> match)
         {
-            for (View v = Near<TextView>(anchor, t => t.Text == text); v != null && !v.PerformClick(); v = (View)v.Parent) { }
+            for (View v = Near(anchor, match); v != null && !v.PerformClick(); v = (View)v.Parent) { }
             Device.RunPending();
         }
 
+        // J31: a course found within 40 km of the device, one module booked through the paying club, the booking under "Mine"; the search preferences are kept.
         [Fact]
-        public void Explore()
+        public void CourseNearbyIsBookedThroughAClub_ShowsUnderMine_SettingsAreKept()
         {
             ToolBox();
-            Device.Tap("Kursus");
-            Phone.WaitFor("Forstået");
-            Device.Tap("Forstået");
+            OpenCourses();
             Device.Tap("Ikke valgt");
             Device.Tap("0-40 km");
-            TapNear("Distance", "Søg");
+            TapNear("Distance", v => (v as TextView)?.Text == "Søg");
             Device.SetLocation(55.70, 12.57);
-            Phone.WaitFor("Træner 1 – Børn og unge");
+            var found = Phone.WaitFor("Træner 1 – Børn og unge");
+            Assert.DoesNotContain("Dommer – grundkursus", found); // in Aarhus
+
             Device.Tap("Træner 1 – Børn og unge");
             Phone.WaitFor("Medbring indendørssko");
             Device.Tap("Tilmeld");
@@ -65,13 +64,85 @@ namespace App.Tests
             Device.Tap("Send anmodning");
             Phone.WaitFor("Anmodningen om betaling er sendt til Østerbro Håndboldklub");
             Device.Tap("Ok");
-            Phone.WaitFor("Afslut");
-            output.WriteLine(Device.Dump());
+            var receipt = Phone.WaitFor("Afslut");
+            Assert.Contains("Din bestilling er sendt til:\\nØsterbro Håndboldklub", receipt);
+            Assert.Contains("'Modul 2: Spil og leg'", receipt);
+            Assert.DoesNotContain("'Modul 1: Bevægelse og boldbehandling'", receipt);
+
             Device.Tap("Afslut");
-            Phone.WaitFor("Ret indstillinger");
+            Phone.WaitFor("Forstået");
+            Device.Tap("Forstået");
             Device.Tap("Mine");
+            Phone.WaitFor("Afventer betaling fra Østerbro Håndboldklub");
+
+            Device.Tap("Indstillinger");
+            Phone.WaitFor("Dommerkursus");
+            Near<CheckBox>("Dommerkursus", _ => true).Checked = true;
+            Device.Tap("Opdater");
+            Phone.WaitFor("Dine indstillinger er gemt");
+            Device.Tap("OK");
+            Device.Back();
+            OpenCourses();
+            Device.Tap("Indstillinger");
+            Phone.WaitFor("Dommerkursus");
+            Assert.True(Near<CheckBox>("Dommerkursus", _ => true).Checked);
+            Assert.False(Near<CheckBox>("Lederkursus", _ => true).Checked);
+        }
+
+        static void OpenCourses()
+        {
+            Phone.Current<ToolBoxActivity>();
+            Device.Tap("Kursus");
+            Phone.WaitFor("Forstået"); // the hint on settings; no CoreSettings row is ever stored, so it comes each time
+            Device.Tap("Forstået");
+        }
+
+        // J32: signing up for a club task reloads the list with one more volunteer; the participants show the user; a row opens the task.
+        [Fact]
+        public void ClubTaskSignUpReloadsTheList_ParticipantsShowTheUser_RowOpensTheTask()
+        {
+            ToolBox();
+            Device.Tap("Foreningsopgaver");
+            Phone.WaitFor("Der mangler 6 af 6");
+            TapNear("Forårsrengøring", v => v.Id == SyteRo.Resource.Id.register_button);
+            Phone.WaitFor("Der mangler 5 af 6");
+
+            TapNear("Forårsrengøring", v => v.Id == SyteRo.Resource.Id.position_button);
+            Phone.Current<ClubTaskParticipantList>();
+            Assert.Contains("#person 'Anne Marie Holm'\n", Phone.WaitFor("#status 'Tilmeldt'").Replace("\r", ""));
+            Device.Back();
+            Phone.WaitFor("Forårsrengøring");
+            Device.Tap("Forårsrengøring");
+            Phone.Current<ClubTasksActivity>();
+            Assert.Contains("DU ER TILMELDT", Phone.WaitFor("#clubTask_title 'Forårsrengøring'"));
+        }
+
+        [Fact]
+        public void Explore()
+        {
+            ToolBox();
+            Device.Tap("Kalender");
+            Phone.WaitFor("Generalforsamling");
+            TapNear("Juniorstævne i Østerbrohallen", v => v.Id == SyteRo.Resource.Id.listButton2);
+            Phone.WaitFor("Sekretariat");
+            Device.Tap("btnSignupRow");
+            Near<SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams>>("Tilmeld", _ => true).Checked = true;
+            Device.Type("Skriv evt. en kommentar...", "Tager hele dagen");
+            Device.Tap("Svar");
             Device.Wait(2000);
-            output.WriteLine(Device.Dump());
+            System.Console.WriteLine("DUMP2\n" + Device.Dump());
+            Device.Back();
+            Phone.WaitFor("Generalforsamling");
+            Device.Tap("Fra:");
+            Device.Type("2026-12-13", "2027-02-14");
+            Device.Tap("OK");
+            System.Console.WriteLine("DUMP3\n" + Phone.WaitFor("Søg 7 dage længere frem"));
+            Device.Tap("Søg 7 dage længere frem");
+            Phone.WaitFor("'Generalforsamling'");
+            System.Console.WriteLine("DUMP4\n" + Device.Dump());
+            TapNear("Generalforsamling", v => v.Id == SyteRo.Resource.Id.listButton4);
+            Device.Wait(3000);
+            System.Console.WriteLine("DUMP5\n" + Device.Dump());
         }
     }
 }

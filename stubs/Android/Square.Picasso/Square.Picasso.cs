@@ -1,5 +1,5 @@
-// Stands in for the Picasso binding: nothing is fetched; a request only checks its source and, given a callback,
-// reports success on the main looper.
+// Stands in for the Picasso binding: nothing is fetched; a request checks its source, puts an app resource into
+// the view and, given a callback, reports success on the main looper.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -72,20 +72,21 @@ namespace Square.Picasso
             return this;
         }
 
-        public void Into(ImageView target) => Deliver(null);
+        public void Into(ImageView target) => Deliver(target, null);
 
-        internal void Deliver(Action onSuccess)
+        internal void Deliver(ImageView target, Action onSuccess)
         {
             // A request without a source leaves the view as it is and calls nothing, as Picasso does.
-            if (Source == null || onSuccess == null)
+            if (Source == null)
                 return;
-            new Handler(Looper.MainLooper).Post(onSuccess);
+            // An app resource is put into the view on the main looper, as Picasso does.
+            new Handler(Looper.MainLooper).Post(() => { if (Source is int res) target?.SetImageResource(res); onSuccess?.Invoke(); });
         }
     }
 
     public static class RequestCreatorExtensions
     {
         public static void Into(this RequestCreator requestCreator, ImageView target, Action onSuccess, Action<Exception> onError)
-            => requestCreator.Deliver(onSuccess);
+            => requestCreator.Deliver(target, onSuccess);
     }
 }

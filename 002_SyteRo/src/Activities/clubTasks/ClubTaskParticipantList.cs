@@ -35,6 +35,7 @@ namespace SyteRo.Activities.clubTasks
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            tn = MainView;
 
             HideBottomBar();
             SetupNavigationBar();
