@@ -3,6 +3,7 @@ using TalreLio.DAL.SQLite.Entity;
 using Android.Views;
 using Android.Widget;
 using SyteRo.Activities.clubTasks;
+using SyteRo.Activities.JALLALIXActivity;
 using SyteRo.Activities.ToolBox;
 using Xunit;
 
@@ -117,8 +118,9 @@ namespace App.Tests
             Assert.Contains("DU ER TILMELDT", Phone.WaitFor("#clubTask_title 'Forårsrengøring'"));
         }
 
+        // J33: a task of an activity is taken with a comment; the period steps 7 days further; signing up shows the user among the participants.
         [Fact]
-        public void Explore()
+        public void ActivityTaskTakenWithComment_PeriodStepsAWeek_SignUpShowsAmongParticipants()
         {
             ToolBox();
             Device.Tap("Kalender");
@@ -129,20 +131,37 @@ namespace App.Tests
             Near<SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams>>("Tilmeld", _ => true).Checked = true;
             Device.Type("Skriv evt. en kommentar...", "Tager hele dagen");
             Device.Tap("Svar");
-            Device.Wait(2000);
-            System.Console.WriteLine("DUMP2\n" + Device.Dump());
+            var tasks = Phone.WaitFor("Tager hele dagen");
+            Assert.Contains("Anne Marie Holm", tasks.Substring(tasks.IndexOf("'Sekretariat'")));
             Device.Back();
+
             Phone.WaitFor("Generalforsamling");
             Device.Tap("Fra:");
             Device.Type("2026-12-13", "2027-02-14");
             Device.Tap("OK");
-            System.Console.WriteLine("DUMP3\n" + Phone.WaitFor("Søg 7 dage længere frem"));
+            Phone.WaitFor("Der blev ikke fundet nogle aktiviteter fra 14.02.2027 til 21.02.2027");
             Device.Tap("Søg 7 dage længere frem");
-            Phone.WaitFor("'Generalforsamling'");
-            System.Console.WriteLine("DUMP4\n" + Device.Dump());
+            var period = Phone.WaitFor("Søgt fra 14.02.2027 til 28.02.2027");
+            Assert.Contains("'Generalforsamling'", period);
+            Assert.DoesNotContain("Juniorstævne", period);
+
             TapNear("Generalforsamling", v => v.Id == SyteRo.Resource.Id.listButton4);
-            Device.Wait(3000);
-            System.Console.WriteLine("DUMP5\n" + Device.Dump());
+            Phone.WaitFor("Juniorstævne"); // the list reloads
+            TapNear("Generalforsamling", v => v.Id == SyteRo.Resource.Id.listButton1);
+            Phone.Current<ParticipantListActivity>();
+            Phone.WaitFor("Anne Marie Holm");
+        }
+
+        [Fact]
+        public void Explore()
+        {
+            ToolBox();
+            Device.Tap("Aldersrelateret træning");
+            Phone.WaitFor("Hold");
+            Device.Tap("Hold");
+            Device.Tap("Opret");
+            Device.Wait(2000);
+            System.Console.WriteLine("DUMP1\n" + Device.Dump());
         }
     }
 }

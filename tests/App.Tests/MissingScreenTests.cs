@@ -1,4 +1,4 @@
-using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
 using Android.App;
 using SyteRo.Activities.clubTasks;
 using SyteRo.Activities.IdentityCards;
@@ -6,6 +6,7 @@ using SyteRo.Activities.Planner.PlannerTrainingSubViews;
 using SyteRo.Activities.UserAccount.CreateUserAccount;
 using SyteRo.Activities.UserAccount.Post;
 using TalreLio.DAL.SQLite.Entity;
+using TalreLio.DAL.WebService.AppService.DTO;
 using Xunit;
 
 namespace App.Tests
@@ -99,10 +100,12 @@ namespace App.Tests
         {
             StartSignedIn(9001, 711);
             var training = new TalreLio.ViewModel.TrainingViewModel { userId = "9001" };
-            Assert.True(training.AddTeamTraining.Execute(new TalreLio.DAL.WebService.AppService.DTO.PlannerTeamTraining
+            var added = training.AddTeamTraining.Execute(new PlannerTeamTraining
             {
-                TeamId = "7001", Training = new TalreLio.DAL.WebService.AppService.DTO.PlannerTraining { Id = "6002" }, FromTime = "17:00", ToTime = "18:30"
-            }).Wait());
+                TeamId = "7001", Training = new PlannerTraining { Id = "6002" }, FromTime = "17:00", ToTime = "18:30"
+            }).ToTask();
+            for (int i = 0; i < 100 && !added.IsCompleted; i++) Device.Wait(100); // the reply comes back on the device's looper
+            Assert.True(added.Result);
             Open("Sportstasken", "Aldersrelateret træning");
             Open("Aldersrelateret træning", "Hold");
             Open("Hold", "Østerbro U13 piger");

@@ -38,6 +38,7 @@ namespace App.Tests
         /// <summary>Sets the match programme's start date through its date picker.</summary>
         static void StartFrom(string date)
         {
+            Phone.WaitFor("Fra:");
             Device.Tap("Fra:");
             Device.Type(DateTime.Now.ToString("yyyy-MM-dd"), date);
             Device.Tap("OK");

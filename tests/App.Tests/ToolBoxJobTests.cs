@@ -116,7 +116,7 @@ namespace App.Tests
             Phone.WaitFor("'721'");
             Device.Tap("Mads Poulsen");
             Device.Tap("Holdkort");
-            Assert.Contains("#nameTextView 'Mads Poulsen'", Phone.WaitFor("#badge_text_view '1'"));
+            Assert.Contains("#badge_text_view '1'", Phone.WaitFor("#nameTextView 'Mads Poulsen'"));
 
             Device.Tap("Søg");
             Phone.WaitFor("SØG");
