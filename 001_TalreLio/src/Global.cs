@@ -90,6 +90,8 @@ namespace TalreLio
         {
             DbFactory.Instance.Initialize(Environment.GetFolderPath(Environment.SpecialFolder.Personal), new[] { typeof(UserAccount), typeof(CoreSettings),
                 typeof(FavoriteTeam), typeof(FavoriteVenue), typeof(UserType), typeof(SessionLog), typeof(FacebookUser) });
+            // CoreSettings.GetDefault reads and saves the first row, so a new database gets it.
+            if (CoreSettings.GetAll()?.Count == 0) new CoreSettings().Save();
             return GetInstance();
         }
 

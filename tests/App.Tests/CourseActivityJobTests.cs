@@ -159,8 +159,17 @@ namespace App.Tests
             Device.Tap("Aldersrelateret træning");
             Phone.WaitFor("Hold");
             Device.Tap("Hold");
+            Phone.WaitFor("Opret");
+            for (int i = 0; i < 50 && Device.CurrentDialog != null; i++) Device.Wait(100);
+            System.Console.WriteLine("DUMP0\n" + Device.Dump());
             Device.Tap("Opret");
             Device.Wait(2000);
+            Device.Tap("@icon_add_image");
+            System.Console.WriteLine("DUMPX\n" + Device.Dump());
+            Device.Tap("Tag billede");
+            System.Console.WriteLine("EXT " + Device.ExternalIntents.Count + " " + string.Join(",", Device.Activities.Select(a => a.GetType().Name)));
+            Device.Wait(3000);
+            System.Console.WriteLine("EXT " + Device.ExternalIntents.Count + " " + string.Join(",", Device.Activities.Select(a => a.GetType().Name)));
             System.Console.WriteLine("DUMP1\n" + Device.Dump());
         }
     }

@@ -116,9 +116,7 @@ namespace App.Tests
             Tap("Tilføj til hold", "Kontratræning for U15 er sat på Østerbro U13 piger");
             Tap("Ok");
 
-            Device.Back();
-            Device.Back();
-            Device.Back();
+            for (int i = 0; i < 3 && !(Device.CurrentActivity is PlannerTrainingTabViews); i++) Device.Back();
             Phone.Current<PlannerTrainingTabViews>();
             Tap("Træninger");
             Tap("Kun favoritter");
@@ -127,8 +125,10 @@ namespace App.Tests
 
             Tap("Hold");
             Tap("Østerbro U13 piger", "Rediger hold");
-            Assert.Contains("'Ungdom'", Device.Dump());
             Phone.Current<TeamTrainingActivity>();
+            var team = Phone.WaitFor("#teamTraining_name 'Kontratræning for U15'");
+            Assert.Contains("#teamTraining_date '04.03.2027'", team);
+            Assert.Contains("#teamTraining_time '18:00 - 19:30'", team);
         }
 
         [Fact]

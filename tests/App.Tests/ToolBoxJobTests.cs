@@ -38,6 +38,17 @@ namespace App.Tests
             Device.RunPending();
         }
 
+        /// <summary>Waits until the count on the tab's badge is the given one.</summary>
+        static void WaitForBadge(string tab, string count)
+        {
+            var until = DateTime.Now.AddSeconds(10);
+            while (((View)Device.Find(tab).Parent).FindViewById<TextView>(SyteRo.Resource.Id.badge_text_view).Text != count)
+            {
+                Assert.True(DateTime.Now < until, $"'{tab}' does not count {count}");
+                Device.Wait(100);
+            }
+        }
+
         static string OpenToolBox()
         {
             Device.Tap("Sportstasken");
@@ -115,13 +126,15 @@ namespace App.Tests
             Device.Tap("Søg");
             Phone.WaitFor("'721'");
             Device.Tap("Mads Poulsen");
+            WaitForBadge("Holdkort", "1");
             Device.Tap("Holdkort");
-            Assert.Contains("#badge_text_view '1'", Phone.WaitFor("#nameTextView 'Mads Poulsen'"));
+            Phone.WaitFor("#nameTextView 'Mads Poulsen'");
 
             Device.Tap("Søg");
             Phone.WaitFor("SØG");
             Device.Tap("Luk");
             Device.Tap("Mads Poulsen");
+            WaitForBadge("Holdkort", "0");
             Device.Tap("Holdkort");
             Phone.WaitFor("ingen spillere på holdkortet");
         }

@@ -97,11 +97,11 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 
                 cs.Save();
             }
+            // Observables are wired before the load call, so the end of the busy state, which may
+            // come on another thread, is not missed and the spinner never stays.
+            SetValueObservables();
             // Henter den / de personer som denne bruger er kontaktperson for.
             ViewModel.GetContactPerson(TalreLio.DAL.SQLite.Entity.UserAccount.GetPersonId().ToString(), true);
-            // Observables are wired after the load call, so a list set synchronously still reaches
-            // HandleDataChanged because WhenAnyValue emits the current value on subscribe.
-            SetValueObservables();
             ShowView();
         }
 
