@@ -335,7 +335,7 @@ namespace AppService
 
         static object CardJson(Call c, IdentityCard k, User u) => new
         {
-            k.Color, k.Description, Id = k.Id.ToString(), IsVip = X.Text(k.IsVip), k.CompanionAllowed, k.Name,
+            k.Color, k.Description, Id = k.Id.ToString(), IsVip = k.IsVip.ToString(), k.CompanionAllowed, k.Name,
             PersonName = c.Data.Person(k.PersonId).FullName, ProfileImageUrl = ReferenceHandlers.Expand(c, u.ProfileImageUrl),
             DistrictShortName = c.Data.District(k.DistrictId).ShortName, BackgroundImageUrl = ReferenceHandlers.Expand(c, k.BackgroundImageUrl), k.Number
         };

@@ -3,7 +3,10 @@ using TalreLio.DAL.SQLite.Entity;
 using Android.Views;
 using Android.Widget;
 using SyteRo.Activities.clubTasks;
+using SyteRo.Activities.Camera;
+using SyteRo.Activities.IdentityCards;
 using SyteRo.Activities.JALLALIXActivity;
+using SyteRo.Activities.Planner.PlannerTrainingSubViews;
 using SyteRo.Activities.ToolBox;
 using Xunit;
 
@@ -45,7 +48,7 @@ namespace App.Tests
         public void CourseNearbyIsBookedThroughAClub_ShowsUnderMine_SettingsAreKept()
         {
             ToolBox();
-            OpenCourses();
+            OpenCourses(true);
             Device.Tap("Ikke valgt");
             Device.Tap("0-40 km");
             TapNear("Distance", v => (v as TextView)?.Text == "Søg");
@@ -71,8 +74,7 @@ namespace App.Tests
             Assert.DoesNotContain("'Modul 1: Bevægelse og boldbehandling'", receipt);
 
             Device.Tap("Afslut");
-            Phone.WaitFor("Forstået");
-            Device.Tap("Forstået");
+            Phone.WaitFor("Ret indstillinger");
             Device.Tap("Mine");
             Phone.WaitFor("Afventer betaling fra Østerbro Håndboldklub");
 
@@ -83,18 +85,19 @@ namespace App.Tests
             Phone.WaitFor("Dine indstillinger er gemt");
             Device.Tap("OK");
             Device.Back();
-            OpenCourses();
+            OpenCourses(false);
             Device.Tap("Indstillinger");
             Phone.WaitFor("Dommerkursus");
             Assert.True(Near<CheckBox>("Dommerkursus", _ => true).Checked);
             Assert.False(Near<CheckBox>("Lederkursus", _ => true).Checked);
         }
 
-        static void OpenCourses()
+        static void OpenCourses(bool firstTime)
         {
             Phone.Current<ToolBoxActivity>();
             Device.Tap("Kursus");
-            Phone.WaitFor("Forstået"); // the hint on settings; no CoreSettings row is ever stored, so it comes each time
+            if (!firstTime) { Phone.WaitFor("Ret indstillinger"); return; }
+            Phone.WaitFor("Forstået"); // the hint on the settings comes once
             Device.Tap("Forstået");
         }
 
@@ -152,25 +155,38 @@ namespace App.Tests
             Phone.WaitFor("Anne Marie Holm");
         }
 
+        // J35: "Mine kort" lists the user's cards; the VIP card shows the holder, number and medal.
         [Fact]
-        public void Explore()
+        public void MyCardsListTheUsersCards_VipCardShowsHolderNumberAndMedal()
+        {
+            ToolBox();
+            Device.Tap("Mine kort");
+            Phone.Current<IdentityCardListActivity>();
+            Assert.DoesNotContain("Trænerkort", Phone.WaitFor("Lederkort 2026/27")); // another person's card
+            Device.Tap("VIP-kort landskampe");
+            var card = Phone.WaitFor("#header 'VIP-KORT LANDSKAMPE'");
+            Assert.Contains("Anne Marie Holm\\n\\n42", card);
+            Assert.Contains("@golden_medal\n", card.Replace("\r", ""));
+        }
+
+        // J42: a photo for a new team: the camera's picture comes back to the team screen in place of the placeholder.
+        [Fact]
+        public void PhotoTakenForANewTeamReplacesThePlaceholder()
         {
             ToolBox();
             Device.Tap("Aldersrelateret træning");
             Phone.WaitFor("Hold");
             Device.Tap("Hold");
-            Phone.WaitFor("Opret");
-            for (int i = 0; i < 50 && Device.CurrentDialog != null; i++) Device.Wait(100);
-            System.Console.WriteLine("DUMP0\n" + Device.Dump());
+            Phone.WaitFor("Østerbro U13 piger"); // the teams are loaded
             Device.Tap("Opret");
-            Device.Wait(2000);
+            Phone.Current<AddTeamActivity>();
             Device.Tap("@icon_add_image");
-            System.Console.WriteLine("DUMPX\n" + Device.Dump());
             Device.Tap("Tag billede");
-            System.Console.WriteLine("EXT " + Device.ExternalIntents.Count + " " + string.Join(",", Device.Activities.Select(a => a.GetType().Name)));
-            Device.Wait(3000);
-            System.Console.WriteLine("EXT " + Device.ExternalIntents.Count + " " + string.Join(",", Device.Activities.Select(a => a.GetType().Name)));
-            System.Console.WriteLine("DUMP1\n" + Device.Dump());
+            Phone.Current<CameraActivity>();
+            for (int i = 0; i < 100 && !(Device.CurrentActivity is AddTeamActivity); i++) Device.Wait(100);
+            Assert.Single(Device.ExternalIntents); // the camera app
+            Assert.DoesNotContain("@icon_add_image", Phone.WaitFor("Hold navn"));
+            Assert.Null(SyteRo.GlobalUI.Instance.CameraImage); // taken over by the team screen
         }
     }
 }

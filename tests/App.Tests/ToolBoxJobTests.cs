@@ -122,9 +122,9 @@ namespace App.Tests
 
             Device.Tap("Søg");
             Phone.WaitFor("Håndbold-ID");
-            TypeAfter("Navn", "Poulsen");
+            TypeAfter("Navn", "Mads");
             Device.Tap("Søg");
-            Phone.WaitFor("'721'");
+            Phone.WaitFor("Mikkel Madsen");
             Device.Tap("Mads Poulsen");
             WaitForBadge("Holdkort", "1");
             Device.Tap("Holdkort");

@@ -134,7 +134,7 @@ namespace Service.Tests
             var cards = new IdentityCardViewModel();
             await cards.GetCardList.Execute(Tuple.Create(2, "android_id"));
             Assert.Equal(new[] { "Lederkort 2026/27", "VIP-kort landskampe" }, cards.IdentityCardDTOs.Select(c => c.Name));
-            Assert.Equal(("Anne Marie Holm", "ØST", 1187d, "true"), (cards.IdentityCardDTOs[0].PersonName, cards.IdentityCardDTOs[0].DistrictShortName,
+            Assert.Equal(("Anne Marie Holm", "ØST", 1187d, "True"), (cards.IdentityCardDTOs[0].PersonName, cards.IdentityCardDTOs[0].DistrictShortName,
                 cards.IdentityCardDTOs[0].Number.Value, cards.IdentityCardDTOs[1].IsVip));
             await cards.GetCard.Execute(Tuple.Create(2, "5101", "android_id"));
 

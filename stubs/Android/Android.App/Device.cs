@@ -197,7 +197,8 @@ namespace Android.App
             if (intent.Action == "android.media.action.IMAGE_CAPTURE" && intent.GetExtra("output") is Android.Net.Uri uri)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(uri.Path));
-                File.WriteAllBytes(uri.Path, new byte[0]);
+                // The camera app stores a blank photo where it was asked to.
+                using (var photo = File.Create(uri.Path)) new Android.Graphics.Bitmap(WidthPixels, HeightPixels).Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 90, photo);
                 result = Result.Ok;
             }
             from.PerformActivityResult(requestCode, result, null);
