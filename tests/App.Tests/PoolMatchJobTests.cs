@@ -174,7 +174,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public async Task J17_RefereeCarPooling_KmAndDietSavedOnUpdate()
+        public void J17_RefereeCarPooling_KmAndDietSavedOnUpdate()
         {
             Phone.Start();
             new UserAccount { UserId = 9005, PersonId = 701, Username = "larsn", Password = "", LoggedIn = 1 }.Save();
@@ -197,7 +197,7 @@ namespace App.Tests
             Device.Wait(1500);
 
             using var http = new HttpClient();
-            var saved = await http.GetStringAsync(Environment.GetEnvironmentVariable("APP_SERVICE_URL") + "/GetRefereeMatchInfo/8005/701/json");
+            var saved = http.GetStringAsync(Environment.GetEnvironmentVariable("APP_SERVICE_URL") + "/GetRefereeMatchInfo/8005/701/json").Result;
             Assert.Contains("\"IsDiet\":true,\"IsCarPool\":true,\"Kilometer\":60", saved);
         }
 
