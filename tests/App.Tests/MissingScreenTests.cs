@@ -63,8 +63,8 @@ namespace App.Tests
         {
             StartSignedIn(9001, 711);
             Open("Sportstasken", "Foreningsopgaver");
-            Open("Foreningsopgaver", "Forårsrengøring");
-            Open("Forårsrengøring", "Klubhuset gøres rent inden sæsonen");
+            Open("Foreningsopgaver", "Maling af omklædningsrum");
+            Open("Maling af omklædningsrum", "Omklædningsrummene males før sæsonstart");
             Phone.Current<ClubTasksActivity>();
 
             Device.Tap("Sign Up");

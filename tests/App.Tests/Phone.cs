@@ -15,6 +15,9 @@ namespace App.Tests
             Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
             // A fresh process each start: the database's tables are made anew in the new files folder.
             typeof(TalreLio.DAL.SQLite.DbFactory).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            // ... and the app-wide state and shared view models of Global are new too.
+            foreach (var name in new[] { "instance", "teamCardViewModel", "jallalixActivityViewModel" })
+                typeof(TalreLio.Global).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Device.Boot(App);
             Device.StartLauncher(App);
             Device.Wait(300);
