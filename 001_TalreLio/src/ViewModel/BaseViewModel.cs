@@ -1,4 +1,5 @@
 using System;
+using TalreLio.DAL.WebService;
 
 namespace TalreLio.ViewModel
 {
@@ -24,6 +25,12 @@ namespace TalreLio.ViewModel
         protected void RaiseOnFailure(Exception ex)
         {
             OnFailure?.Invoke(this, new ViewModelEventArgs(ex));
+        }
+
+        /// <summary>A DTO's failure: its exception, else its error description, else "Unknown error".</summary>
+        protected void RaiseOnFailure(DtoEventArgs e)
+        {
+            RaiseOnFailure(e.Exception ?? new Exception(e.ErrorDescription.HasVisibleCharacters() ? e.ErrorDescription : "Unknown error"));
         }
     }
 }

@@ -32,21 +32,7 @@ namespace TalreLio.ViewModel
                 RaiseOnDataReady();
             };
 
-            dto.OnFailure += (sender, e) =>
-            {
-                if (e.Exception != null)
-                {
-                    RaiseOnFailure(e.Exception);
-                }
-                else if (e.ErrorDescription.HasVisibleCharacters())
-                {
-                    RaiseOnFailure(new Exception(e.ErrorDescription));
-                }
-                else
-                {
-                    RaiseOnFailure(new Exception("Unknown error"));
-                }
-            };
+            dto.OnFailure += (sender, e) => RaiseOnFailure(e);
 
             dto.Fetch();
         }
