@@ -162,39 +162,7 @@ namespace SyteRo.Activities.clubTasks
             registerButton.Visible();
             unregisterButton.Visible();
 
-            if (clubTask.PersonIsSignedUp)
-            {
-                registerButton.SetLabelText(clubTask.PersonSignUpText.ToUpper(), Android.Graphics.Color.ParseColor("#69D230"));
-                registerButton.SetIcon(Resource.Drawable.activity_registered_icon);
-                unregisterButton.SetLabelText(clubTask.PersonUnRegisterText.ToUpper(), Android.Graphics.Color.ParseColor("#A7A7A7"));
-                unregisterButton.SetIcon(Resource.Drawable.activity_unregister_icon);
-                registerButton.Disable();
-            }
-            else if (clubTask.PersonIsUnRegistered)
-            {
-                registerButton.SetLabelText(clubTask.PersonSignUpText.ToUpper(), Android.Graphics.Color.ParseColor("#A7A7A7"));
-                registerButton.SetIcon(Resource.Drawable.club_task_accepted_dark_24889x);
-                unregisterButton.SetLabelText(clubTask.PersonUnRegisterText.ToUpper(), Android.Graphics.Color.ParseColor("#FB2E2E"));
-                unregisterButton.SetIcon(Resource.Drawable.activity_registered_icon);
-                unregisterButton.Disable();
-            }
-            else
-            {
-                registerButton.SetLabelText("Sign Up", Android.Graphics.Color.ParseColor("#A7A7A7"));
-                registerButton.SetIcon(Resource.Drawable.club_task_accepted_dark_24889x);
-                unregisterButton.SetLabelText(clubTask.PersonUnRegisterText.ToUpper(), Android.Graphics.Color.ParseColor("#A7A7A7"));
-                unregisterButton.SetIcon(Resource.Drawable.activity_unregister_icon);
-            }
-
-            // As in the list: when status changes are closed, only the current state stays shown.
-            if (!clubTask.IsChangeStatusOpen)
-            {
-                if (registerButton.Enabled)
-                    registerButton.Gone();
-
-                if (unregisterButton.Enabled)
-                    unregisterButton.Gone();
-            }
+            ClubTasksListActivity.ShowSignUpState(clubTask, registerButton, unregisterButton);
         }
     }
 }

@@ -226,6 +226,50 @@ namespace SyteRo.Activities.clubTasks
             myActivitiesListView.RestoreY();
         }
 
+        /// <summary>
+        /// Labels and enables the sign-up and withdraw buttons by the person's status on the task; used by the
+        /// list rows and by the task's own screen.
+        /// </summary>
+        internal static void ShowSignUpState(ClubTaskDTO activity, ActivityButton registerButton, ActivityButton unregisterButton)
+        {
+            if (activity.PersonIsSignedUp)
+            {
+                registerButton.SetLabelText(activity.PersonSignUpText.ToUpper(), Android.Graphics.Color.ParseColor("#69D230"));
+                registerButton.SetIcon(Resource.Drawable.activity_registered_icon);
+                unregisterButton.SetLabelText(activity.PersonUnRegisterText.ToUpper(), Android.Graphics.Color.ParseColor("#A7A7A7"));
+                unregisterButton.SetIcon(Resource.Drawable.activity_unregister_icon);
+                // Already signed up, so only withdrawal stays enabled. The same pattern
+                // applies in the branch below.
+                registerButton.Disable();
+            }
+            else if (activity.PersonIsUnRegistered)
+            {
+                registerButton.SetLabelText(activity.PersonSignUpText.ToUpper(), Android.Graphics.Color.ParseColor("#A7A7A7"));
+                registerButton.SetIcon(Resource.Drawable.club_task_accepted_dark_24889x);
+                unregisterButton.SetLabelText(activity.PersonUnRegisterText.ToUpper(), Android.Graphics.Color.ParseColor("#FB2E2E"));
+                unregisterButton.SetIcon(Resource.Drawable.activity_registered_icon);
+                unregisterButton.Disable();
+            }
+            else
+            {
+                registerButton.SetLabelText("Sign Up", Android.Graphics.Color.ParseColor("#A7A7A7"));
+                registerButton.SetIcon(Resource.Drawable.club_task_accepted_dark_24889x);
+                unregisterButton.SetLabelText(activity.PersonUnRegisterText.ToUpper(), Android.Graphics.Color.ParseColor("#A7A7A7"));
+                unregisterButton.SetIcon(Resource.Drawable.activity_unregister_icon);
+            }
+
+            // When status changes are closed, only the enabled button is hidden. The disabled
+            // one stays visible to show the current state.
+            if (!activity.IsChangeStatusOpen)
+            {
+                if (registerButton.Enabled)
+                    registerButton.Gone();
+
+                if (unregisterButton.Enabled)
+                    unregisterButton.Gone();
+            }
+        }
+
         public class ListAdapter : ArrayAdapter<ClubTaskDTO>
         {
             private readonly Context context;
@@ -346,42 +390,7 @@ namespace SyteRo.Activities.clubTasks
                 var participantsLayout = itemView.FindViewById<LinearLayout>(Resource.Id.logoLayout);
                 participantsLayout.Visibility = !activity.IsResponsible ? ViewStates.Gone : ViewStates.Visible;
 
-                if (activity.PersonIsSignedUp)
-                {
-                    registerButton.SetLabelText(activity.PersonSignUpText.ToUpper(), Android.Graphics.Color.ParseColor("#69D230"));
-                    registerButton.SetIcon(Resource.Drawable.activity_registered_icon);
-                    unregisterButton.SetLabelText(activity.PersonUnRegisterText.ToUpper(), Android.Graphics.Color.ParseColor("#A7A7A7"));
-                    unregisterButton.SetIcon(Resource.Drawable.activity_unregister_icon);
-                    // Already signed up, so only withdrawal stays enabled. The same pattern
-                    // applies in the branch below.
-                    registerButton.Disable();
-                }
-                else if (activity.PersonIsUnRegistered)
-                {
-                    registerButton.SetLabelText(activity.PersonSignUpText.ToUpper(), Android.Graphics.Color.ParseColor("#A7A7A7"));
-                    registerButton.SetIcon(Resource.Drawable.club_task_accepted_dark_24889x);
-                    unregisterButton.SetLabelText(activity.PersonUnRegisterText.ToUpper(), Android.Graphics.Color.ParseColor("#FB2E2E"));
-                    unregisterButton.SetIcon(Resource.Drawable.activity_registered_icon);
-                    unregisterButton.Disable();
-                }
-                else
-                {
-                    registerButton.SetLabelText("Sign Up", Android.Graphics.Color.ParseColor("#A7A7A7"));
-                    registerButton.SetIcon(Resource.Drawable.club_task_accepted_dark_24889x);
-                    unregisterButton.SetLabelText(activity.PersonUnRegisterText.ToUpper(), Android.Graphics.Color.ParseColor("#A7A7A7"));
-                    unregisterButton.SetIcon(Resource.Drawable.activity_unregister_icon);
-                }
-
-                // When status changes are closed, only the enabled button is hidden. The disabled
-                // one stays visible to show the current state.
-                if (!activity.IsChangeStatusOpen)
-                {
-                    if (registerButton.Enabled)
-                        registerButton.Gone();
-
-                    if (unregisterButton.Enabled)
-                        unregisterButton.Gone();
-                }
+                ShowSignUpState(activity, registerButton, unregisterButton);
 
                 #endregion
 
