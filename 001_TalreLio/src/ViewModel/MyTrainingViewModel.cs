@@ -60,23 +60,10 @@ namespace TalreLio.ViewModel
             return payload;
         }
 
-        private async Task<bool> SaveTraining(string method, PostPayload payload)
+        private Task<bool> SaveTraining(string method, PostPayload payload) => Run(async () =>
         {
-            IsBusy = true;
-            try
-            {
-                UpdateSharingResult = await TrainingViewModel.PostJson<DBReturnDTO>(method, payload);
-                return UpdateSharingResult.IsSuccess;
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(ex.Message);
-                return false;
-            }
-            finally
-            {
-                IsBusy = false;
-            }
-        }
+            UpdateSharingResult = await TrainingViewModel.PostJson<DBReturnDTO>(method, payload);
+            return UpdateSharingResult.IsSuccess;
+        });
     }
 }

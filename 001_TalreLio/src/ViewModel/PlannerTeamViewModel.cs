@@ -76,22 +76,5 @@ namespace TalreLio.ViewModel
             return TeamUpdatedResult.IsSuccess;
         }
 
-        private async Task<bool> Run(Func<Task<bool>> work)
-        {
-            IsBusy = true;
-            try
-            {
-                return await work();
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(ex.Message);
-                return false;
-            }
-            finally
-            {
-                IsBusy = false;
-            }
-        }
     }
 }

@@ -234,27 +234,6 @@ namespace TalreLio.ViewModel
             GetPersonsForShare = ReactiveCommand.CreateFromTask<Tuple<string, string, string>, bool>(s => Run(() => GetPersonsForShareImpl(s)));
         }
 
-        /// <summary>
-        /// Keeps IsBusy set while the call runs; an exception gives false and leaves the
-        /// properties as they were.
-        /// </summary>
-        private async Task<bool> Run(Func<Task<bool>> work)
-        {
-            IsBusy = true;
-            try
-            {
-                return await work();
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(ex.Message);
-                return false;
-            }
-            finally
-            {
-                IsBusy = false;
-            }
-        }
 
         /// <summary>
         /// The same call as PlannerViewModel.LoadCategories (GetVideosCategories).

@@ -62,6 +62,28 @@ namespace TalreLio.ViewModel.Base
 		}
 
 		public int BusyCount { get; private set; }
+
+		/// <summary>
+		/// Keeps IsBusy set while the call runs; an exception gives false and leaves the
+		/// properties as they were.
+		/// </summary>
+		protected async Task<bool> Run(Func<Task<bool>> work)
+		{
+			IsBusy = true;
+			try
+			{
+				return await work();
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.Message);
+				return false;
+			}
+			finally
+			{
+				IsBusy = false;
+			}
+		}
 		public bool ViewRendered { get; set; }
 
 
