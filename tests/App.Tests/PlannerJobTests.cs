@@ -164,6 +164,8 @@ namespace App.Tests
             Tap("Gem", "Du skal skal angive et navn");
             Tap("OK");
             TypeAfter("Hold navn *", "Lørdagsholdet");
+            // The squad picker opens once the squads have loaded (its button shows progress until then).
+            for (var until = DateTime.Now.AddSeconds(10); TalreLio.Global.GetTeamCardViewModel().Squads == null && DateTime.Now < until;) Device.Wait(100);
             Tap("Ikke valgt", "Herre U19");
             Device.Pick("Herre U19", 2);
             Tap("Ikke valgt", "Ungdom");
