@@ -1,6 +1,5 @@
 namespace TalreLio.ViewModel
 {
-    using System;
     using System.Reactive;
     using System.Threading.Tasks;
 
@@ -37,10 +36,9 @@ namespace TalreLio.ViewModel
             GetRef = ReactiveCommand.CreateFromTask<int, bool>(personId => GetRefImpl(personId));
         }
 
-        private async Task<bool> GetRefImpl(int personId)
+        private Task<bool> GetRefImpl(int personId)
         {
-            IsBusy = true;
-            try
+            return Run(async () =>
             {
                 ServiceProxy<string> svc = new ServiceProxy<string>("GetRefereeCard");
                 svc.Format = DataFormat.Xml;
@@ -55,16 +53,7 @@ namespace TalreLio.ViewModel
 
                 SelectedACard = card;
                 return true;
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(ex.Message);
-                return false;
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            });
         }
     }
 }

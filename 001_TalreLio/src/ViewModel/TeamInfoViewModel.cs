@@ -52,23 +52,12 @@ namespace TalreLio.ViewModel
         }
 
         /// <summary>
-        /// Same rule as ClubInfoViewModel: shorts only after a shirt colour, e.g. "Red/White".
+        /// The kit text of ClubInfoViewModel, for a team's shirt and shorts.
         /// </summary>
         private static string GetUniformText(string shirt, string shorts)
         {
-            string text = "";
-
-            if (shirt.HasVisibleCharacters())
-            {
-                text += shirt.Trim();
-
-                if (shorts.HasVisibleCharacters())
-                {
-                    text += "/" + shorts.Trim();
-                }
-            }
-
-            return text;
+            var club = new ClubInfoViewModel(0) { ClubInfoOutput = new ClubInfo { Shirt1 = shirt, Shorts1 = shorts } };
+            return club.GetUniform1Text();
         }
     }
 }

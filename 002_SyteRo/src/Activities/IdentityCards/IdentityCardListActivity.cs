@@ -75,13 +75,7 @@ namespace SyteRo.Activities.IdentityCards
             valueObservables.Add(ViewModel
                            .WhenAnyValue(x => x.IsBusy)
                            .ObserveOn(SynchronizationContext.Current)
-                           .Subscribe(busy =>
-                           {
-                               if (busy)
-                                   this.ShowSpinnerHud();
-                               else
-                                   this.DismissHud();
-                           }));
+                           .Subscribe(busy => busy.ShowHUD(this)));
 
             valueObservables.Add(ViewModel
                            .WhenAnyValue(vm => vm.IdentityCardDTOs)

@@ -101,13 +101,7 @@ namespace SyteRo.Activities.clubTasks
             valueObservables.Add(ViewModel
                            .WhenAnyValue(x => x.IsBusy)
                            .ObserveOn(SynchronizationContext.Current)
-                           .Subscribe(busy =>
-                           {
-                               if (busy)
-                                   this.ShowSpinnerHud();
-                               else
-                                   this.DismissHud();
-                           }));
+                           .Subscribe(busy => busy.ShowHUD(this)));
 
             // UpdateClubTasks reloads the list; the task is taken from it again by its id.
             valueObservables.Add(ViewModel
