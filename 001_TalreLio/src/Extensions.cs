@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Linq;
 using AlreTor.BLL;
@@ -293,17 +295,39 @@ namespace TalreLio
         }
 
         /// <summary>
-        /// Protects a [Column(Secure=true)] value before it is stored: Base64 of the UTF8 or UTF16
-        /// bytes. FromSecure with the same flag reverses it.
+        /// Protects a [Column(Secure=true)] value before it is stored: the UTF8 or UTF16 bytes
+        /// encrypted with AES under the app's key, after a fresh IV, in Base64. FromSecure with
+        /// the same flag reverses it.
         /// </summary>
         public static string ToSecure(this string s, bool utf8 = false)
         {
-            return Convert.ToBase64String((utf8 ? Encoding.UTF8 : Encoding.Unicode).GetBytes(s));
+            using (var aes = Aes.Create())
+            {
+                aes.Key = SecureKey();
+                return Convert.ToBase64String(aes.IV.Concat(aes.EncryptCbc((utf8 ? Encoding.UTF8 : Encoding.Unicode).GetBytes(s), aes.IV)).ToArray());
+            }
         }
 
         public static string FromSecure(this string s, bool utf8 = false)
         {
-            return (utf8 ? Encoding.UTF8 : Encoding.Unicode).GetString(Convert.FromBase64String(s));
+            var data = Convert.FromBase64String(s);
+            using (var aes = Aes.Create())
+            {
+                aes.Key = SecureKey();
+                return (utf8 ? Encoding.UTF8 : Encoding.Unicode).GetString(aes.DecryptCbc(data.AsSpan(16), data.AsSpan(0, 16)));
+            }
+        }
+
+        /// <summary>
+        /// The key of ToSecure: made at random once and kept in the app's files folder, beside
+        /// its database.
+        /// </summary>
+        static byte[] SecureKey()
+        {
+            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "secure.key");
+            if (!File.Exists(file))
+                File.WriteAllBytes(file, RandomNumberGenerator.GetBytes(32));
+            return File.ReadAllBytes(file);
         }
         #endregion
 

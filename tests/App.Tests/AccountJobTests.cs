@@ -19,20 +19,20 @@ namespace App.Tests
         public void J2_LinkFromAMail_StoresTheAccountOfItsTokenAndOpensTheProfile()
         {
             Phone.Start();
-            Device.Open("https://link.sportsapp.example/login?token=Xr3Tb8Nw2Qe5Kd1");
+            Device.Open("http://link.sportsapp.example/login?token=Xr3Tb8Nw2Qe5Kd1");
             Phone.Current<UserAccoutTabBar>();
             Phone.WaitFor("traener@oesterbrohk.example");
             Assert.Equal((9002, 731, "peterl", 1), (UserAccount.GetUserId(), UserAccount.GetPersonId(), UserAccount.GetFirst().Username, UserAccount.GetFirst().LoggedIn));
         }
 
         [Fact]
-        public void J2_ARefusedToken_LogsTheStoredUserOut_TheProfileOpensToCreateOne()
+        public void J2_ARefusedToken_LogsTheStoredUserOut_AndSaysTheTokenHasRunOut()
         {
             Phone.Start();
             SignedIn(9001, 711, "annemarie", "Håndbold2026!");
             Device.Open("http://linktest.sportsapp.example/login?token=udloebet");
-            Phone.Current<UserAccoutTabBar>();
-            Phone.WaitFor("Opret bruger");
+            Phone.WaitFor("Din token er udløbet eller der er sket en fejl");
+            Assert.IsType<MainActivity>(Device.CurrentActivity);
             Assert.False(UserAccount.IsLoggedIn());
         }
 
@@ -88,7 +88,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J38_ContactPersonsTab_ListsTheChildren_TickingOneActsForThem()
+        public void J38_ContactPersonsTab_ListsTheChildren_AnAddedOneToo_TickingOneActsForThemInTheCalendar()
         {
             Phone.Start();
             SignedIn(9003, 741, "louiseb", "Ida&Oscar");
@@ -99,12 +99,24 @@ namespace App.Tests
             Phone.WaitFor("Oscar");
             Shown("Klik på +");
             Device.Back();
+            Device.Tap("@contact_person_add");
+            Device.Type("Brugernavn", "larsn");
+            Device.Type("Password", "Fløjte4711");
+            Device.Tap("Tilføj");
+            Phone.WaitFor("Du er nu kontaktperson for Lars Mikkel Nørgaard");
+            Device.Tap("Ok");
+            Phone.Current<UserAccoutTabBar>();
+            Shown("Lars Mikkel Nørgaard");
             // The tick a touch on the row's box gives.
             Descendants((View)Shown("Ida").Parent).OfType<CheckBox<RelativeLayout.LayoutParams>>().Single().Toggle();
             Phone.WaitFor("Nu administrerer du for Ida");
             try
             {
                 Assert.Equal((742, "Ida Bak"), (TalreLio.Global.Instance.contaktPersonId, TalreLio.Global.Instance.contactPersonName));
+                Device.Tap("Gå til kalender");
+                Phone.Current<SyteRo.Activities.JALLALIXActivity.JALLALIXActivityListActivity>();
+                // The bar that tells whom the user acts for.
+                Phone.WaitFor("'Ida Bak'");
             }
             finally
             {

@@ -10,7 +10,9 @@ namespace TalreLio.Tests
         [Fact]
         public void UserAccountRoundTripKeepsSecurePasswordOutOfPlainText()
         {
-            var folder = Directory.CreateTempSubdirectory().FullName;
+            // The app's files folder, which holds its database and the key of its Secure columns.
+            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+            var folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
             DbFactory.Instance.Initialize(folder, new[] { typeof(UserAccount) });
 
             var account = new UserAccount { Username = "anna", Password = "hemmelig æøå", LoggedIn = 1 };
@@ -28,6 +30,8 @@ namespace TalreLio.Tests
             }
             Assert.False(string.IsNullOrEmpty(stored));
             Assert.DoesNotContain("hemmelig", stored);
+            foreach (var encoding in new[] { System.Text.Encoding.UTF8, System.Text.Encoding.Unicode })
+                Assert.NotEqual(Convert.ToBase64String(encoding.GetBytes("hemmelig æøå")), stored);
 
             var loaded = UserAccount.GetFirst();
             Assert.Equal("anna", loaded.Username);

@@ -71,6 +71,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
             SetContentView(Resource.Layout.activityActivityListView);
             FindViewById<ImageView>(Resource.Id.imageBackground).LoadImageResource(this, Resource.Drawable.bg_main_06);
             tn = FindViewById<RelativeLayout>(Resource.Id.myDynamicContent);
+            MainView = tn;
             topmargin = 10;
             
             //Init

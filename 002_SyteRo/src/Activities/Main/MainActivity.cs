@@ -814,6 +814,7 @@ namespace SyteRo.Activities.Main
             try
             {
                 PlatformExtensions.ShowSpinnerHud(this);
+                if (s.StartsWith("http://")) s = "https://" + s.Substring("http://".Length);
                 if (s.Contains(appLinkTestUrl))
                 {
                     s = s.Replace(appLinkTestUrl, "");
@@ -905,7 +906,7 @@ namespace SyteRo.Activities.Main
 					userObj.ParseFromAppLinking(response);
                     UserAccountMerge(userObj);
 
-                   return true;
+                   return dbReturnDTO.IsSuccess;
                 }
                 else
                 {

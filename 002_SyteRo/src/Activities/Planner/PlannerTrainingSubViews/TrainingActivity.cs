@@ -150,6 +150,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                   if (!ViewModel.SelectedTraining.IsJallalix && ViewModel.SelectedTraining.IsMine)
                   {
                       var gi = GlobalUI.Instance;
+                      base.FindViewById<RelativeLayout>(Resource.Id.inc_titlebar).RemoveView(navigationHomeBtn);
                       navigationHomeBtn = new GradientButton(this, gi.NavigationBarButtonWidth, gi.NavigationBarButtonHeight,
                                                    "Rediger", GradientButton.ButtonType.BarButton, GradientButton.ColorProfile.BarDarkGrayOrangeBorder, gi.BarButtonIconMargin, gi.BarButtonCornerRadius,
                                                    true, new int[] { gi.NavigationBarButtonPaddingH, gi.NavigationBarButtonPaddingV, gi.NavigationBarButtonPaddingH, gi.NavigationBarButtonPaddingV });
@@ -348,6 +349,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             int height = DisplayHelper.GetPixelsFromDips((int)DisplayHelper.ScreenSizeDips().Height) - 10.Pixels();
             int width = DisplayHelper.GetPixelsFromDips((int)DisplayHelper.ScreenSizeDips().Width) - 10.Pixels();
 
+            (tn as RelativeLayout).RemoveView(scrollView);
             scrollView = new ScrollView(this);
 
             RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams(width, height)

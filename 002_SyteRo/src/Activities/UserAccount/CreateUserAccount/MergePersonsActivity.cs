@@ -108,6 +108,8 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
         protected override void OnResume()
         {
             base.OnResume();
+            // A return to the loaded list reloads it quietly, so a person added by AddPersonActivity is listed.
+            if (ViewModel.PersonList != null) ViewModel.GetContactPerson(TalreLio.DAL.SQLite.Entity.UserAccount.GetPersonId().ToString(), false);
             GlobalUI.GetInstance().navigationAdBtn.Click += (sender, e) =>
             {
                 HandleClick();
