@@ -292,7 +292,7 @@ namespace AppService
             return X.El(root, parts.ToArray());
         }
 
-        /// <summary>CreateUser creates a user (and its person) or, given User, saves it. Value is the user id and Data the person id; -2 carries a validation message.</summary>
+        /// <summary>CreateUser creates a user (and its person) or, given User, saves it. Value is the user id and Data the person id; -2 carries a validation message. ClubId 0 (not given) keeps the stored club.</summary>
         static object SaveUser(Call c)
         {
             string F(string name) => c.Field(name).Trim();
@@ -319,7 +319,7 @@ namespace AppService
             (u.Street, u.HouseNumber, u.HouseLetter, u.Floor, u.Side, u.Zip, u.City) = (F("Street"), F("HouseNumber"), F("HouseLetter"), F("Floor"), F("Side"), F("Zip"), F("City"));
             (u.CountryId, u.MunicipalId, u.RegionId) = (I("Country"), I("KommuneId"), I("RegionId"));
             u.AddressId = u.Street == "" && u.Zip == "" ? 0 : u.AddressId > 0 ? u.AddressId : A.Users.Max(x => x.AddressId) + 1;
-            u.ClubId = I("ClubId");
+            if (I("ClubId") > 0) u.ClubId = I("ClubId");
             u.ClubMemberId = u.ClubId == 0 ? 0 : u.ClubMemberId > 0 ? u.ClubMemberId : A.Users.Max(x => x.ClubMemberId) + 1;
             (u.BordingSchoolId, u.PeriodStart, u.PeriodEnd) = (I("BordingSchoolId"), D("BordingSchoolStart"), D("BordingSchoolEnd"));
             u.UserStudentId = u.BordingSchoolId == 0 ? 0 : u.UserStudentId > 0 ? u.UserStudentId : A.Users.Max(x => x.UserStudentId) + 1;

@@ -84,7 +84,7 @@ namespace AppService
     {
         public int Id, DistrictId, GenderId, Priority;
         public string Name, ShortName, Number, DivisionId, MatchLength, TourYear;
-        public bool IsBeach;
+        public bool IsBeach, IsLoginRequired;
     }
 
     public class Pool

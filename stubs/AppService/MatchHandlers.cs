@@ -87,7 +87,7 @@ namespace AppService
                 ("ShowResult", pool.ShowScore));
         }));
 
-        /// <summary>One match with its teams, venue, referees and the teams' officials and players.</summary>
+        /// <summary>One match with its teams, venue, referees and the teams' officials and players; a side without players gets a message.</summary>
         internal static XElement MatchEl(DataSet d, Match m)
         {
             var pool = d.Pool(m.PoolId) ?? new Pool();
@@ -98,6 +98,7 @@ namespace AppService
             Team home = d.Team(m.HomeTeamId), away = d.Team(m.AwayTeamId);
             XElement Officials(string name, Team t) => X.El(name, t.Officials.Select(o => (P: d.Person(o.PersonId), O: o)).Select(x =>
                 X.El("TeamCardOfficial", ("FirstName", x.P.FirstName), ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName), ("Type", x.O.Type))));
+            string Message(Team t) => t.Players.Count == 0 ? "Holdkortet er ikke udfyldt" : "";
             XElement Players(string name, Team t) => X.El(name, t.Players.Select(pl => (P: d.Person(pl.PersonId), Pl: pl)).Select(x =>
                 X.El("TeamCardPlayer", ("Id", x.P.Id), ("FirstName", x.P.FirstName), ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName),
                     ("BirthDate", x.P.BirthDate), ("Number", x.Pl.Number), ("HasDispensation", x.Pl.HasDispensation), ("IsFictitiousPlayer", false),
@@ -109,10 +110,12 @@ namespace AppService
                 ("Number", m.Number), ("PoolId", pool.Id), ("PoolName", pool.Name), ("Round", m.Round), ("RowId", row.Id), ("RowName", row.Name),
                 ("StadiumAddress", v.Address), ("StadiumCity", v.City), ("StadiumId", v.Id), ("StadiumLocalCity", v.LocalCity), ("StadiumName", v.Name),
                 ("StadiumNumber", v.Number), ("StadiumZip", v.Zip), ("StadiumLatitude", v.Latitude), ("StadiumLongitude", v.Longitude),
-                ("Time", m.Date.ToString("HH:mm", CultureInfo.InvariantCulture)), ("HomeHasIllegalTeam", false), ("AwayHasIllegalTeam", false), ("IsBeach", row.IsBeach),
+                ("Time", m.Date.ToString("HH:mm", CultureInfo.InvariantCulture)), ("HomeHasIllegalTeam", TeamCardHandlers.HasIllegalTeam(m.Id, home.Id)),
+                ("AwayHasIllegalTeam", TeamCardHandlers.HasIllegalTeam(m.Id, away.Id)), ("IsBeach", row.IsBeach),
                 ("HalfTimeHomeTeamScore", m.HalfTimeHomeScore), ("HalfTimeAwayTeamScore", m.HalfTimeAwayScore),
                 ("SecondHalfHomeTeamScore", m.SecondHalfHomeScore), ("SecondHalfAwayTeamScore", m.SecondHalfAwayScore),
-                ("ShootOutHomeTeamScore", m.ShootOutHomeScore), ("ShootOutAwyTeamScore", m.ShootOutAwayScore), ("IsLoginRequired", false),
+                ("ShootOutHomeTeamScore", m.ShootOutHomeScore), ("ShootOutAwyTeamScore", m.ShootOutAwayScore), ("IsLoginRequired", row.IsLoginRequired),
+                ("HomeTeamcardMessage", Message(home)), ("AwayTeamcardMessage", Message(away)),
                 ("HideGoalScore", !pool.ShowScore), ("ShowEditMatchResult", !m.HasResult && m.Date <= DateTime.Now),
                 X.El("Referees", m.Referees.Select(r => (P: d.Person(r.PersonId), R: r)).Select(x => X.El("Referee",
                     ("ID", d.Referees.FirstOrDefault(f => f.PersonId == x.R.PersonId)?.Id ?? 0), ("PersonID", x.P.Id), ("FirstName", x.P.FirstName),

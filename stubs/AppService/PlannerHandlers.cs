@@ -105,7 +105,8 @@ namespace AppService
             s.Add("GetPlannerTeamsByUser", c => P.Teams.Where(t => t.UserId == c.IntArg(0) && t.UserId > 0).OrderBy(t => t.Name).Select(t => new
             {
                 t.Id, t.Name, t.DivisionId, DivisionName = c.Data.Divisions.FirstOrDefault(d => d.Id == t.DivisionId.ToString())?.Name, t.SquadId,
-                SquadName = ActivityHandlers.Cards.Squads.FirstOrDefault(x => x.Id == t.SquadId)?.Name, ImageId = string.IsNullOrEmpty(t.ImageData) ? 0 : t.Id, t.ImageData, ImageUrl = ""
+                SquadName = ActivityHandlers.Cards.Squads.FirstOrDefault(x => x.Id == t.SquadId)?.Name, ImageId = string.IsNullOrEmpty(t.ImageData) ? 0 : t.Id, t.ImageData,
+                ImageUrl = Picture(t) == null ? "" : $"{c.BaseUrl}/files/team-{t.Id}"
             }).ToList());
             s.Add("InsertPlannerTeam", c => SaveTeam(c, null));
             s.Add("UpdatePlannerTeam", c =>
@@ -121,6 +122,15 @@ namespace AppService
                         orderby tt.Date ?? DateTime.MaxValue, tt.FromTime
                         select new { Id = tt.Id.ToString(), TeamId = tt.TeamId.ToString(), tt.Date, tt.FromTime, tt.ToTime, Training = TrainingDto(c, t, PersonOf(team.UserId)) }).ToList();
             });
+        }
+
+        /// <summary>The picture saved for a planner team (/files/team-ID), as the app sent it (Base64), or null.</summary>
+        public static byte[] TeamPicture(string file) => Picture(P.Teams.FirstOrDefault(t => file == $"team-{t.Id}"));
+
+        static byte[] Picture(PlannerTeamItem t)
+        {
+            try { return string.IsNullOrEmpty(t?.ImageData) ? null : Convert.FromBase64String(t.ImageData); }
+            catch (FormatException) { return null; }
         }
 
         static int PersonField(Call c) => CourseHandlers.Int(c.Field("Person"));
@@ -221,7 +231,7 @@ namespace AppService
             v.Name = name;
             v.Description = c.Field("Description");
             v.LinkYoutube = link;
-            v.ThumbnailUrl = "https://img.youtube.com/vi/" + YoutubeId(link) + "/hqdefault.jpg";
+            v.ThumbnailUrl = $"~/files/video-{v.Id}.jpg";
             v.CategoryIds = Ids(c, "Categories").Where(x => P.Categories.Any(k => k.Id == x)).ToList();
             v.ThemeIds = Ids(c, "Themes").Select(CourseHandlers.Int).Where(x => P.Themes.Any(t => t.Id == x)).ToList();
             return CourseHandlers.Dbr(CourseHandlers.Int(v.Id), true, v.Name + " er gemt");

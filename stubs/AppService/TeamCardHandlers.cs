@@ -191,6 +191,7 @@ namespace AppService
         }
 
         static bool IsOpen(Match m) => m != null && !m.HasResult && m.State == "";
+        internal static bool HasIllegalTeam(int matchId, int teamId) => T.TeamCards.Any(k => k.MatchId == matchId && k.TeamId == teamId && k.HasIllegalTeam);
         static int Reportable(Match m) => m == null || m.State != "" ? 0 : m.HasResult ? -1 : 1;
         static ClubMember Member(int personId) => T.Members.FirstOrDefault(x => x.PersonId == personId && personId > 0);
         static string Color(ClubMember m) => m != null && m.PassportActivated ? ActivatedColor : NotActivatedColor;
@@ -291,16 +292,17 @@ namespace AppService
             }));
         }
 
-        /// <summary>SearchResponsible /club/name/gender/address/team/person or 0/passportActivated: adult members and the club's and its teams' leaders.</summary>
+        /// <summary>SearchResponsible /club/name or 0/gender/address or 0/team/person or 0/passportActivated: adult members and the club's and its teams' leaders.</summary>
         static XElement SearchResponsible(Call c)
         {
             int club = c.IntArg(0);
+            string name = c.Arg(1).Trim(), address = c.Arg(3).Trim();
             var leaders = (c.Data.Club(club)?.Contacts ?? new()).Select(k => k.PersonId)
                 .Concat(c.Data.Teams.Where(t => t.ClubId == club && (c.IntArg(4) <= 0 || t.Id == c.IntArg(4))).SelectMany(t => t.Contacts.Select(k => k.PersonId).Concat(t.Officials.Select(o => o.PersonId))));
             var ids = T.Members.Where(m => m.ClubId == club && Age(c.Data.Person(m.PersonId).BirthDate) >= 18 && c.IntArg(4) <= 0).Select(m => m.PersonId).Concat(leaders).Distinct();
             var hits = ids.Select(id => (P: c.Data.Person(id), M: Member(id), U: AccountHandlers.UserOfPerson(id))).Where(x => x.P.Id > 0
-                && (c.Arg(1).Trim() == "" || ClubHandlers.Has(x.P.FullName, c.Arg(1).Trim())) && (c.IntArg(2) <= 0 || x.M?.Gender == c.IntArg(2))
-                && (c.Arg(3).Trim() == "" || ClubHandlers.Has($"{x.U?.Street} {x.U?.HouseNumber} {x.U?.Zip} {x.U?.City}", c.Arg(3).Trim()))
+                && (name == "" || name == "0" || ClubHandlers.Has(x.P.FullName, name)) && (c.IntArg(2) <= 0 || x.M?.Gender == c.IntArg(2))
+                && (address == "" || address == "0" || ClubHandlers.Has($"{x.U?.Street} {x.U?.HouseNumber} {x.U?.Zip} {x.U?.City}", address))
                 && (c.IntArg(5) <= 0 || x.P.Id == c.IntArg(5)) && (c.IntArg(6) <= 0 || x.M?.PassportActivated == true));
             return X.List("Person", hits.OrderBy(x => x.P.FirstName).ThenBy(x => x.P.LastName).Select(x => X.El("Person", ("Id", x.P.Id), ("FirstName", x.P.FirstName),
                 ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName), ("UserId", x.U?.UserId ?? 0), ("IsUser", x.U != null),

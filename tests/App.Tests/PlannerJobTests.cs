@@ -94,6 +94,8 @@ namespace App.Tests
         public void J25_AgeGroupTraining_IsFavouritedAndPutOnOwnTeamWithDateAndTime()
         {
             OpenPlanner(9001, 711, "Håndbold2026!", "Godt i gang");
+            Tap("U8", "Boldlege for U8");
+            Device.Back();
             Tap("U7", "Opvarmning");
             Tap("Kontratræning for U15", "Kontra i tre bølger");
             Tap("@favorit", "Træningen er tilføjet dine favoritter");
@@ -129,6 +131,7 @@ namespace App.Tests
             var team = Phone.WaitFor("#teamTraining_name 'Kontratræning for U15'");
             Assert.Contains("#teamTraining_date '04.03.2027'", team);
             Assert.Contains("#teamTraining_time '18:00 - 19:30'", team);
+            Assert.DoesNotContain("@default_picture", team);
         }
 
         [Fact]

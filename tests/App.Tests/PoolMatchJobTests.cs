@@ -16,20 +16,25 @@ namespace App.Tests
     public class PoolMatchJobTests
     {
         /// <summary>Home "Række": searches rows by club name and taps the row.</summary>
-        static void OpenRow(string club, string row)
+        static void OpenRow(string club, string row, string ageGroup = null)
         {
             Phone.Start();
             Phone.WaitFor("Række");
             Device.Tap("Række");
             Device.Type("Indtast foreningsnavn", club);
+            if (ageGroup != null)
+            {
+                Device.Tap("Senior");
+                Device.Tap(ageGroup);
+            }
             Device.Tap("Søg");
             Phone.WaitFor(row);
             Device.Tap(row);
         }
 
-        static void OpenMatch(string match, string shown)
+        static void OpenMatch(string match, string shown, string club = "Hellerup", string row = "Herre 2. division Øst", string ageGroup = null)
         {
-            OpenRow("Hellerup", "Herre 2. division Øst");
+            OpenRow(club, row, ageGroup);
             Phone.WaitFor(match);
             Device.Tap(match);
             Phone.WaitFor(shown);
@@ -171,6 +176,11 @@ namespace App.Tests
             Device.Tap("Udehold");
             var away = Phone.WaitFor("Mads Poulsen");
             Assert.Contains("Peter Lauridsen", away);
+
+            // A youth match needs sign-in; its empty squad says so and offers the login.
+            OpenMatch("Aarhus Fremad U15 - Silkeborg SHK U15", "Kampnr: 260302", "Silkeborg", "Drenge U15 A - (50)", "Ungdom");
+            Device.Tap("Hjemmehold");
+            Assert.Contains("'Login'", Phone.WaitFor("Holdkortet er ikke udfyldt"));
         }
 
         [Fact]

@@ -88,6 +88,9 @@ namespace App.Tests
             Device.Tap("Søg");
             Phone.Current<UpdateMatchActivity>();
             Phone.WaitFor("Søhøjlandets Arena");
+            Device.Tap("Udehold");
+            Phone.WaitFor("Anmeldt ulovligt hold");
+            Device.Back();
             TypeAfter("Silkeborg SHK", "31");
             TypeAfter("Aarhus Fremad", "27");
             Device.Tap("Gem");
@@ -137,6 +140,13 @@ namespace App.Tests
             WaitForBadge("Holdkort", "0");
             Device.Tap("Holdkort");
             Phone.WaitFor("ingen spillere på holdkortet");
+
+            Device.Tap("Officials");
+            Phone.WaitFor("Påsæt");
+            Device.Tap("Påsæt");
+            TypeAfter("Navn", "Peter");
+            Device.Tap("Søg");
+            Phone.WaitFor("Peter Lauridsen");
         }
 
         [Fact]
