@@ -213,7 +213,7 @@ namespace TalreLio
 
         public static string EnsurePrefix(this string s, string prefix)
         {
-            return s.StartsWith(prefix, StringComparison.Ordinal) ? s : prefix + s;
+            return s.StartsWith(prefix, StringComparison.Ordinal) || s.Contains("://") ? s : prefix + s;
         }
 
         public static string EnsurePostfix(this string s, string postfix)

@@ -25,15 +25,15 @@ namespace TalreLio
             Official2 = 2,
             Official3 = 4,
             TeamCardResponsible = 8,
-            Formand = 16,
-            Scorer = 32,
-            Banelaeder = 64,
-            Tidsseddel = 128
+            Formand = TeamCardResponsible,
+            Scorer = Official1,
+            Banelaeder = Official3,
+            Tidsseddel = Official2
         }
 
         public enum DataFormat { Xml, Json, Raw }
 
-        public enum ViewContext { View, Do, TeamCardPlayerList, TeamCardPlayerListHasIllegalTeam }
+        public enum ViewContext { TeamCardPlayerList, TeamCardPlayerListHasIllegalTeam, View = TeamCardPlayerList, Do = TeamCardPlayerListHasIllegalTeam }
 
         public enum WwwSourceType { Direct, DirectUrl = Direct, Html, HtmlText = Html }
 
@@ -43,7 +43,7 @@ namespace TalreLio
         public enum ActionEvent
         {
             TeamCardPlayerListUpdated = Messaging.Messages.ActionMessage.ActionEvent.TeamCardPlayerListUpdated,
-            PrintTeamCard = Messaging.Messages.ActionMessage.ActionEvent.PrintTeamCard,
+            PrintTeamCard = Messaging.Messages.ActionMessage.ActionEvent.TeamCardAddFictitiousPlayer,
             CheckWarningsExist = Messaging.Messages.ActionMessage.ActionEvent.CheckWarningsExist
         }
 

@@ -291,7 +291,7 @@ namespace AppService
             }));
         }
 
-        /// <summary>SearchResponsible /club/name/gender/address/team/person or 0/passportActivated: adult members and the club's and its teams' leaders.</summary>
+        /// <summary>SearchResponsible /club/name or 0/gender/address or 0/team/person or 0/passportActivated: adult members and the club's and its teams' leaders.</summary>
         static XElement SearchResponsible(Call c)
         {
             int club = c.IntArg(0);
@@ -299,8 +299,8 @@ namespace AppService
                 .Concat(c.Data.Teams.Where(t => t.ClubId == club && (c.IntArg(4) <= 0 || t.Id == c.IntArg(4))).SelectMany(t => t.Contacts.Select(k => k.PersonId).Concat(t.Officials.Select(o => o.PersonId))));
             var ids = T.Members.Where(m => m.ClubId == club && Age(c.Data.Person(m.PersonId).BirthDate) >= 18 && c.IntArg(4) <= 0).Select(m => m.PersonId).Concat(leaders).Distinct();
             var hits = ids.Select(id => (P: c.Data.Person(id), M: Member(id), U: AccountHandlers.UserOfPerson(id))).Where(x => x.P.Id > 0
-                && (c.Arg(1).Trim() == "" || ClubHandlers.Has(x.P.FullName, c.Arg(1).Trim())) && (c.IntArg(2) <= 0 || x.M?.Gender == c.IntArg(2))
-                && (c.Arg(3).Trim() == "" || ClubHandlers.Has($"{x.U?.Street} {x.U?.HouseNumber} {x.U?.Zip} {x.U?.City}", c.Arg(3).Trim()))
+                && (c.Arg(1).Trim() is "" or "0" || ClubHandlers.Has(x.P.FullName, c.Arg(1).Trim())) && (c.IntArg(2) <= 0 || x.M?.Gender == c.IntArg(2))
+                && (c.Arg(3).Trim() is "" or "0" || ClubHandlers.Has($"{x.U?.Street} {x.U?.HouseNumber} {x.U?.Zip} {x.U?.City}", c.Arg(3).Trim()))
                 && (c.IntArg(5) <= 0 || x.P.Id == c.IntArg(5)) && (c.IntArg(6) <= 0 || x.M?.PassportActivated == true));
             return X.List("Person", hits.OrderBy(x => x.P.FirstName).ThenBy(x => x.P.LastName).Select(x => X.El("Person", ("Id", x.P.Id), ("FirstName", x.P.FirstName),
                 ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName), ("UserId", x.U?.UserId ?? 0), ("IsUser", x.U != null),

@@ -223,6 +223,8 @@ namespace App.Tests
 
             Phone.Current<TraningSharedActivity>();
             Assert.Contains("#name 'Peter Lauridsen'", Phone.WaitFor("#name"));
+            Tap("removeField");
+            Without("Peter Lauridsen");
         }
 
         static void OpenVideo(string name)

@@ -137,6 +137,52 @@ namespace App.Tests
             WaitForBadge("Holdkort", "0");
             Device.Tap("Holdkort");
             Phone.WaitFor("ingen spillere på holdkortet");
+
+            // Reopened empty, the card is copied from the previous one; then its menu and officials.
+            Device.Back();
+            Phone.Current<TeamCardMatchListActivity>();
+            for (var until = DateTime.Now.AddSeconds(10); Device.CurrentDialog != null && DateTime.Now < until;) Device.Wait(100); // the list reloads under its progress
+            Device.Tap("Østerbro HK 1 - Valby HK 1");
+            Phone.WaitFor("Vil du kopiere holdkortet");
+            var answers = (ViewGroup)Device.Find("Vil du kopiere holdkortet fra seneste kamp?").Parent;
+            answers.GetChildAt(answers.ChildCount - 1).PerformClick(); // "Kopier", the button below the title of that name
+            Device.RunPending();
+            Phone.WaitFor("2 spillere er kopieret");
+            Device.Tap("OK");
+            Phone.WaitFor("#nameTextView 'Rasmus Friis'"); // the roster shows the copy without leaving the tab
+            Phone.WaitFor("Ønsker du at påsætte dig selv?");
+            Device.Tap("Annuller");
+            Device.Tap("@Menu");
+            Device.Tap("Tilføj fiktiv");
+            Phone.WaitFor("AddFictitiousPlayerFormView");
+            Device.Tap("Luk");
+            Device.Tap("@Menu");
+            Device.Tap("Anmeldt ulovligt hold");
+            Phone.WaitFor("Markeringen \"Anmeldt ulovligt hold\" bliver sat. Er du sikker?");
+            Device.Tap("Nej");
+            Device.Tap("Officials");
+            Phone.WaitFor("Påsæt");
+            Device.Tap("Påsæt");
+            TypeAfter("Navn", "Peter");
+            Device.Tap("Søg");
+            Phone.WaitFor("#nameLabel 'Peter Lauridsen'"); // the copy made him responsible (A) and official 1 (B)
+            SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams> Box(string column) => (SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams>)((ViewGroup)Device.Find(column)).GetChildAt(0);
+            Assert.Equal(new[] { true, true, false, false }, new[] { "optionA", "optionB", "optionC", "optionD" }.Select(o => Box(o).Checked));
+
+            // The card goes back as it was (no responsible, no players): the other team card test opens it.
+            Box("optionA").Toggle();
+            for (var until = DateTime.Now.AddSeconds(10); Device.Dump().Contains("ProgressView") && DateTime.Now < until;) Device.Wait(100); // the box waits for the server
+            Device.Tap("Luk");
+            Device.Wait(300);
+            Device.Tap("Søg");
+            Phone.WaitFor("SØG");
+            TypeAfter("Navn", "");
+            Device.Tap("Søg");
+            Phone.WaitFor("Rasmus Friis");
+            Device.Tap("Mads Poulsen");
+            WaitForBadge("Holdkort", "1");
+            Device.Tap("Rasmus Friis");
+            WaitForBadge("Holdkort", "0");
         }
 
         [Fact]

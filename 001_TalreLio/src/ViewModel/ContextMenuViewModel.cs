@@ -54,8 +54,7 @@ namespace TalreLio.ViewModel
 
 		void Initialize ()
 		{
-			// Items is rebuilt as a new list; any other ViewContext, including the default one
-			// from the first constructor, leaves it empty.
+			// Items is rebuilt as a new list.
 			Items = new List<ItemViewModel> ();
 			switch (ViewContext) {
 				case Global.ViewContext.TeamCardPlayerList:

@@ -9,7 +9,7 @@ namespace TalreLio.Messaging.Messages
             TeamCardSetFromPreviousConfirm,
             TeamCardResponsibilityConfirm,
             TeamCardPlayerListUpdated,
-            TeamCardViewModelDataChanged,
+            TeamCardViewModelDataChanged = TeamCardPlayerListUpdated,
             TeamCardEditOfficials,
             TeamCardViewOfficials,
             TeamCardAddOfficialInitiated,

@@ -653,6 +653,7 @@ namespace SyteRo.Activities.MatchProgram
 			// Match details are told whether this list is the referee's own program.
 			intent.PutExtra ("isRef", matchProgramKind == MatchProgramKind.Referee);
 			intent.PutExtra ("hasMatchResult", item.IsMatchResult);
+			intent.PutExtra ("isBeach", item.IsBeach);
 
 			StartActivity (intent);
 		}
