@@ -1,6 +1,5 @@
 // The replacement of the app's web service: user accounts, login (also by Facebook and app link), devices, contact persons,
 // identity cards, håndboldpas, posts and surveys, answered from accounts.json; changes live in memory for the run.
-using System.Net;
 using System.Text;
 using System.Text.Json;
 using System.Xml.Linq;
@@ -69,7 +68,7 @@ namespace AppService
 
         public static void Register(Service s)
         {
-            A = Load<AccountData>("accounts.json");
+            A = CourseHandlers.LoadJson<AccountData>("accounts.json");
             s.Data.Persons.AddRange(A.Persons);
 
             // Login and user account
@@ -229,18 +228,19 @@ namespace AppService
             s.Add("InsertSurveyAnswers", InsertSurveyAnswers);
         }
 
-        internal static T Load<T>(string file) => JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, file)),
-            new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true, ReadCommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
-
         internal static User UserById(int id) => A.Users.FirstOrDefault(u => u.UserId == id && id > 0);
         internal static User UserOfPerson(int personId) => A.Users.FirstOrDefault(u => u.PersonId == personId);
         static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
         static int Age(DateTime born, DateTime at) => at.Year - born.Year - (at.DayOfYear < born.DayOfYear ? 1 : 0);
 
-        /// <summary>The app sends the credentials as Base64 of UTF8, URL-encoded; text that doesn't decode matches no one.</summary>
-        static string FromBase64Url(string s)
+        /// <summary>The app sends credentials and club names as Base64 of UTF8, URL-encoded (or URL-safe); text that doesn't decode is null and matches nothing.</summary>
+        internal static string FromBase64Url(string s)
         {
-            try { return Encoding.UTF8.GetString(Convert.FromBase64String(WebUtility.UrlDecode(s))); }
+            try
+            {
+                string b = Uri.UnescapeDataString(s).Replace('-', '+').Replace('_', '/');
+                return Encoding.UTF8.GetString(Convert.FromBase64String(b.PadRight(b.Length + (4 - b.Length % 4) % 4, '=')));
+            }
             catch (FormatException) { return null; }
         }
 

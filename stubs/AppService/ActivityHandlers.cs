@@ -14,38 +14,41 @@ namespace AppService
     public class ActivityTask { public int Id, TaskId; public string Name, Description; public List<Signup> Persons = new(); }
     public class ActivityFileItem { public int Id; public string Name, Url; }
 
-    public class ClubActivity
+    /// <summary>What a club's members sign up for: an activity or a club task.</summary>
+    public abstract class SignupItem
     {
-        public int Id, ClubId, VenueId, SignupType;
-        public int? MaxParticipants;
+        public int Id, ClubId;
         public string Name;
+        public List<Signup> Persons = new();
+        public abstract bool Open { get; }
+    }
+
+    public class ClubActivity : SignupItem
+    {
+        public int VenueId, SignupType;
+        public int? MaxParticipants;
         public DateTime StartTime, EndTime;
         public DateTime? SignupDeadline;
         public List<ActivityFileItem> Files = new();
-        public List<Signup> Persons = new();
         public List<ActivityTask> Tasks = new();
-        public bool Open => DateTime.Now < (SignupDeadline ?? StartTime);
+        public override bool Open => DateTime.Now < (SignupDeadline ?? StartTime);
     }
 
-    public class ClubTask
+    public class ClubTask : SignupItem
     {
-        public int Id, ClubId, PersonsWanted, ResponsiblePersonId;
-        public string Category, Name, HeaderColor, HoursText, ShortDescription;
+        public int PersonsWanted, ResponsiblePersonId;
+        public string Category, HeaderColor, HoursText, ShortDescription;
         public DateTime? Deadline;
-        public List<Signup> Persons = new();
-        public bool Open => Deadline == null || DateTime.Now < Deadline;
+        public override bool Open => Deadline == null || DateTime.Now < Deadline;
     }
 
     public static class ActivityHandlers
     {
         static ActivityData A;
-        /// <summary>The club members and squads of teamcards.json, read here too.</summary>
-        internal static TeamCardData Cards;
 
         public static void Register(Service s)
         {
             A = CourseHandlers.LoadJson<ActivityData>("activities.json");
-            Cards = CourseHandlers.LoadJson<TeamCardData>("teamcards.json");
             s.Add("GetActivities", c => Activities(c, c.IntArg(0), a => a.EndTime >= DateTime.Now));
             s.Add("GetActivitiesByPeriod", c =>
             {
@@ -54,7 +57,12 @@ namespace AppService
             });
             s.Add("GetActivityTasks", c => X.List("ActivityTaskPerson", A.Activities.Where(a => a.Id == c.IntArg(0))
                 .SelectMany(a => a.Tasks.SelectMany(t => TaskRows(c.Data, a, t, c.IntArg(1))))));
-            s.Add("InsertActivityStatus", InsertActivityStatus);
+            // Status 1 (or 3 for SignupType 3) signs up, 2 withdraws.
+            s.Add("InsertActivityStatus", c =>
+            {
+                var a = A.Activities.FirstOrDefault(x => x.Id == CourseHandlers.Int(c.Field("Activity")));
+                return SetStatus(c, a, "aktivitet", n => n is 1 or 3, a?.Persons.Count(e => e.SignedUp) >= a?.MaxParticipants, a?.Name + " er fuldt booket");
+            });
             s.Add("InsertActivityTaskStatus", InsertTaskStatus);
             s.Add("GetClubTasks", c =>
             {
@@ -62,17 +70,20 @@ namespace AppService
                 return X.List("ClubTask", A.ClubTasks.Where(t => IsMember(c.Data, t.ClubId, person)).OrderBy(t => t.Category).ThenBy(t => t.Name)
                     .Select(t => ClubTaskEl(c.Data, t, person)));
             });
-            s.Add("InsertClubTaskStatus", InsertClubTaskStatus);
+            s.Add("InsertClubTaskStatus", c =>
+            {
+                var t = A.ClubTasks.FirstOrDefault(x => x.Id == CourseHandlers.Int(c.Field("ClubTask")));
+                return SetStatus(c, t, "opgave", n => n == 1, t?.Persons.Count(e => e.SignedUp) >= t?.PersonsWanted, "Der er nok tilmeldt " + t?.Name);
+            });
         }
 
-        static XElement Dbr(int value, bool ok, string message) => X.El("DBReturn", ("Value", value), ("IsSuccess", ok), ("Message", message));
         static int Next(IEnumerable<Signup> all) => all.Select(x => x.Id).DefaultIfEmpty(0).Max() + 1;
         static IEnumerable<Signup> AllSignups() => A.Activities.SelectMany(a => a.Persons.Concat(a.Tasks.SelectMany(t => t.Persons))).Concat(A.ClubTasks.SelectMany(t => t.Persons));
         static string StatusName(int status) => status == 2 ? "Afmeldt" : "Tilmeldt";
 
         /// <summary>A person belongs to a club as a member, its contact, or a contact, player or official of one of its teams.</summary>
         internal static bool IsMember(DataSet d, int clubId, int personId) =>
-            personId > 0 && (Cards.Members.Any(m => m.PersonId == personId && m.ClubId == clubId) || d.Club(clubId)?.Contacts.Any(k => k.PersonId == personId) == true || d.Teams.Any(t => t.ClubId == clubId &&
+            personId > 0 && (TeamCardHandlers.T.Members.Any(m => m.PersonId == personId && m.ClubId == clubId) || d.Club(clubId)?.Contacts.Any(k => k.PersonId == personId) == true || d.Teams.Any(t => t.ClubId == clubId &&
                 (t.Contacts.Any(k => k.PersonId == personId) || t.Players.Any(p => p.PersonId == personId) || t.Officials.Any(o => o.PersonId == personId))));
 
         /// <summary>The activities of the person's clubs, by start time (the app groups them by month).</summary>
@@ -112,37 +123,35 @@ namespace AppService
             return t.Persons.Count == 0 ? new[] { Row(null) } : t.Persons.Select(Row);
         }
 
-        /// <summary>Signs the person up (status 1, or 3 for SignupType 3) or withdraws them (2).</summary>
-        static XElement InsertActivityStatus(Call c)
+        /// <summary>Signs a member of the club up or withdraws them while it is open; signsUp tells the statuses that sign up, full that there is no room.</summary>
+        static XElement SetStatus(Call c, SignupItem x, string what, Func<int, bool> signsUp, bool full, string fullText)
         {
-            var a = A.Activities.FirstOrDefault(x => x.Id == CourseHandlers.Int(c.Field("Activity")));
             int person = CourseHandlers.Int(c.Field("Person")), status = CourseHandlers.Int(c.Field("Status")), id = CourseHandlers.Int(c.Field("Id"));
-            if (a == null || !IsMember(c.Data, a.ClubId, person)) return Dbr(0, false, "Du kan ikke tilmelde dig denne aktivitet");
-            if (!a.Open) return Dbr(0, false, "Der er lukket for tilmelding til " + a.Name);
-            var e = a.Persons.FirstOrDefault(x => id > 0 ? x.Id == id : x.PersonId == person);
-            if (e != null && e.PersonId != person) return Dbr(0, false, "Tilmeldingen tilhører en anden person");
-            bool signUp = status == 1 || status == 3;
-            if (signUp && e?.SignedUp != true && a.MaxParticipants.HasValue && a.Persons.Count(x => x.SignedUp) >= a.MaxParticipants) return Dbr(0, false, a.Name + " er fuldt booket");
-            if (e == null) a.Persons.Add(e = new Signup { Id = Next(AllSignups()), PersonId = person });
+            if (x == null || !IsMember(c.Data, x.ClubId, person)) return AccountHandlers.DBReturn(0, false, "Du kan ikke tilmelde dig denne " + what);
+            if (!x.Open) return AccountHandlers.DBReturn(0, false, "Der er lukket for tilmelding til " + x.Name);
+            var e = x.Persons.FirstOrDefault(p => id > 0 ? p.Id == id : p.PersonId == person);
+            if (e != null && e.PersonId != person) return AccountHandlers.DBReturn(0, false, "Tilmeldingen tilhører en anden person");
+            if (signsUp(status) && e?.SignedUp != true && full) return AccountHandlers.DBReturn(0, false, fullText);
+            if (e == null) x.Persons.Add(e = new Signup { Id = Next(AllSignups()), PersonId = person });
             e.Status = status;
             e.SignupTime = DateTime.Now;
-            return Dbr(e.Id, true, signUp ? "Du er tilmeldt " + a.Name : "Du er afmeldt " + a.Name);
+            return AccountHandlers.DBReturn(e.Id, true, (signsUp(status) ? "Du er tilmeldt " : "Du er afmeldt ") + x.Name);
         }
 
         static XElement InsertTaskStatus(Call c)
         {
             int taskId = CourseHandlers.Int(c.Field("ActivityTaskId")), person = CourseHandlers.Int(c.Field("Person")), id = CourseHandlers.Int(c.Field("Id"));
             var a = A.Activities.FirstOrDefault(x => x.Tasks.Any(t => t.Id == taskId));
-            if (a == null) return Dbr(0, false, "Opgaven findes ikke");
+            if (a == null) return AccountHandlers.DBReturn(0, false, "Opgaven findes ikke");
             var t = a.Tasks.First(x => x.Id == taskId);
-            if (!a.Open) return Dbr(0, false, "Der er lukket for ændringer til " + a.Name);
-            if (!a.Persons.Any(x => x.PersonId == person && x.SignedUp)) return Dbr(0, false, "Du skal være tilmeldt " + a.Name + " for at tage en opgave");
+            if (!a.Open) return AccountHandlers.DBReturn(0, false, "Der er lukket for ændringer til " + a.Name);
+            if (!a.Persons.Any(x => x.PersonId == person && x.SignedUp)) return AccountHandlers.DBReturn(0, false, "Du skal være tilmeldt " + a.Name + " for at tage en opgave");
             var e = t.Persons.FirstOrDefault(x => id > 0 ? x.Id == id : x.PersonId == person);
-            if (e != null && e.PersonId != person) return Dbr(0, false, "Opgaven tilhører en anden person");
+            if (e != null && e.PersonId != person) return AccountHandlers.DBReturn(0, false, "Opgaven tilhører en anden person");
             if (e == null) t.Persons.Add(e = new Signup { Id = Next(AllSignups()), PersonId = person, SignupTime = DateTime.Now });
             e.Status = CourseHandlers.Int(c.Field("Status"));
             e.Comment = c.Field("Comment");
-            return Dbr(e.Id, true, e.SignedUp ? "Du har taget opgaven " + t.Name : "Du er afmeldt opgaven " + t.Name);
+            return AccountHandlers.DBReturn(e.Id, true, e.SignedUp ? "Du har taget opgaven " + t.Name : "Du er afmeldt opgaven " + t.Name);
         }
 
         static XElement ClubTaskEl(DataSet d, ClubTask t, int person)
@@ -155,21 +164,6 @@ namespace AppService
                 ("PersonSignUpText", mine?.SignedUp == true ? "Du er tilmeldt" : ""), ("PersonUnRegisterText", mine?.Status == 2 ? "Du er afmeldt" : ""),
                 ("IsChangeStatusOpen", t.Open), ("IsResponsible", t.ResponsiblePersonId == person), ("PersonIsSignedUp", mine?.SignedUp == true),
                 ("PersonIsUnRegistered", mine?.Status == 2), X.El("Persons", t.Persons.Select(e => PersonEl(d, "ClubTaskPerson", e))));
-        }
-
-        static XElement InsertClubTaskStatus(Call c)
-        {
-            var t = A.ClubTasks.FirstOrDefault(x => x.Id == CourseHandlers.Int(c.Field("ClubTask")));
-            int person = CourseHandlers.Int(c.Field("Person")), status = CourseHandlers.Int(c.Field("Status")), id = CourseHandlers.Int(c.Field("Id"));
-            if (t == null || !IsMember(c.Data, t.ClubId, person)) return Dbr(0, false, "Du kan ikke tilmelde dig denne opgave");
-            if (!t.Open) return Dbr(0, false, "Der er lukket for tilmelding til " + t.Name);
-            var e = t.Persons.FirstOrDefault(x => id > 0 ? x.Id == id : x.PersonId == person);
-            if (e != null && e.PersonId != person) return Dbr(0, false, "Tilmeldingen tilhører en anden person");
-            if (status == 1 && e?.SignedUp != true && t.Persons.Count(x => x.SignedUp) >= t.PersonsWanted) return Dbr(0, false, "Der er nok tilmeldt " + t.Name);
-            if (e == null) t.Persons.Add(e = new Signup { Id = Next(AllSignups()), PersonId = person });
-            e.Status = status;
-            e.SignupTime = DateTime.Now;
-            return Dbr(e.Id, true, status == 1 ? "Du er tilmeldt " + t.Name : "Du er afmeldt " + t.Name);
         }
     }
 }

@@ -1,5 +1,4 @@
 // The replacement of the app's web service: clubs, club search, club contacts and teams, venues and venue search.
-using System.Text;
 using System.Xml.Linq;
 
 namespace AppService
@@ -9,7 +8,7 @@ namespace AppService
         public static void Register(Service s)
         {
             s.Add("GetClub", c => ClubList(SearchClubs(c.Data, c.Arg(0))));
-            s.Add("SearchClub", c => ClubList(SearchClubs(c.Data, FromBase64Url(c.Arg(0)))));
+            s.Add("SearchClub", c => ClubList(SearchClubs(c.Data, AccountHandlers.FromBase64Url(c.Arg(0)))));
             s.Add("GetClubsAndBordingSchools", c => ClubList(c.Data.Clubs.OrderBy(x => x.Name)));
             s.Add("GetClubInfo", c => ClubInfo(c.Data, c.Data.Club(c.IntArg(0))));
             s.Add("GetClubContact", c => X.List("ClubContact", (c.Data.Club(c.IntArg(0))?.Contacts ?? new()).Select(k => ContactEl(c.Data, "ClubContact", k))));
@@ -33,17 +32,6 @@ namespace AppService
         /// <summary>Clubs whose name holds the text; empty text finds none.</summary>
         public static IEnumerable<Club> SearchClubs(DataSet data, string text) =>
             string.IsNullOrWhiteSpace(text) ? Enumerable.Empty<Club>() : data.Clubs.Where(x => Has(x.Name, text.Trim())).OrderBy(x => x.Name);
-
-        /// <summary>Club.Search sends the name Base64 (URL-safe or URL-encoded) encoded; text that doesn't decode finds nothing.</summary>
-        static string FromBase64Url(string s)
-        {
-            try
-            {
-                string b = s.Replace('-', '+').Replace('_', '/');
-                return Encoding.UTF8.GetString(Convert.FromBase64String(b.PadRight(b.Length + (4 - b.Length % 4) % 4, '=')));
-            }
-            catch (FormatException) { return ""; }
-        }
 
         static XElement ClubList(IEnumerable<Club> clubs) => X.List("Club", clubs.Select(x => X.El("Club", ("ID", x.Id), ("Name", x.Name))));
 

@@ -1,5 +1,4 @@
 // The replacement of the app's web service: the data set it answers from (data.json), as typed records.
-using System.Text.Json;
 
 namespace AppService
 {
@@ -24,13 +23,6 @@ namespace AppService
         public List<Referee> Referees = new();
         public List<Booking> Bookings = new();
         public List<CarPooling> CarPoolings = new();
-
-        public static DataSet Load(string path) =>
-            JsonSerializer.Deserialize<DataSet>(File.ReadAllText(path), new JsonSerializerOptions
-            {
-                IncludeFields = true, PropertyNameCaseInsensitive = true,
-                ReadCommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true
-            });
 
         public District District(int id) => Districts.FirstOrDefault(x => x.Id == id) ?? new District();
         public Person Person(int id) => Persons.FirstOrDefault(x => x.Id == id) ?? new Person();

@@ -14,7 +14,7 @@ namespace AppService
             s.Add("GetMatchProgramReferee", c => Chosen(c, m => m.Referees.Any(r => r.PersonId == c.IntArg(0))));
             s.Add("GetFavoritsMatchProgram", c =>
             {
-                var favs = c.Body?.Elements("FavoritTeam").Select(f => (Team: Int(f.Element("TeamId")?.Value), Pool: Int(f.Element("PoolId")?.Value))).ToList() ?? new();
+                var favs = c.Body?.Elements("FavoritTeam").Select(f => (Team: CourseHandlers.Int(f.Element("TeamId")?.Value), Pool: CourseHandlers.Int(f.Element("PoolId")?.Value))).ToList() ?? new();
                 var date = c.Body?.Element("SearchDate");
                 var range = Range(Service.ParseDate(date?.Element("StartDateTime")?.Value), Service.ParseDate(date?.Element("EndDateTime")?.Value));
                 return List(c.Data, c.Data.Matches.Where(m => InRange(m, range) && favs.Any(f =>
@@ -34,7 +34,7 @@ namespace AppService
             });
             s.Add("UpdateCarPooling", c =>
             {
-                int matchId = Int(c.Field("MatchId")), personId = Int(c.Field("PersonId"));
+                int matchId = CourseHandlers.Int(c.Field("MatchId")), personId = CourseHandlers.Int(c.Field("PersonId"));
                 var m = c.Data.Match(matchId);
                 if (m == null || !m.Referees.Any(r => r.PersonId == personId))
                     return new { Message = "Du er ikke dommer på denne kamp", Value = 0, IsSuccess = false, Data = (string)null };
@@ -56,8 +56,6 @@ namespace AppService
                     X.El("Qualifications", r.Qualifications.Select(q => X.El("Qualification", ("Text", q.Text), ("Id", q.Id), ("Name", q.Name), ("Value", q.Value)))));
             });
         }
-
-        static int Int(string s) => int.TryParse(s, out var v) ? v : 0;
 
         /// <summary>Start and end of the date range asked; an end without a time takes in its whole day.</summary>
         static (DateTime From, DateTime To) Range(DateTime? from, DateTime? to) =>
@@ -87,14 +85,36 @@ namespace AppService
                 ("ShowResult", pool.ShowScore));
         }));
 
-        /// <summary>One match with its teams, venue, referees and the teams' officials and players; a side without players gets a message.</summary>
-        internal static XElement MatchEl(DataSet d, Match m)
+        /// <summary>The fields of a match that GetMatch and the team cards' open matches share; previous (team cards) gives a side's previous card.</summary>
+        internal static List<object> Fields(DataSet d, Match m, Func<Team, int> previous = null)
         {
             var pool = d.Pool(m.PoolId) ?? new Pool();
             var row = d.Row(pool.RowId);
             var dis = d.District(row.DistrictId);
             var v = d.Venue(m.VenueId);
             var field = v.Fields.FirstOrDefault(f => f.Id == m.FieldId) ?? new Field();
+            Team home = d.Team(m.HomeTeamId), away = d.Team(m.AwayTeamId);
+            object Previous(string name, Team t) => previous == null ? null : (name, previous(t));
+            return new List<object> { ("AwayClubID", away.ClubId), Previous("AwayPreviousTeamCardId", away), ("AwayScore", m.AwayScore), ("AwayTeam", away.Name),
+                ("AwayTeamId", away.Id), ("AwayTeamShort", away.ShortName), ("Date", m.Date), ("DistrictID", dis.Id), ("DistrictName", dis.Name),
+                ("DistrictShortName", dis.ShortName), ("FieldID", field.Id), ("FieldName", field.Name), ("HomeClubID", home.ClubId),
+                Previous("HomePreviousTeamCardId", home), ("HomeScore", m.HomeScore), ("HomeTeam", home.Name), ("HomeTeamId", home.Id),
+                ("HomeTeamShort", home.ShortName), ("ID", m.Id), ("IsMatchResult", m.HasResult), ("MatchState", m.State), ("Number", m.Number),
+                ("PoolId", pool.Id), ("PoolName", pool.Name), ("Round", m.Round), ("RowId", row.Id), ("RowName", row.Name), ("StadiumAddress", v.Address),
+                ("StadiumCity", v.City), ("StadiumId", v.Id), ("StadiumLocalCity", v.LocalCity), ("StadiumName", v.Name), ("StadiumNumber", v.Number),
+                ("StadiumZip", v.Zip), ("StadiumLatitude", v.Latitude), ("StadiumLongitude", v.Longitude), ("Time", m.Date.ToString("HH:mm", CultureInfo.InvariantCulture)) };
+        }
+
+        internal static XElement Referees(DataSet d, Match m) => X.El("Referees", m.Referees.Select(r => (P: d.Person(r.PersonId), R: r)).Select(x => X.El("Referee",
+            ("ID", d.Referees.FirstOrDefault(f => f.PersonId == x.R.PersonId)?.Id ?? 0), ("PersonID", x.P.Id), ("FirstName", x.P.FirstName),
+            ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName), ("RefereeType", x.R.Type))));
+
+        /// <summary>One match with its teams, venue, referees and the teams' officials and players; a side without players gets a message.</summary>
+        internal static XElement MatchEl(DataSet d, Match m)
+        {
+            var pool = d.Pool(m.PoolId) ?? new Pool();
+            var row = d.Row(pool.RowId);
+            var v = d.Venue(m.VenueId);
             Team home = d.Team(m.HomeTeamId), away = d.Team(m.AwayTeamId);
             XElement Officials(string name, Team t) => X.El(name, t.Officials.Select(o => (P: d.Person(o.PersonId), O: o)).Select(x =>
                 X.El("TeamCardOfficial", ("FirstName", x.P.FirstName), ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName), ("Type", x.O.Type))));
@@ -103,26 +123,18 @@ namespace AppService
                 X.El("TeamCardPlayer", ("Id", x.P.Id), ("FirstName", x.P.FirstName), ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName),
                     ("BirthDate", x.P.BirthDate), ("Number", x.Pl.Number), ("HasDispensation", x.Pl.HasDispensation), ("IsFictitiousPlayer", false),
                     ("IsUPlayer", x.Pl.IsUPlayer), ("IsECertificate", x.Pl.IsECertificate))));
-            return X.El("Match", ("AwayClubID", away.ClubId), ("AwayScore", m.AwayScore), ("AwayTeam", away.Name), ("AwayTeamId", away.Id),
-                ("AwayTeamShort", away.ShortName), ("Date", m.Date), ("DistrictID", dis.Id), ("DistrictName", dis.Name), ("DistrictShortName", dis.ShortName),
-                ("FieldID", field.Id), ("FieldName", field.Name), ("HomeClubID", home.ClubId), ("HomeScore", m.HomeScore), ("HomeTeam", home.Name),
-                ("HomeTeamId", home.Id), ("HomeTeamShort", home.ShortName), ("ID", m.Id), ("IsMatchResult", m.HasResult), ("MatchState", m.State),
-                ("Number", m.Number), ("PoolId", pool.Id), ("PoolName", pool.Name), ("Round", m.Round), ("RowId", row.Id), ("RowName", row.Name),
-                ("StadiumAddress", v.Address), ("StadiumCity", v.City), ("StadiumId", v.Id), ("StadiumLocalCity", v.LocalCity), ("StadiumName", v.Name),
-                ("StadiumNumber", v.Number), ("StadiumZip", v.Zip), ("StadiumLatitude", v.Latitude), ("StadiumLongitude", v.Longitude),
-                ("Time", m.Date.ToString("HH:mm", CultureInfo.InvariantCulture)), ("HomeHasIllegalTeam", TeamCardHandlers.HasIllegalTeam(m.Id, home.Id)),
+            var parts = Fields(d, m);
+            parts.AddRange(new object[] { ("HomeHasIllegalTeam", TeamCardHandlers.HasIllegalTeam(m.Id, home.Id)),
                 ("AwayHasIllegalTeam", TeamCardHandlers.HasIllegalTeam(m.Id, away.Id)), ("IsBeach", row.IsBeach),
                 ("HalfTimeHomeTeamScore", m.HalfTimeHomeScore), ("HalfTimeAwayTeamScore", m.HalfTimeAwayScore),
                 ("SecondHalfHomeTeamScore", m.SecondHalfHomeScore), ("SecondHalfAwayTeamScore", m.SecondHalfAwayScore),
                 ("ShootOutHomeTeamScore", m.ShootOutHomeScore), ("ShootOutAwyTeamScore", m.ShootOutAwayScore), ("IsLoginRequired", row.IsLoginRequired),
                 ("HomeTeamcardMessage", Message(home)), ("AwayTeamcardMessage", Message(away)),
-                ("HideGoalScore", !pool.ShowScore), ("ShowEditMatchResult", !m.HasResult && m.Date <= DateTime.Now),
-                X.El("Referees", m.Referees.Select(r => (P: d.Person(r.PersonId), R: r)).Select(x => X.El("Referee",
-                    ("ID", d.Referees.FirstOrDefault(f => f.PersonId == x.R.PersonId)?.Id ?? 0), ("PersonID", x.P.Id), ("FirstName", x.P.FirstName),
-                    ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName), ("RefereeType", x.R.Type)))),
+                ("HideGoalScore", !pool.ShowScore), ("ShowEditMatchResult", !m.HasResult && m.Date <= DateTime.Now), Referees(d, m),
                 Officials("HomeTeamOfficials", home), Officials("AwayTeamOfficials", away), Players("HomeTeamPlayers", home), Players("AwayTeamPlayers", away),
                 X.El("StadiumInfo", ("Headline", v.Headline), X.El("ClubStadiums", d.Clubs.Where(x => x.VenueIds.Contains(v.Id)).Select(x =>
-                    X.El("ClubStadium", ("Club", x.Name), ("Url", x.Homepage))))));
+                    X.El("ClubStadium", ("Club", x.Name), ("Url", x.Homepage))))) });
+            return X.El("Match", parts.ToArray());
         }
     }
 }

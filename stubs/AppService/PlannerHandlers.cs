@@ -105,7 +105,7 @@ namespace AppService
             s.Add("GetPlannerTeamsByUser", c => P.Teams.Where(t => t.UserId == c.IntArg(0) && t.UserId > 0).OrderBy(t => t.Name).Select(t => new
             {
                 t.Id, t.Name, t.DivisionId, DivisionName = c.Data.Divisions.FirstOrDefault(d => d.Id == t.DivisionId.ToString())?.Name, t.SquadId,
-                SquadName = ActivityHandlers.Cards.Squads.FirstOrDefault(x => x.Id == t.SquadId)?.Name, ImageId = string.IsNullOrEmpty(t.ImageData) ? 0 : t.Id, t.ImageData,
+                SquadName = TeamCardHandlers.T.Squads.FirstOrDefault(x => x.Id == t.SquadId)?.Name, ImageId = string.IsNullOrEmpty(t.ImageData) ? 0 : t.Id, t.ImageData,
                 ImageUrl = Picture(t) == null ? "" : $"{c.BaseUrl}/files/team-{t.Id}"
             }).ToList());
             s.Add("InsertPlannerTeam", c => SaveTeam(c, null));
@@ -157,35 +157,30 @@ namespace AppService
                 && (!own || v.OwnerPersonId == person && person > 0)).OrderBy(v => v.Name).ToList();
         }
 
-        static string YoutubeId(string link)
+        /// <summary>The YouTube embed link of a video link (its id after "v=" or the last "/"), with more after it; "" without an id.</summary>
+        static string Embedded(string link, string more = "")
         {
-            if (string.IsNullOrEmpty(link)) return "";
+            link ??= "";
             int i = link.IndexOf("v=", StringComparison.Ordinal);
-            string id = i >= 0 ? link.Substring(i + 2) : link.Substring(link.LastIndexOf('/') + 1);
-            return id.Split('&', '?')[0];
+            string id = (i >= 0 ? link.Substring(i + 2) : link.Substring(link.LastIndexOf('/') + 1)).Split('&', '?')[0];
+            return id == "" ? "" : "https://www.youtube.com/embed/" + id + more;
         }
 
         static List<VideoCategoryItem> CategoriesOf(VideoItem v) => P.Categories.Where(x => v.CategoryIds.Contains(x.Id)).ToList();
 
-        static XElement VideoEl(Call c, VideoItem v)
-        {
-            string yt = YoutubeId(v.LinkYoutube);
-            return X.El("Video", ("Id", v.Id), ("Name", v.Name), ("Description", v.Description), ("LinkYoutube", v.LinkYoutube),
-                ("LinkJALLALIX", ""), ("EmbeddedLink", yt == "" ? "" : "https://www.youtube.com/embed/" + yt),
-                ("EmbeddedLinkSmall", yt == "" ? "" : "https://www.youtube.com/embed/" + yt + "?controls=0"), ("ThumbnailUrl", ReferenceHandlers.Expand(c, v.ThumbnailUrl)),
-                ("ThumbnailUrlMedium", ReferenceHandlers.Expand(c, v.ThumbnailUrl)),
-                X.El("Categories", CategoriesOf(v).Select(x => X.El("Category", ("Id", x.Id), ("Name", x.Name)))),
-                X.El("Files", v.Files.Select(f => X.El("File", ("Id", f.Id), ("Name", f.Name), ("Description", f.Description), ("Url", ReferenceHandlers.Expand(c, f.Url))))));
-        }
+        static XElement VideoEl(Call c, VideoItem v) => X.El("Video", ("Id", v.Id), ("Name", v.Name), ("Description", v.Description), ("LinkYoutube", v.LinkYoutube),
+            ("LinkJALLALIX", ""), ("EmbeddedLink", Embedded(v.LinkYoutube)), ("EmbeddedLinkSmall", Embedded(v.LinkYoutube, "?controls=0")), ("ThumbnailUrl", ReferenceHandlers.Expand(c, v.ThumbnailUrl)),
+            ("ThumbnailUrlMedium", ReferenceHandlers.Expand(c, v.ThumbnailUrl)),
+            X.El("Categories", CategoriesOf(v).Select(x => X.El("Category", ("Id", x.Id), ("Name", x.Name)))),
+            X.El("Files", v.Files.Select(f => X.El("File", ("Id", f.Id), ("Name", f.Name), ("Description", f.Description), ("Url", ReferenceHandlers.Expand(c, f.Url))))));
 
         static object VideoDto(Call c, VideoItem v)
         {
-            string yt = YoutubeId(v.LinkYoutube);
             var themes = P.Themes.Where(t => v.ThemeIds.Contains(t.Id)).ToList();
             return new
             {
                 v.Id, v.Name, v.Description, v.LinkYoutube, LinkJALLALIX = "",
-                EmbeddedLink = yt == "" ? "" : "https://www.youtube.com/embed/" + yt, EmbeddedLinkSmall = yt == "" ? "" : "https://www.youtube.com/embed/" + yt + "?controls=0",
+                EmbeddedLink = Embedded(v.LinkYoutube), EmbeddedLinkSmall = Embedded(v.LinkYoutube, "?controls=0"),
                 ThumbnailUrl = ReferenceHandlers.Expand(c, v.ThumbnailUrl), ThumbnailUrlMedium = ReferenceHandlers.Expand(c, v.ThumbnailUrl),
                 IsJallalix = v.OwnerPersonId == 0, Theme = string.Join(", ", themes.Select(t => t.Name)),
                 Themes = themes.Select(t => new { t.Id, t.Name }).ToList(), Categories = CategoriesOf(v).Select(x => new { ID = x.Id, x.Name }).ToList(),
@@ -224,7 +219,7 @@ namespace AppService
             int person = PersonField(c);
             string id = c.Field("Id"), name = c.Field("Name").Trim(), link = c.Field("LinkYoutube").Trim();
             if (person <= 0) return CourseHandlers.Dbr(0, false, "Du skal være logget ind");
-            if (name == "" || YoutubeId(link) == "") return CourseHandlers.Dbr(0, false, "Videoen skal have et navn og et YouTube-link");
+            if (name == "" || Embedded(link) == "") return CourseHandlers.Dbr(0, false, "Videoen skal have et navn og et YouTube-link");
             var v = P.Videos.FirstOrDefault(x => x.Id == id && id != "0" && id != "");
             if (v != null && v.OwnerPersonId != person) return CourseHandlers.Dbr(0, false, "Du kan kun rette dine egne videoer");
             if (v == null) P.Videos.Add(v = new VideoItem { Id = NextId(P.Videos.Select(x => x.Id), 5000), OwnerPersonId = person });
@@ -300,7 +295,7 @@ namespace AppService
             int club = CourseHandlers.Int(c.Field("Club")), squad = CourseHandlers.Int(c.Field("Squad")), me = PersonField(c);
             string name = c.Field("Name").Trim();
             return c.Data.Persons.Where(p => p.Id != me && (club <= 0 || ActivityHandlers.IsMember(c.Data, club, p.Id))
-                    && (squad <= 0 || ActivityHandlers.Cards.Members.Any(m => m.PersonId == p.Id && m.SquadIds.Contains(squad)))
+                    && (squad <= 0 || TeamCardHandlers.T.Members.Any(m => m.PersonId == p.Id && m.SquadIds.Contains(squad)))
                     && (club > 0 || squad > 0 || name != "") && (name == "" || ClubHandlers.Has(p.FullName, name)))
                 .OrderBy(p => p.FirstName).ThenBy(p => p.LastName).Select(p => new { p.Id, p.FirstName, p.MiddleName, p.LastName }).ToList();
         }

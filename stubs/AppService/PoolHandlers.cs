@@ -18,7 +18,6 @@ namespace AppService
             s.Add("GetPool", PoolInfo);
             s.Add("GetPoolInfo", PoolInfo);
             s.Add("GetPosition", Positions);
-            s.Add("GetTeamPositions", Positions);
             s.Add("GetPoolTeamInfo", c => X.List("TeamInfo", c.Data.Teams.Where(t => t.PoolId == c.IntArg(0)).OrderBy(t => t.Name).Select(t => TeamInfo(c.Data, t))));
             s.Add("GetTeamInfo", c => c.Data.Teams.Any(t => t.Id == c.IntArg(0)) ? TeamInfo(c.Data, c.Data.Team(c.IntArg(0))) : new XElement("TeamInfo"));
             s.Add("GetTeamContacts", c => X.List("TeamContacts", c.Data.Team(c.IntArg(0)).Contacts.Select(k => ClubHandlers.ContactEl(c.Data, "TeamContacts", k))));

@@ -7,7 +7,7 @@ var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();
 
-var service = new Service(DataSet.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
+var service = new Service(CourseHandlers.LoadJson<DataSet>("data.json"));
 // Each area is a static class with "public static void Register(Service service)".
 foreach (var type in Assembly.GetExecutingAssembly().GetTypes())
     type.GetMethod("Register", BindingFlags.Public | BindingFlags.Static, new[] { typeof(Service) })?.Invoke(null, new object[] { service });

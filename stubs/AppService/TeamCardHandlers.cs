@@ -37,14 +37,14 @@ namespace AppService
 
     public static class TeamCardHandlers
     {
-        static TeamCardData T;
+        internal static TeamCardData T;
         const int MaxPlayers = 16;
         const string ActivatedColor = "#2E7D32";
         const string NotActivatedColor = "#C62828";
 
         public static void Register(Service s)
         {
-            T = AccountHandlers.Load<TeamCardData>("teamcards.json");
+            T = CourseHandlers.LoadJson<TeamCardData>("teamcards.json");
             s.Data.Persons.AddRange(T.Persons);
 
             s.Add("GetOpenTeamCard", c =>
@@ -314,31 +314,17 @@ namespace AppService
         /// <summary>An open match with both teams' cards; the user fills in the cards of their own teams.</summary>
         static XElement MatchEl(DataSet d, Match m, HashSet<int> teams)
         {
-            var pool = d.Pool(m.PoolId) ?? new Pool();
-            var row = d.Row(pool.RowId);
-            var dis = d.District(row.DistrictId);
-            var v = d.Venue(m.VenueId);
-            var field = v.Fields.FirstOrDefault(f => f.Id == m.FieldId) ?? new Field();
             Team home = d.Team(m.HomeTeamId), away = d.Team(m.AwayTeamId);
             TeamCard homeCard = T.TeamCards.FirstOrDefault(k => k.MatchId == m.Id && k.TeamId == home.Id), awayCard = T.TeamCards.FirstOrDefault(k => k.MatchId == m.Id && k.TeamId == away.Id);
             int Previous(Team t) => T.TeamCards.Where(k => k.TeamId == t.Id && d.Match(k.MatchId)?.Date < m.Date).OrderByDescending(k => d.Match(k.MatchId).Date).FirstOrDefault()?.Id ?? 0;
-            return X.El("Match", ("AwayClubID", away.ClubId), ("AwayPreviousTeamCardId", Previous(away)), ("AwayScore", m.AwayScore), ("AwayTeam", away.Name),
-                ("AwayTeamId", away.Id), ("AwayTeamShort", away.ShortName), ("Date", m.Date), ("DistrictID", dis.Id), ("DistrictName", dis.Name),
-                ("DistrictShortName", dis.ShortName), ("FieldID", field.Id), ("FieldName", field.Name), ("HomeClubID", home.ClubId),
-                ("HomePreviousTeamCardId", Previous(home)), ("HomeScore", m.HomeScore), ("HomeTeam", home.Name), ("HomeTeamId", home.Id),
-                ("HomeTeamShort", home.ShortName), ("ID", m.Id), ("IsMatchResult", m.HasResult), ("MatchState", m.State), ("Number", m.Number),
-                ("PoolId", pool.Id), ("PoolName", pool.Name), ("Round", m.Round), ("RowId", row.Id), ("RowName", row.Name), ("StadiumAddress", v.Address),
-                ("StadiumCity", v.City), ("StadiumId", v.Id), ("StadiumLocalCity", v.LocalCity), ("StadiumName", v.Name), ("StadiumNumber", v.Number),
-                ("StadiumZip", v.Zip), ("StadiumLatitude", v.Latitude), ("StadiumLongitude", v.Longitude), ("Time", m.Date.ToString("HH:mm", CultureInfo.InvariantCulture)),
-                ("HomeTeamCard", teams.Contains(home.Id)), ("AwayTeamCard", teams.Contains(away.Id)),
+            var parts = MatchHandlers.Fields(d, m, Previous);
+            parts.AddRange(new object[] { ("HomeTeamCard", teams.Contains(home.Id)), ("AwayTeamCard", teams.Contains(away.Id)),
                 X.El("HomeTeamPlayers", (homeCard?.Players ?? new()).Select(p => PlayerEl(d, p))), X.El("AwayTeamPlayers", (awayCard?.Players ?? new()).Select(p => PlayerEl(d, p))),
                 ("HomeTeamCardId", homeCard?.Id ?? 0), ("AwayTeamCardId", awayCard?.Id ?? 0),
                 ("HomeTeamcardResponsible", homeCard?.ResponsiblePersonId > 0), ("AwayTeamcardResponsible", awayCard?.ResponsiblePersonId > 0),
-                ("HideIsUPlayer", row.DivisionId == "2"), ("HasIllegalTeamOnTeamCard", m.Date > DateTime.Now),
-                ("HomeHasIllegalTeam", homeCard?.HasIllegalTeam ?? false), ("AwayHasIllegalTeam", awayCard?.HasIllegalTeam ?? false),
-                X.El("Referees", m.Referees.Select(r => (P: d.Person(r.PersonId), R: r)).Select(x => X.El("Referee",
-                    ("ID", d.Referees.FirstOrDefault(f => f.PersonId == x.R.PersonId)?.Id ?? 0), ("PersonID", x.P.Id), ("FirstName", x.P.FirstName),
-                    ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName), ("RefereeType", x.R.Type)))));
+                ("HideIsUPlayer", d.Row(d.Pool(m.PoolId)?.RowId ?? 0).DivisionId == "2"), ("HasIllegalTeamOnTeamCard", m.Date > DateTime.Now),
+                ("HomeHasIllegalTeam", homeCard?.HasIllegalTeam ?? false), ("AwayHasIllegalTeam", awayCard?.HasIllegalTeam ?? false), MatchHandlers.Referees(d, m) });
+            return X.El("Match", parts.ToArray());
         }
     }
 }
