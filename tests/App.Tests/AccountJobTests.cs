@@ -29,7 +29,7 @@ namespace App.Tests
         public void J2_ARefusedToken_LogsTheStoredUserOut_AndSaysTheTokenHasRunOut()
         {
             Phone.Start();
-            SignedIn(9001, 711, "annemarie", "Håndbold2026!");
+            Phone.SignIn(9001, 711, "annemarie", "Håndbold2026!");
             Device.Open("http://linktest.sportsapp.example/login?token=udloebet");
             Phone.WaitFor("Din token er udløbet eller der er sket en fejl");
             Assert.IsType<MainActivity>(Device.CurrentActivity);
@@ -62,7 +62,7 @@ namespace App.Tests
         public void J36_MyProfile_AnEditedAddressIsSavedOnTheServer()
         {
             Phone.Start();
-            SignedIn(9003, 741, "louiseb", "Ida&Oscar");
+            Phone.SignIn(9003, 741, "louiseb", "Ida&Oscar");
             Device.Tap("Min profil");
             Phone.WaitFor("Skovbrynet");
             NoDialog();
@@ -79,7 +79,7 @@ namespace App.Tests
         public void J37_HandballPassTab_ShowsThePassPageOfTheUser()
         {
             Phone.Start();
-            SignedIn(9001, 711, "annemarie", "Håndbold2026!");
+            Phone.SignIn(9001, 711, "annemarie", "Håndbold2026!");
             Device.Tap("Min profil");
             Phone.WaitFor("Idrætsvej");
             NoDialog();
@@ -91,13 +91,13 @@ namespace App.Tests
         public void J38_ContactPersonsTab_ListsTheChildren_AnAddedOneToo_TickingOneActsForThemInTheCalendar()
         {
             Phone.Start();
-            SignedIn(9003, 741, "louiseb", "Ida&Oscar");
+            Phone.SignIn(9003, 741, "louiseb", "Ida&Oscar");
             Device.Tap("Min profil");
             Phone.WaitFor("Louise");
             NoDialog();
             Device.Tap("Kontaktpersoner");
             Phone.WaitFor("Oscar");
-            Shown("Klik på +");
+            Phone.Shown("Klik på +");
             Device.Back();
             Device.Tap("@contact_person_add");
             Device.Type("Brugernavn", "larsn");
@@ -106,9 +106,9 @@ namespace App.Tests
             Phone.WaitFor("Du er nu kontaktperson for Lars Mikkel Nørgaard");
             Device.Tap("Ok");
             Phone.Current<UserAccoutTabBar>();
-            Shown("Lars Mikkel Nørgaard");
+            Phone.Shown("Lars Mikkel Nørgaard");
             // The tick a touch on the row's box gives.
-            Descendants((View)Shown("Ida").Parent).OfType<CheckBox<RelativeLayout.LayoutParams>>().Single().Toggle();
+            Phone.Descendants((View)Phone.Shown("Ida").Parent).OfType<CheckBox<RelativeLayout.LayoutParams>>().Single().Toggle();
             Phone.WaitFor("Nu administrerer du for Ida");
             try
             {
@@ -149,7 +149,7 @@ namespace App.Tests
         public void J40_Messages_AReadPostIsMarkedRead_ItsSurveyIsAnswered()
         {
             Phone.Start();
-            SignedIn(9002, 731, "peterl", "Træner7");
+            Phone.SignIn(9002, 731, "peterl", "Træner7");
             Device.Tap("Beskeder");
             Phone.WaitFor("Spørgeskema om træningstider");
             Device.Tap("Spørgeskema om træningstider");
@@ -158,7 +158,7 @@ namespace App.Tests
             Phone.WaitFor("Hvilken dag passer dig bedst");
             Device.Tap("Onsdag");
             Phone.WaitFor("Har du andre kommentarer?");
-            Descendants((View)Device.Find("Har du andre kommentarer?").Parent.Parent).OfType<EditText>().Single().Text = "Gerne sent";
+            Phone.Descendants((View)Device.Find("Har du andre kommentarer?").Parent.Parent).OfType<EditText>().Single().Text = "Gerne sent";
             Device.Tap("Næste");
             Phone.WaitFor("Tak for din besvarelse");
             Device.Back();
@@ -181,7 +181,7 @@ namespace App.Tests
             Device.Type("Indtast brugernavn eller håndbold-ID", username);
             Device.Type("Indtast password", password);
             // The form's title reads as its button.
-            Descendants(((LoginDialog)Device.CurrentDialog).LoginView).OfType<ShinyButton>().First(b => Texts(b).Contains("Login")).PerformClick();
+            Phone.Descendants(((LoginDialog)Device.CurrentDialog).LoginView).OfType<ShinyButton>().First(b => Texts(b).Contains("Login")).PerformClick();
         }
 
         /// <summary>Fills the create-account form, opened from the login form, and sends it.</summary>
@@ -205,16 +205,12 @@ namespace App.Tests
             Device.Tap("Opret");
         }
 
-        /// <summary>The account as the app stores it after a login.</summary>
-        static void SignedIn(int userId, int personId, string username, string password) =>
-            new UserAccount { UserId = userId, PersonId = personId, Username = username, Password = password, LoggedIn = 1 }.Save();
-
         /// <summary>The input on the row of a form's label (labels and inputs stand in two columns).</summary>
         static View Field(string label)
         {
             var l = Device.Find(label);
             var labels = (ViewGroup)l.Parent;
-            return ((ViewGroup)((ViewGroup)labels.Parent).GetChildAt(1)).GetChildAt(Kids(labels).ToList().IndexOf(l));
+            return ((ViewGroup)((ViewGroup)labels.Parent).GetChildAt(1)).GetChildAt(Phone.Kids(labels).ToList().IndexOf(l));
         }
 
         /// <summary>Waits until no dialog (a progress dialog, a login form) is over the screen.</summary>
@@ -224,20 +220,6 @@ namespace App.Tests
                 Assert.True(DateTime.Now < until, "still a dialog:\n" + Device.Dump());
         }
 
-        /// <summary>Waits until the view is on the top screen (no dialog or spinner over it).</summary>
-        static View Shown(string text)
-        {
-            for (var until = DateTime.Now.AddSeconds(10); ; Device.Wait(100))
-            {
-                try { return Device.Find(text); }
-                catch (ArgumentException) { Assert.True(DateTime.Now < until, $"'{text}' not on top:\n" + Device.Dump()); }
-            }
-        }
-
-        static IEnumerable<string> Texts(View v) => v is TextView t ? new[] { t.Text } : Kids(v).SelectMany(Texts);
-
-        static IEnumerable<View> Descendants(View v) => new[] { v }.Concat(Kids(v).SelectMany(Descendants));
-
-        static IEnumerable<View> Kids(View v) => v is ViewGroup g ? Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt) : Enumerable.Empty<View>();
+        static IEnumerable<string> Texts(View v) => v is TextView t ? new[] { t.Text } : Phone.Kids(v).SelectMany(Texts);
     }
 }

@@ -1,5 +1,4 @@
 using Android.App;
-using TalreLio.DAL.SQLite.Entity;
 using Android.Views;
 using Android.Widget;
 using SyteRo.Activities.clubTasks;
@@ -20,22 +19,13 @@ namespace App.Tests
             Phone.Start();
             Phone.WaitFor("Sportstasken");
             Device.Wait(5500); // the home screen asks for the permissions (location among them) after 5 s
-            new UserAccount { UserId = userId, PersonId = personId, Username = "annemarie", Password = "Håndbold2026!", LoggedIn = 1 }.Save();
+            Phone.SignIn(userId, personId, "annemarie", "Håndbold2026!");
             Device.Tap("Sportstasken");
             Phone.WaitFor("Foreningsopgaver");
         }
 
         // The first shown view of a kind that matches, beside the anchor view: the spinners, buttons and check boxes built in code have no id.
-        static T Near<T>(string anchor, Func<T, bool> match) where T : View => Shown((View)Device.Find(anchor).Parent, match);
-
-        static T Shown<T>(View v, Func<T, bool> match) where T : View
-        {
-            if (v.Visibility != ViewStates.Visible) return null;
-            if (v is T t && match(t)) return t;
-            for (int i = 0; v is ViewGroup g && i < g.ChildCount; i++)
-                if (Shown(g.GetChildAt(i), match) is T found) return found;
-            return null;
-        }
+        static T Near<T>(string anchor, Func<T, bool> match) where T : View => Phone.Descendants((View)Device.Find(anchor).Parent, true).OfType<T>().FirstOrDefault(match);
 
         static void TapNear(string anchor, Func<View, bool> match)
         {
@@ -155,9 +145,9 @@ namespace App.Tests
             Phone.WaitFor("Anne Marie Holm");
         }
 
-        // J35: "Mine kort" lists the user's cards; the VIP card shows the holder, number and medal.
+        // J35: "Mine kort" lists the user's cards; the VIP card shows the holder, number and medal until closed.
         [Fact]
-        public void MyCardsListTheUsersCards_VipCardShowsHolderNumberAndMedal()
+        public void MyCardsListTheUsersCards_VipCardShowsHolderNumberAndMedalUntilClosed()
         {
             ToolBox();
             Device.Tap("Mine kort");
@@ -167,6 +157,8 @@ namespace App.Tests
             var card = Phone.WaitFor("#header 'VIP-KORT LANDSKAMPE'");
             Assert.Contains("Anne Marie Holm\\n\\n42", card);
             Assert.Contains("@golden_medal\n", card.Replace("\r", ""));
+            Device.Tap("Luk");
+            Assert.DoesNotContain("VIP-KORT LANDSKAMPE", Device.Dump());
         }
 
         // J42: a photo for a new team: the camera's picture comes back to the team screen in place of the placeholder.

@@ -20,23 +20,12 @@ namespace App.Tests
     [Collection("Server")]
     public class MismatchTests
     {
-        static void SignIn() =>
-            new UserAccount { UserId = 9001, PersonId = 711, Username = "annemarie", Password = "p", LoggedIn = 1 }.Save();
-
         /// <summary>Clicks the first shown view of type T that shows the text (buttons built in code have no id).</summary>
         static void Click<T>(string text) where T : View
         {
             View root = Device.Find(text);
             while (root.Parent is View p) root = p;
-            bool Has(View v) => (v as TextView)?.Text == text || v is ViewGroup g && Enumerable.Range(0, g.ChildCount).Any(i => Has(g.GetChildAt(i)));
-            T Walk(View v)
-            {
-                if (v.Visibility != ViewStates.Visible) return null;
-                if (v is T t && Has(v)) return t;
-                for (int i = 0; v is ViewGroup g && i < g.ChildCount; i++) if (Walk(g.GetChildAt(i)) is T f) return f;
-                return null;
-            }
-            Walk(root).PerformClick();
+            Phone.Descendants(root, true).OfType<T>().First(v => Phone.Descendants(v).Any(d => (d as TextView)?.Text == text)).PerformClick();
             Device.RunPending();
         }
 
@@ -50,7 +39,7 @@ namespace App.Tests
         public void TeamCard_ResponsibilityAndTitleButtonMessagesReachTheTabs()
         {
             Phone.Start();
-            SignIn();
+            Phone.SignIn(9001, 711, "annemarie", "p");
             var vm = Global.GetTeamCardViewModel();
             var loaded = new ManualResetEventSlim();
             vm.GetMatches(false, loaded.Set, (e, s) => loaded.Set());
@@ -83,7 +72,7 @@ namespace App.Tests
         static void OpenCourseInfo()
         {
             Phone.Start();
-            SignIn();
+            Phone.SignIn(9001, 711, "annemarie", "p");
             Device.Tap("Sportstasken");
             Device.Tap("Kursus");
             Phone.WaitFor("Forstået");

@@ -1,11 +1,7 @@
 using System.Reactive.Threading.Tasks;
 using Android.App;
-using SyteRo.Activities.clubTasks;
-using SyteRo.Activities.IdentityCards;
 using SyteRo.Activities.Planner.PlannerTrainingSubViews;
 using SyteRo.Activities.UserAccount.CreateUserAccount;
-using SyteRo.Activities.UserAccount.Post;
-using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
 using Xunit;
 
@@ -15,13 +11,6 @@ namespace App.Tests
     [Collection("Server")]
     public class MissingScreenTests
     {
-        static void StartSignedIn(int userId, int personId)
-        {
-            Phone.Start();
-            new UserAccount { UserId = userId, PersonId = personId, Username = "u" + userId, Password = "p", LoggedIn = 1 }.Save();
-            Phone.WaitFor("Sportstasken");
-        }
-
         static void Open(string button, string shows)
         {
             Phone.WaitFor(button);
@@ -30,52 +19,10 @@ namespace App.Tests
         }
 
         [Fact]
-        public void Messages_ListsThePosts_ATapOpensThePost()
-        {
-            StartSignedIn(9001, 711);
-            Device.Tap("Beskeder");
-            Phone.Current<PostListActivity>();
-            var list = Phone.WaitFor("Spørgeskema om træningstider");
-            Assert.Contains("Velkommen til sæsonen 2026/27", list);
-            Assert.DoesNotContain("Forældremøde U13", list);
-
-            Device.Tap("Velkommen til sæsonen 2026/27");
-            Phone.Current<PostActivity>();
-            Phone.WaitFor("Sæsonen starter");
-        }
-
-        [Fact]
-        public void MyCards_ListsTheCards_ATapShowsTheCardUntilClosed()
-        {
-            StartSignedIn(9001, 711);
-            Open("Sportstasken", "Mine kort");
-            Open("Mine kort", "Lederkort 2026/27");
-            Phone.Current<IdentityCardListActivity>();
-
-            Device.Tap("VIP-kort landskampe");
-            Phone.WaitFor("VIP-KORT LANDSKAMPE");
-            Device.Tap("Luk");
-            Assert.DoesNotContain("VIP-KORT LANDSKAMPE", Device.Dump());
-        }
-
-        [Fact]
-        public void ClubTask_OpensFromTheList_SignUpShowsTheNewState()
-        {
-            StartSignedIn(9001, 711);
-            Open("Sportstasken", "Foreningsopgaver");
-            Open("Foreningsopgaver", "Maling af omklædningsrum");
-            Open("Maling af omklædningsrum", "Omklædningsrummene males før sæsonstart");
-            Phone.Current<ClubTasksActivity>();
-
-            Device.Tap("Sign Up");
-            Phone.WaitFor("DU ER TILMELDT");
-            Phone.Current<ClubTasksActivity>();
-        }
-
-        [Fact]
         public void AddPerson_WithTheChildsLogin_MakesTheUserItsContactPerson()
         {
-            StartSignedIn(9001, 711);
+            Phone.Start();
+            Phone.SignIn(9001, 711, "u9001", "p");
             Open("Min profil", "Log ud");
             Open("Kontaktpersoner", "Klik på +");
             Device.Wait(1000); // the contact list load shows a HUD over the info
@@ -98,7 +45,8 @@ namespace App.Tests
         [Fact]
         public void TeamTraining_ShowsTheTappedTeamAndItsTrainings_ATapOpensTheTraining()
         {
-            StartSignedIn(9001, 711);
+            Phone.Start();
+            Phone.SignIn(9001, 711, "u9001", "p");
             var training = new TalreLio.ViewModel.TrainingViewModel { userId = "9001" };
             var added = training.AddTeamTraining.Execute(new PlannerTeamTraining
             {

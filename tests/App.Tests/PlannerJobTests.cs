@@ -1,10 +1,8 @@
 using Android.App;
 using Android.Views;
-using Android.Widget;
 using SyteRo.Activities.Planner;
 using SyteRo.Activities.Planner.PlannerTrainingSubViews;
 using SyteRo.Activities.WebPage;
-using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
 using TalreLio.ViewModel;
 using Xunit;
@@ -20,7 +18,7 @@ namespace App.Tests
         {
             Phone.Start();
             Phone.WaitFor("Sportstasken");
-            new UserAccount { UserId = userId, PersonId = personId, Username = "u", Password = password, LoggedIn = 1 }.Save();
+            Phone.SignIn(userId, personId, "u", password);
             Tap("Sportstasken");
             Phone.WaitFor("Aldersrelateret");
         }
@@ -35,7 +33,7 @@ namespace App.Tests
         // Waits until the view is shown (screens render when their data arrives), then taps it.
         static void Tap(string text)
         {
-            Shown(text);
+            Phone.Shown(text);
             Device.Tap(text);
         }
 
@@ -55,40 +53,14 @@ namespace App.Tests
             return screen;
         }
 
-        static View Shown(string text)
-        {
-            var until = DateTime.Now.AddSeconds(10);
-            while (true)
-            {
-                try { return Device.Find(text); }
-                catch (ArgumentException) when (DateTime.Now < until) { Device.Wait(100); }
-            }
-        }
-
-        /// <summary>Types into the field below a label (the fields have no text or hint of their own).</summary>
-        static void TypeAfter(string label, string text)
-        {
-            var l = Shown(label);
-            var g = (ViewGroup)l.Parent;
-            int i = 0;
-            while (g.GetChildAt(i) != l) i++;
-            var field = (EditText)g.GetChildAt(i + 1);
-            field.RequestFocus();
-            field.Text = text;
-            Device.RunPending();
-        }
-
         // Taps the n-th picker of a type (the date and time pickers show only an icon and an empty text).
         static void TapPicker<T>(int n) where T : View
         {
             View root = Device.Find("Dato");
             while (root.Parent is View p) root = p;
-            Views(root).OfType<T>().ElementAt(n).PerformClick();
+            Phone.Descendants(root).OfType<T>().ElementAt(n).PerformClick();
             Device.RunPending();
         }
-
-        static IEnumerable<View> Views(View v) =>
-            new[] { v }.Concat(v is ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => Views(g.GetChildAt(i))) : Enumerable.Empty<View>());
 
         [Fact]
         public void J25_AgeGroupTraining_IsFavouritedAndPutOnOwnTeamWithDateAndTime()
@@ -141,10 +113,10 @@ namespace App.Tests
             Tap("Opret", "Beskrivelse *");
             Tap("Gem", "Træningen skal have et navn");
             Tap("OK");
-            TypeAfter("Navn *", "Hurtige hænder");
+            Phone.TypeAfter("Navn *", "Hurtige hænder");
             Device.Type("Beskrivelse", "Boldbehandling i høj fart.");
             Tap("Tilføj øvelser", "Vis kun favoritter");
-            TypeAfter("Navn", "finte");
+            Phone.TypeAfter("Navn", "finte");
             Tap("Søg", "Finter en mod en");
             Tap("Finter en mod en");
             Tap("Tilføj");
@@ -166,7 +138,7 @@ namespace App.Tests
             Tap("Opret", "Hold navn *");
             Tap("Gem", "Du skal skal angive et navn");
             Tap("OK");
-            TypeAfter("Hold navn *", "Lørdagsholdet");
+            Phone.TypeAfter("Hold navn *", "Lørdagsholdet");
             // The squad picker opens once the squads have loaded (its button shows progress until then).
             for (var until = DateTime.Now.AddSeconds(10); TalreLio.Global.GetTeamCardViewModel().Squads == null && DateTime.Now < until;) Device.Wait(100);
             Tap("Ikke valgt", "Herre U19");
@@ -187,9 +159,9 @@ namespace App.Tests
         {
             OpenPlanner(9002, 731, "Træner7", "Øvelser");
             Tap("Opret", "Opret øvelse");
-            TypeAfter("Navn *", "Stafet med bold");
-            TypeAfter("YouTube link *", "https://www.youtube.com/watch?v=Ab3Cd4Ef5Gh");
-            TypeAfter("Beskrivelse *", "To hold løber stafet og afleverer.");
+            Phone.TypeAfter("Navn *", "Stafet med bold");
+            Phone.TypeAfter("YouTube link *", "https://www.youtube.com/watch?v=Ab3Cd4Ef5Gh");
+            Phone.TypeAfter("Beskrivelse *", "To hold løber stafet og afleverer.");
             Tap("Tilføj tema", "Boldbehandling");
             Device.Pick("Boldbehandling", 1);
             Tap("Tilføj kategori", "Opvarmning");
@@ -234,7 +206,7 @@ namespace App.Tests
         {
             Start(9001, 711, "Håndbold2026!");
             Tap("Videoer", "Søg videoer");
-            TypeAfter("Navn", "kontra");
+            Phone.TypeAfter("Navn", "kontra");
             var found = Tap("Søg", "#TextView01");
             Assert.DoesNotContain("Finter en mod en", found);
             Tap(name, "Video info");

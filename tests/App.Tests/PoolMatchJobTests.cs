@@ -187,8 +187,7 @@ namespace App.Tests
         public void J17_RefereeCarPooling_KmAndDietSavedOnUpdate()
         {
             Phone.Start();
-            new UserAccount { UserId = 9005, PersonId = 701, Username = "larsn", Password = "", LoggedIn = 1 }.Save();
-            UserType.Save(new List<UserType> { new UserType { TypeID = 2 } });
+            Phone.SignIn(9005, 701, "larsn", "", 2);
             Phone.WaitFor("Sportstasken");
             Device.Tap("Sportstasken");
             Device.Tap("Dommer Kampprogram");

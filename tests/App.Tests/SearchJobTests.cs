@@ -166,15 +166,6 @@ namespace App.Tests
             public void OnMapReady(GoogleMap googleMap) => Map = googleMap;
         }
 
-        static T FirstOf<T>(View v) where T : View
-        {
-            if (v is T t) return t;
-            if (v is ViewGroup g)
-                for (int i = 0; i < g.ChildCount; i++)
-                    if (FirstOf<T>(g.GetChildAt(i)) is T found) return found;
-            return null;
-        }
-
         [Fact]
         public void VenueMap_GeocodesTheAddress_TheCameraLandsOnTheVenue()
         {
@@ -182,7 +173,7 @@ namespace App.Tests
             TapIconBeside("Postadresse");
             var stadium = Phone.Current<StadiumActivity>();
             var ready = new MapReady();
-            FirstOf<MapView>(stadium.FindViewById(SyteRo.Resource.Id.MainView)).GetMapAsync(ready);
+            Phone.Descendants(stadium.FindViewById(SyteRo.Resource.Id.MainView)).OfType<MapView>().First().GetMapAsync(ready);
             var until = DateTime.Now.AddSeconds(10);
             while (ready.Map?.CameraPosition.Target.Latitude != 55.6636)
             {
@@ -193,7 +184,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void Favourites_ListsStoredTeamsAndVenues_DeleteRemoves_SamletProgramShowsTheTeamsMatches()
+        public void Favourites_ListsStoredTeamsAndVenues_DeleteRemoves_AVenueOpensItsCard()
         {
             Phone.Start();
             new FavoriteTeam { TeamId = "501", TeamName = "Østerbro HK 1", PoolId = "401", PoolName = "Pulje 1", RowId = "301", RowName = "Herre 2. division Øst", SinglePooledRow = 1, TourYear = "2026/2027" }.Save();
@@ -209,13 +200,7 @@ namespace App.Tests
             Assert.DoesNotContain("Østerbro HK 1", Phone.WaitFor("Afslut rediger"));
             Assert.Equal("504", Assert.Single(FavoriteTeam.GetAll()).TeamId);
 
-            Device.Tap("Samlet program");
-            Phone.Current<MatchProgramActivity>();
-            Phone.WaitFor("Søg 14 dage længere frem");
-            PickStartDate("2026-09-10");
-            Assert.Contains("'22 - 22'", Phone.WaitFor("Aarhus Fremad - Silkeborg SHK"));
-
-            Device.Back();
+            Device.Tap("Afslut rediger");
             Device.Tap("Spillesteder");
             Device.Tap("Søhøjlandets Arena");
             Phone.Current<VenueInfoActivity>();

@@ -2,7 +2,6 @@ using Android.App;
 using Android.Views;
 using SyteRo.Activities.About;
 using SyteRo.Activities.Main;
-using TalreLio.DAL.SQLite.Entity;
 using Xunit;
 
 namespace App.Tests
@@ -42,7 +41,7 @@ namespace App.Tests
             Device.Wait(100);
             Assert.Equal("https://haandbold.example/vinterstaevne", Device.ExternalIntents.Last().Data.ToString());
 
-            new UserAccount { UserId = 9002, PersonId = 731, Username = "peterl", Password = "Træner7", LoggedIn = 1 }.Save();
+            Phone.SignIn(9002, 731, "peterl", "Træner7");
             Device.Tap("@InfoIcon");
             Phone.Current<AboutActivity>();
             Device.Back();

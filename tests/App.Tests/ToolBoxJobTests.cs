@@ -2,42 +2,19 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using Service.Tests;
-using SyteRo.Activities.MatchProgram;
 using SyteRo.Activities.Referee;
 using SyteRo.Activities.TeamCard;
 using SyteRo.Activities.ToolBox;
 using SyteRo.Activities.UpdateMatch;
-using TalreLio.DAL.SQLite.Entity;
 using TalreLio.DAL.WebService.AppService.DTO;
 using Xunit;
 
 namespace App.Tests
 {
-    /// <summary>The sports bag (ToolBox) and what it opens: result report, team card, referee programme and card.</summary>
+    /// <summary>The sports bag (ToolBox) and what it opens: result report, team card, referee card (its programme: PoolMatchJobTests J17).</summary>
     [Collection("Server")]
     public class ToolBoxJobTests
     {
-        /// <summary>Stores the account and its user types as the app does after a login.</summary>
-        static void SignIn(int userId, int personId, params int[] types)
-        {
-            new UserAccount().ClearTable();
-            new UserAccount { UserId = userId, PersonId = personId, Username = "u" + userId, Password = "p", LoggedIn = 1 }.Save();
-            UserType.Save(types.Select(t => new UserType { TypeID = t }).ToList());
-        }
-
-        /// <summary>Types into the field that follows the label on the screen.</summary>
-        static void TypeAfter(string label, string text)
-        {
-            var at = Device.Find(label);
-            var row = (ViewGroup)at.Parent;
-            int i = 0;
-            while (row.GetChildAt(i) != at) i++;
-            var field = (EditText)row.GetChildAt(i + 1);
-            field.RequestFocus();
-            field.Text = text;
-            Device.RunPending();
-        }
-
         /// <summary>Waits until the count on the tab's badge is the given one.</summary>
         static void WaitForBadge(string tab, string count)
         {
@@ -60,13 +37,13 @@ namespace App.Tests
         public void SportsBag_ShowsTeamCardAndRefereeButtonsByTheUsersTypes()
         {
             Phone.Start();
-            SignIn(9002, 731, 1, 2);
+            Phone.SignIn(9002, 731, "u9002", "p", 1, 2);
             var bag = OpenToolBox();
             foreach (var button in new[] { "Indberet resultat", "Holdkort", "Foreningsopgaver", "Mine kort", "Dommer Kampprogram", "Dommerkort" })
                 Assert.Contains("'" + button + "'", bag);
 
             Device.Back();
-            SignIn(9003, 741, 4);
+            Phone.SignIn(9003, 741, "u9003", "p", 4);
             Assert.DoesNotContain("Dommer", OpenToolBox());
             Device.Tap("Holdkort");
             Phone.WaitFor("Du har ikke adgang til holdkort-redigering");
@@ -79,20 +56,20 @@ namespace App.Tests
             OpenToolBox();
             Device.Tap("Indberet resultat");
             Phone.Current<MatchCheckActivity>();
-            TypeAfter("Kamp nr:", "999999");
+            Phone.TypeAfter("Kamp nr:", "999999");
             Device.Tap("Søg");
             Phone.WaitFor("Kampen er ikke åben");
             Device.Tap("OK");
 
-            TypeAfter("Kamp nr:", "260204");
+            Phone.TypeAfter("Kamp nr:", "260204");
             Device.Tap("Søg");
             Phone.Current<UpdateMatchActivity>();
             Phone.WaitFor("Søhøjlandets Arena");
             Device.Tap("Udehold");
             Phone.WaitFor("Anmeldt ulovligt hold");
             Device.Back();
-            TypeAfter("Silkeborg SHK", "31");
-            TypeAfter("Aarhus Fremad", "27");
+            Phone.TypeAfter("Silkeborg SHK", "31");
+            Phone.TypeAfter("Aarhus Fremad", "27");
             Device.Tap("Gem");
             Phone.WaitFor("Bekræft kilde");
             Device.Tap("Bekræft");
@@ -111,7 +88,7 @@ namespace App.Tests
         public void TeamCard_SearchAPlayerAndPutHimOnTheCardThenTakeHimOff()
         {
             Phone.Start();
-            SignIn(9002, 731, 1, 2);
+            Phone.SignIn(9002, 731, "u9002", "p", 1, 2);
             OpenToolBox();
             Device.Tap("Holdkort");
             Phone.Current<TeamCardMatchListActivity>();
@@ -125,7 +102,7 @@ namespace App.Tests
 
             Device.Tap("Søg");
             Phone.WaitFor("Håndbold-ID");
-            TypeAfter("Navn", "Mads");
+            Phone.TypeAfter("Navn", "Mads");
             Device.Tap("Søg");
             Phone.WaitFor("Mikkel Madsen");
             Device.Tap("Mads Poulsen");
@@ -166,7 +143,7 @@ namespace App.Tests
             Device.Tap("Officials");
             Phone.WaitFor("Påsæt");
             Device.Tap("Påsæt");
-            TypeAfter("Navn", "Peter");
+            Phone.TypeAfter("Navn", "Peter");
             Device.Tap("Søg");
             Phone.WaitFor("#nameLabel 'Peter Lauridsen'"); // the copy made him responsible (A) and official 1 (B)
             SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams> Box(string column) => (SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams>)((ViewGroup)Device.Find(column)).GetChildAt(0);
@@ -179,7 +156,7 @@ namespace App.Tests
             Device.Wait(300);
             Device.Tap("Søg");
             Phone.WaitFor("SØG");
-            TypeAfter("Navn", "");
+            Phone.TypeAfter("Navn", "");
             Device.Tap("Søg");
             Phone.WaitFor("Rasmus Friis");
             Device.Tap("Mads Poulsen");
@@ -189,20 +166,11 @@ namespace App.Tests
         }
 
         [Fact]
-        public void Referee_SeesOwnMatchesAndFullScreenCard()
+        public void Referee_SeesTheFullScreenCard()
         {
             Phone.Start();
-            SignIn(9005, 701, 2);
+            Phone.SignIn(9005, 701, "u9005", "p", 2);
             OpenToolBox();
-            Device.Tap("Dommer Kampprogram");
-            Phone.Current<MatchProgramActivity>();
-            Phone.WaitFor("Fra:");
-            Device.Tap("Fra:");
-            Device.Type(DateTime.Today.ToString("yyyy-MM-dd"), "2026-09-01");
-            Device.Tap("OK");
-            Assert.Contains("'28 - 25'", Phone.WaitFor("Østerbro HK 1 - Hellerup IK 1"));
-
-            Device.Back();
             Device.Tap("Dommerkort");
             Phone.Current<RefereeCardActivity>();
             var card = Phone.WaitFor("Lars Mikkel Nørgaard");
@@ -214,7 +182,7 @@ namespace App.Tests
         public void RefereeCard_ForAUserWithNoRefereeRecord_SaysItCannotBeFetched()
         {
             Phone.Start();
-            SignIn(9002, 731, 1, 2);
+            Phone.SignIn(9002, 731, "u9002", "p", 1, 2);
             OpenToolBox();
             Device.Tap("Dommerkort");
             Phone.WaitFor("Kunne ikke hente dommerkort");

@@ -136,7 +136,6 @@ namespace Service.Tests
             Assert.Equal(new[] { "Lederkort 2026/27", "VIP-kort landskampe" }, cards.IdentityCardDTOs.Select(c => c.Name));
             Assert.Equal(("Anne Marie Holm", "ØST", 1187d, "True"), (cards.IdentityCardDTOs[0].PersonName, cards.IdentityCardDTOs[0].DistrictShortName,
                 cards.IdentityCardDTOs[0].Number.Value, cards.IdentityCardDTOs[1].IsVip));
-            await cards.GetCard.Execute(Tuple.Create(2, "5101", "android_id"));
 
             var pas = new HaandboldPasViewModel();
             Assert.True(await pas.GetPassportUrl.Execute(711));

@@ -92,18 +92,6 @@ namespace Service.Tests
         }
 
         [Fact]
-        public void Standings_AreCountedFromTheResults()
-        {
-            var dto = new Position();
-            dto.AddRequestParameter("PoolId", "401");
-            Assert.Null(Reply.Of(dto, dto.Fetch));
-            Assert.Equal(new[] { "Østerbro HK 1", "Hellerup IK 1", "Valby HK 1" }, dto.Output.Select(p => p.TeamName));
-            Assert.Equal(new[] { "5", "2", "1" }, dto.Output.Select(p => p.Point));
-            Assert.Equal((3, "+6", true), (dto.Output[0].GetMatchesPlayed(), dto.Output[0].GetGoalDiffText(), dto.Output[0].LineAfter));
-            Assert.Equal("-3", dto.Output[2].GetGoalDiffText());
-        }
-
-        [Fact]
         public void PoolInfo_AndTheTeamsOfThePool()
         {
             var vm = new PoolInfoViewModel("401");

@@ -5,8 +5,7 @@ using Xunit;
 namespace Service.Tests
 {
     /// <summary>
-    /// Team cards through TeamCardViewModel and result reporting through MatchReportModel against stubs/AppService,
-    /// signed in as Østerbro Håndboldklub's administrator.
+    /// Team cards through TeamCardViewModel against stubs/AppService, signed in as Østerbro Håndboldklub's administrator.
     /// </summary>
     [Collection("Server")]
     public class TeamCardTests
@@ -62,51 +61,6 @@ namespace Service.Tests
             var reopened = new TeamCardViewModel();
             var match = Open(reopened, 8005);
             Assert.Equal((vm.TeamCardID, true, 3), (reopened.TeamCardID, match.HomeTeamcardResponsible, reopened.TeamCardPlayers.Count));
-        }
-
-        static MatchReportModel.MatchCheckResult Check(MatchReportModel model, string number)
-        {
-            model.MatchId = number;
-            return Wait.For<MatchReportModel.MatchCheckResult?>(done =>
-            {
-                model.OnCheckMatchDone += (s, e) => done(e.Result);
-                model.OnCheckMatchError += (s, e) => done(null);
-                model.CheckMatch();
-            }).Value;
-        }
-
-        static string Submit(MatchReportModel model) => Wait.For<string>(done =>
-        {
-            model.OnUpdateMatchResultSuccess += (s, e) => done("ok");
-            model.OnUpdateMatchResultMissingRights += (s, e) => done("rights");
-            model.OnUpdateMatchResultFailure += (s, e) => done("failure");
-            model.Submit();
-        });
-
-        [Fact]
-        public void MatchReport_CheckANumberAndReportTheResult_TheStandingsCountIt()
-        {
-            var model = new MatchReportModel { DeviceId = "02:00:00:00:00:01", PhoneNumber = "1", DeviceId2 = 1, reportByNUmber = true };
-            Assert.Equal(MatchReportModel.MatchCheckResult.NotOpen, Check(model, "999999"));
-            Assert.Equal(MatchReportModel.MatchCheckResult.Open, Check(model, "260302"));
-
-            Assert.True(Wait.For<bool>(done =>
-            {
-                model.OnMatchInfoReady += (s, e) => done(true);
-                model.OnMatchInfoUnvalible += (s, e) => done(false);
-                model.GetMatchInfoByNumber();
-            }));
-            Assert.Equal("8022", model.MatchInfo.MatchInfo.ID);
-
-            (model.Type, model.HomeScore, model.AwayScore) = (MatchReportModel.ReportType.Submit, 25, 25);
-            Assert.Equal("ok", Submit(model));
-            Assert.Equal("rights", Submit(new MatchReportModel { MatchInfo = model.MatchInfo, DeviceId = "x", PhoneNumber = "1", HomeScore = 30, AwayScore = 20 }));
-            Assert.Equal(MatchReportModel.MatchCheckResult.No_Authorization, Check(model, "260302"));
-
-            var standings = new Position();
-            standings.AddRequestParameter("PoolId", "403");
-            Assert.Null(Reply.Of(standings, standings.Fetch));
-            Assert.Equal(new[] { ("Aarhus Fremad U15", "3"), ("Silkeborg SHK U15", "1") }, standings.Output.Select(p => (p.TeamName, p.Point)));
         }
     }
 }

@@ -1,6 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using TalreLio.DAL.WebService;
 using TalreLio.DAL.WebService.AppService.DTO;
 using Xunit;
@@ -12,42 +10,17 @@ namespace TalreLio.Tests
     /// APP_SERVICE_URL share this collection so they do not run in parallel.
     /// </summary>
     [Collection("APP_SERVICE_URL")]
-    public class DtoRequestTests : IDisposable
+    public class DtoRequestTests : LoopbackService
     {
-        readonly HttpListener listener = new HttpListener();
         string rawUrl, authorization, reply;
         int status = 200;
 
-        public DtoRequestTests()
+        protected override string Answer(HttpListenerContext ctx)
         {
-            var tcp = new TcpListener(IPAddress.Loopback, 0);
-            tcp.Start();
-            int port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-            tcp.Stop();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            Environment.SetEnvironmentVariable("APP_SERVICE_URL", $"http://127.0.0.1:{port}/appservice");
-            _ = Serve();
-        }
-
-        async Task Serve()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = await listener.GetContextAsync(); } catch (Exception) { return; }
-                rawUrl = ctx.Request.RawUrl;
-                authorization = ctx.Request.Headers["Authorization"];
-                ctx.Response.StatusCode = status;
-                ctx.Response.OutputStream.Write(Encoding.UTF8.GetBytes(reply));
-                ctx.Response.Close();
-            }
-        }
-
-        public void Dispose()
-        {
-            listener.Close();
-            Environment.SetEnvironmentVariable("APP_SERVICE_URL", null);
+            rawUrl = ctx.Request.RawUrl;
+            authorization = ctx.Request.Headers["Authorization"];
+            ctx.Response.StatusCode = status;
+            return reply;
         }
 
         static (bool completed, DtoEventArgs args) Run(BaseDTO dto, Action start)

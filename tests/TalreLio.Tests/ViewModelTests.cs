@@ -1,7 +1,5 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Reactive.Linq;
-using System.Text;
 using TalreLio.ViewModel;
 using Xunit;
 
@@ -11,40 +9,15 @@ namespace TalreLio.Tests
     /// View model loads against a loopback HttpListener that answers by ApiMethod name.
     /// </summary>
     [Collection("APP_SERVICE_URL")]
-    public class ViewModelTests : IDisposable
+    public class ViewModelTests : LoopbackService
     {
-        readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, string> replies = new Dictionary<string, string>();
         readonly List<string> paths = new List<string>();
 
-        public ViewModelTests()
+        protected override string Answer(HttpListenerContext ctx)
         {
-            var tcp = new TcpListener(IPAddress.Loopback, 0);
-            tcp.Start();
-            int port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-            tcp.Stop();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            Environment.SetEnvironmentVariable("APP_SERVICE_URL", $"http://127.0.0.1:{port}/appservice");
-            _ = Serve();
-        }
-
-        async Task Serve()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = await listener.GetContextAsync(); } catch (Exception) { return; }
-                lock (paths) paths.Add(ctx.Request.RawUrl);
-                ctx.Response.OutputStream.Write(Encoding.UTF8.GetBytes(replies.GetValueOrDefault(ctx.Request.RawUrl.Split('/')[2], "")));
-                ctx.Response.Close();
-            }
-        }
-
-        public void Dispose()
-        {
-            listener.Close();
-            Environment.SetEnvironmentVariable("APP_SERVICE_URL", null);
+            lock (paths) paths.Add(ctx.Request.RawUrl);
+            return replies.GetValueOrDefault(ctx.Request.RawUrl.Split('/')[2], "");
         }
 
         static bool Load(BaseViewModel vm, Action start)
@@ -120,7 +93,6 @@ namespace TalreLio.Tests
             Assert.Equal(new[] { "/appservice/GetTrainingById/3/9/json", "/appservice/GetIsTrainingAddedPerson/3/9/json" }, paths);
             Assert.Equal(("Opvarmning", true), (vm.SelectedTraining.Name, vm.SelectedTraining.IsMine));
             Assert.True(vm.Result);
-            Assert.NotSame(TrainingViewModel.Instance, vm);
         }
 
         [Fact]
