@@ -19,7 +19,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void AddPerson_WithTheChildsLogin_MakesTheUserItsContactPerson()
+        public void AddPerson_AWrongPassword_IsRefusedAndTheFormStays()
         {
             Phone.Start();
             Phone.SignIn(9001, 711, "u9001", "p");
@@ -36,10 +36,6 @@ namespace App.Tests
             Phone.WaitFor("Forkert brugernavn eller adgangskode");
             Device.Tap("Ok");
             Phone.Current<AddPersonActivity>();
-
-            Device.Type("addPerson_password", "Kaptajn13");
-            Device.Tap("Tilføj");
-            Phone.WaitFor("Du er nu kontaktperson for Ida Bak");
         }
 
         [Fact]

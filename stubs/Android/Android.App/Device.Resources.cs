@@ -21,18 +21,14 @@ namespace Android.App
         static Dictionary<(string, string), string> values;
         static int nextId = 0x7e000000;
 
-        /// <summary>The app's assembly: its activities, and its Resource class unless ResourceType is set.</summary>
+        /// <summary>The app's assembly: its activities, and its Resource class.</summary>
         public static Assembly AppAssembly { get; set; }
-        /// <summary>The folder holding layout/ and values/; by default Resources beside the running program.</summary>
-        public static string ResourceDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        /// <summary>The folder holding layout/ and values/: Resources beside the running program.</summary>
+        static readonly string ResourceDirectory = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        /// <summary>The app's generated Resource class (nested Id, Layout, String...); by default the type SyteRo.Resource.</summary>
-        public static Type ResourceType
-        {
-            get => resourceType ?? (resourceType = AppAssembly?.GetType("SyteRo.Resource")
-                ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("SyteRo.Resource")).FirstOrDefault(t => t != null));
-            set { resourceType = value; drawableNames = null; idNames = null; layoutNames = null; ids = null; values = null; }
-        }
+        /// <summary>The app's generated Resource class (nested Id, Layout, String...): the type SyteRo.Resource.</summary>
+        static Type ResourceType => resourceType ?? (resourceType = AppAssembly?.GetType("SyteRo.Resource")
+            ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("SyteRo.Resource")).FirstOrDefault(t => t != null));
 
         static Dictionary<int, string> Names(string nested)
         {
