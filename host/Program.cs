@@ -1,7 +1,9 @@
 // The start: does the Android host's part for the app on the stand-in device (stubs/Android).
 // It boots the device, starts the [Activity(MainLauncher = true)] activity and reads one command a line:
-// screen, tap ID|TEXT|@IMAGE, longtap ID|TEXT|@IMAGE, type ID TEXT, pick ID N, back, wait MS, quit.
+// screen, tap VIEW, longtap VIEW, type VIEW TEXT, key VIEW KEY, pick VIEW N, open URL, location LAT LON, back, wait MS, quit.
+// A VIEW is an id, a text, @IMAGE, or =N: the view numbered N in the last screen.
 using System;
+using System.Globalization;
 using Android.App;
 
 class Program
@@ -21,11 +23,14 @@ class Program
             {
                 switch (parts[0])
                 {
-                    case "screen": Console.WriteLine(Device.Dump()); break;
+                    case "screen": Console.WriteLine(Device.Dump(true)); break;
                     case "tap": Device.Tap(arg); break;
                     case "longtap": Device.LongTap(arg); break;
                     case "type": var t = arg.Split(' ', 2); Device.Type(t[0], t.Length > 1 ? t[1] : ""); break;
+                    case "key": var k = arg.LastIndexOf(' '); Device.Key(arg.Substring(0, k), Enum.Parse<Android.Views.Keycode>(arg.Substring(k + 1), true)); break;
                     case "pick": var p = arg.Split(' ', 2); Device.Pick(p[0], int.Parse(p[1])); break;
+                    case "open": Device.Open(arg); break;
+                    case "location": var l = arg.Split(' '); Device.SetLocation(double.Parse(l[0], CultureInfo.InvariantCulture), double.Parse(l[1], CultureInfo.InvariantCulture)); break;
                     case "back": Device.Back(); break;
                     case "wait": Device.Wait(long.Parse(arg)); break;
                     case "quit": return;

@@ -23,7 +23,10 @@ namespace Android.App
         static readonly List<Activity> stack = new List<Activity>();
         static readonly List<(object owner, View root)> overlays = new List<(object, View)>();
         static readonly List<string> toasts = new List<string>();
-        static int toastsShown;
+        static int toastsShown, intentsShown;
+        static string clipShown;
+        // The views of the last numbered Dump, from 1: "=N" names view N.
+        static readonly List<View> numbered = new List<View>();
         static readonly Dictionary<string, Java.Lang.Object> services = new Dictionary<string, Java.Lang.Object>();
 
         internal static readonly IBinder WindowToken = new Android.OS.Binder();
@@ -39,16 +42,18 @@ namespace Android.App
         public static string StorageDirectory { get; set; } = Path.Combine(Path.GetTempPath(), "standin-storage");
 
         /// <summary>Installs the main looper on the calling thread and clears the device; the app assembly is where the Resource class and activities are found.</summary>
-        public static void Boot(Assembly app = null)
+        public static void Boot(Assembly app)
         {
             stack.Clear();
             overlays.Clear();
             toasts.Clear();
-            toastsShown = 0;
+            toastsShown = intentsShown = 0;
+            clipShown = null;
+            numbered.Clear();
             // The location service outlives a boot: the app keeps its location manager in a static (GlobalUI) across runs in one process.
             foreach (var name in services.Keys.Where(k => k != "location").ToList()) services.Remove(name);
             ExternalIntents.Clear();
-            if (app != null) AppAssembly = app;
+            AppAssembly = app;
             // The app's files folder (Environment.SpecialFolder.Personal on Android) exists on a phone.
             System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.Create);
             Looper.PrepareMain();
@@ -61,13 +66,12 @@ namespace Android.App
         public static IReadOnlyList<string> Toasts => toasts;
 
         /// <summary>Starts the activity whose [Activity] has MainLauncher=true and runs its start-up work.</summary>
-        public static Activity StartLauncher(Assembly app)
+        public static void StartLauncher(Assembly app)
         {
             AppAssembly = app;
             var type = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             StartActivity(new Intent(Application, type), null, -1);
             RunPending();
-            return CurrentActivity;
         }
 
         /// <summary>A link opened from outside the app (a mail, a browser): the system starts the app's activity whose intent filter takes it.</summary>
@@ -87,10 +91,8 @@ namespace Android.App
         public static long Now => Looper.MainLooper.Now;
         /// <summary>Runs the work queued on the main looper that is due now.</summary>
         public static void RunPending() => Looper.MainLooper.Advance(0);
-        /// <summary>Moves the virtual clock forward, running delayed work as it falls due.</summary>
-        public static void Advance(long ms) => Looper.MainLooper.Advance(ms);
-        /// <summary>Waits real time for work other threads post (network results), then moves the clock by the same amount.</summary>
-        public static void Wait(long ms) { Looper.MainLooper.WaitFor((int)ms); Advance(ms); }
+        /// <summary>Waits real time for work other threads post (network results), then moves the clock by the same amount, running delayed work as it falls due.</summary>
+        public static void Wait(long ms) { Looper.MainLooper.WaitFor((int)ms); Looper.MainLooper.Advance(ms); }
 
         // ---- activities ----
         internal static void StartActivity(Intent intent, Activity from, int requestCode) =>
@@ -194,14 +196,29 @@ namespace Android.App
             ExternalIntents.Add(intent);
             if (from == null || requestCode < 0) return;
             var result = Result.Canceled;
+            Intent data = null;
+            var target = intent.Action == Intent.ActionChooser ? (Intent)intent.GetExtra(Intent.ExtraIntent) : intent;
             if (intent.Action == "android.media.action.IMAGE_CAPTURE" && intent.GetExtra("output") is Android.Net.Uri uri)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(uri.Path));
                 // The camera app stores a blank photo where it was asked to.
-                using (var photo = File.Create(uri.Path)) new Android.Graphics.Bitmap(WidthPixels, HeightPixels).Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 90, photo);
+                BlankPhoto(uri.Path);
                 result = Result.Ok;
             }
-            from.PerformActivityResult(requestCode, result, null);
+            else if (target.Action == Intent.ActionGetContent && target.Type?.StartsWith("image/") == true)
+            {
+                // The gallery hands back a blank picture of the phone's.
+                var path = Path.Combine(StorageDirectory, "DCIM", "blank.jpg");
+                BlankPhoto(path);
+                data = new Intent().SetData(Android.Net.Uri.Parse("file://" + path));
+                result = Result.Ok;
+            }
+            from.PerformActivityResult(requestCode, result, data);
+        }
+
+        static void BlankPhoto(string path)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var photo = File.Create(path)) new Android.Graphics.Bitmap(WidthPixels, HeightPixels).Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 90, photo);
         }
 
         internal static ComponentName Resolve(Intent intent) => intent.Action == null ? null : new ComponentName(intent.Action);
@@ -263,25 +280,50 @@ namespace Android.App
         // ---- the host's controls ----
         static View ScreenRoot => overlays.Count > 0 ? overlays[overlays.Count - 1].root : CurrentActivity?.Content;
 
-        /// <summary>The current screen as text, a line a view: class, #id, 'text', and its state; the open dialog or popup follows.</summary>
-        public static string Dump()
+        /// <summary>The current screen as text, a line a view (numbered [N] if asked): class, #id, 'text', and its state; the open dialog or popup follows,
+        /// then the toasts, the intents sent outside the app and the clipboard since the last Dump, and each map's centre and markers.</summary>
+        public static string Dump(bool numbers = false)
         {
             var sb = new StringBuilder();
+            var views = new List<View>();
             var a = CurrentActivity;
             sb.AppendLine(a == null ? "(no activity)" : "Activity " + a.GetType().FullName);
-            if (a != null) DumpView(sb, a.Content, 1);
+            if (a != null) DumpView(sb, a.Content, 1, views, numbers);
             foreach (var (owner, root) in overlays)
             {
                 sb.AppendLine(owner.GetType().Name + (owner is Dialog d && d.TitleText != null ? " '" + d.TitleText + "'" : ""));
-                DumpView(sb, root, 1);
+                DumpView(sb, root, 1, views, numbers);
             }
+            if (numbers) { numbered.Clear(); numbered.AddRange(views); }
             for (; toastsShown < toasts.Count; toastsShown++) sb.AppendLine("Toast '" + toasts[toastsShown] + "'");
+            for (; intentsShown < ExternalIntents.Count; intentsShown++)
+            {
+                var i = ExternalIntents[intentsShown];
+                if (i.Action == Intent.ActionChooser) i = (Intent)i.GetExtra(Intent.ExtraIntent);
+                sb.Append("Intent ").Append(i.Action);
+                if (i.Data != null) sb.Append(' ').Append(i.Data);
+                var to = i.GetExtra(Intent.ExtraEmail);
+                if (to != null) sb.Append(" to=").Append(to is string[] list ? string.Join(",", list) : to);
+                if (i.GetStringExtra(Intent.ExtraSubject) is string subject) sb.Append(" subject='").Append(subject).Append('\'');
+                sb.AppendLine();
+            }
+            if (services.TryGetValue(Context.ClipboardService, out var clip) && ((ClipboardManager)clip).Text != clipShown)
+                sb.AppendLine("Clipboard '" + (clipShown = ((ClipboardManager)clip).Text) + "'");
+            foreach (var m in views.OfType<Android.Gms.Maps.MapView>())
+            {
+                var c = m.map.CameraPosition;
+                sb.AppendLine(FormattableString.Invariant($"Map centre {c.Target.Latitude},{c.Target.Longitude} zoom {c.Zoom}"));
+                foreach (var k in m.map.Markers) sb.AppendLine(FormattableString.Invariant($"  Marker '{k.Title}' {k.Position.Latitude},{k.Position.Longitude}"));
+            }
             return sb.ToString();
         }
 
-        static void DumpView(StringBuilder sb, View v, int depth)
+        static void DumpView(StringBuilder sb, View v, int depth, List<View> views, bool numbers)
         {
-            sb.Append(' ', depth * 2).Append(v.GetType().Name);
+            views.Add(v);
+            sb.Append(' ', depth * 2);
+            if (numbers) sb.Append('[').Append(views.Count).Append("] ");
+            sb.Append(v.GetType().Name);
             var id = IdName(v.Id);
             if (id != null) sb.Append(" #").Append(id);
             if (v is TextView t && !string.IsNullOrEmpty(t.Text)) sb.Append(" '").Append(t.Text.Replace("\n", "\\n")).Append('\'');
@@ -293,7 +335,7 @@ namespace Android.App
             if (v.Visibility != ViewStates.Visible) sb.Append(" [").Append(v.Visibility.ToString().ToLowerInvariant()).Append(']');
             sb.AppendLine();
             if (v is ViewGroup g && v.Visibility != ViewStates.Gone)
-                foreach (var child in g.Children) DumpView(sb, child, depth + 1);
+                foreach (var child in g.Children) DumpView(sb, child, depth + 1, views, numbers);
         }
 
         internal static IEnumerable<View> Descendants(View v)
@@ -312,10 +354,13 @@ namespace Android.App
             return true;
         }
 
-        /// <summary>Finds a shown view on the top screen by id name, else by its exact text, its image (@name of its drawable), an empty field's hint, else by text it contains.</summary>
+        /// <summary>Finds a shown view on the top screen: =N is the view numbered N in the last numbered Dump; else by id name, its exact text, its image (@name of its drawable), an empty field's hint, else by text it contains.</summary>
         public static View Find(string idOrText)
         {
             var views = Descendants(ScreenRoot ?? throw new InvalidOperationException("no screen")).Where(Shown).ToList();
+            if (idOrText.StartsWith("=") && int.TryParse(idOrText.Substring(1), out var n))
+                return n >= 1 && n <= numbered.Count && views.Contains(numbered[n - 1]) ? numbered[n - 1]
+                    : throw new ArgumentException("no view " + idOrText + " shown on top; see screen");
             return views.FirstOrDefault(v => IdName(v.Id) == idOrText)
                 ?? views.FirstOrDefault(v => v is TextView t && t.Text == idOrText)
                 ?? views.FirstOrDefault(v => v is ImageView i && "@" + DrawableName(i.ImageResource) == idOrText)

@@ -70,7 +70,7 @@ namespace Android.Gms.Maps
 
     public class MapView : FrameLayout
     {
-        readonly GoogleMap map = new GoogleMap();
+        internal readonly GoogleMap map = new GoogleMap();
 
         public MapView(Context context) : base(context) { }
 

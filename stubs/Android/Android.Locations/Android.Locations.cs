@@ -1,5 +1,5 @@
 // Stands in for the Android API (Android.Locations): providers are on, and a location comes only when the host
-// sets one through SetTestProviderLocation.
+// sets one through SetTestProviderLocation; from then on the device has that fix and reports it to each new listener.
 using System.Collections.Generic;
 using Android.OS;
 
@@ -58,6 +58,9 @@ namespace Android.Locations
             if (!IsProviderEnabled(provider))
                 throw new System.ArgumentException("provider doesn't exist: " + provider);
             listeners.Add((provider, listener));
+            // A phone that has a fix reports it to the listener soon after.
+            if (lastKnown.TryGetValue(provider, out var fix))
+                new Handler(Looper.MainLooper).Post(() => { if (listeners.Contains((provider, listener))) listener.OnLocationChanged(fix); });
         }
 
         public void RemoveUpdates(ILocationListener listener) => listeners.RemoveAll(x => x.Listener == listener);
