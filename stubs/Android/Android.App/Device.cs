@@ -57,6 +57,8 @@ namespace Android.App
             // The app's files folder (Environment.SpecialFolder.Personal on Android) exists on a phone.
             System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.Create);
             Looper.PrepareMain();
+            // ReactiveUI's main-thread scheduler is the main looper, as its Android platform sets it; .NET's default is the thread pool.
+            ReactiveUI.RxApp.MainThreadScheduler = new System.Reactive.Concurrency.SynchronizationContextScheduler(System.Threading.SynchronizationContext.Current);
         }
 
         public static Activity CurrentActivity => stack.Count > 0 ? stack[stack.Count - 1] : null;
