@@ -81,7 +81,7 @@ namespace TalreLio.Tests
         }
 
         [Fact]
-        public async Task Training_GetTraningById_LoadsTheTraining_ThenWhetherItIsAFavourite()
+        public async Task Training_GetTraningById_LoadsWhetherItIsAFavourite_ThenTheTraining()
         {
             replies["GetTrainingById"] = "{\"Id\":\"3\",\"Name\":\"Opvarmning\",\"IsMine\":true}";
             replies["GetIsTrainingAddedPerson"] = "true";
@@ -90,7 +90,7 @@ namespace TalreLio.Tests
 
             Assert.True(await vm.GetTraningById.Execute(3));
 
-            Assert.Equal(new[] { "/appservice/GetTrainingById/3/9/json", "/appservice/GetIsTrainingAddedPerson/3/9/json" }, paths);
+            Assert.Equal(new[] { "/appservice/GetIsTrainingAddedPerson/3/9/json", "/appservice/GetTrainingById/3/9/json" }, paths);
             Assert.Equal(("Opvarmning", true), (vm.SelectedTraining.Name, vm.SelectedTraining.IsMine));
             Assert.True(vm.Result);
         }

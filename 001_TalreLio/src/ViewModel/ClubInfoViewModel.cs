@@ -64,6 +64,7 @@ namespace TalreLio.ViewModel
             
             dto.OnFailure += (sender, e) =>
             {
+                LoadedDataType = DataType.ClubInfo;
                 // A description made only of whitespace counts as empty and falls through to the
                 // generic message.
                 if (e.Exception != null)
@@ -100,6 +101,7 @@ namespace TalreLio.ViewModel
             
             dto.OnFailure += (sender, e) =>
             {
+                LoadedDataType = DataType.Stadiums;
                 if (e.Exception != null)
                 {
                     RaiseOnFailure(e.Exception);
@@ -134,6 +136,7 @@ namespace TalreLio.ViewModel
             
             dto.OnFailure += (sender, e) =>
             {
+                LoadedDataType = DataType.Contacts;
                 if (e.Exception != null)
                 {
                     RaiseOnFailure(e.Exception);

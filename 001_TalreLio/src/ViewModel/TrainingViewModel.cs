@@ -294,16 +294,12 @@ namespace TalreLio.ViewModel
         }
 
         /// <summary>
-        /// Loads the training, then whether the person has it as a favourite into Result.
+        /// Loads whether the person has the training as a favourite into Result, then the training.
         /// </summary>
         private async Task<bool> GetTrainingByIdImpl(int trainingId)
         {
-            if (!SetIfNotNull(await GetJson<PlannerTraining>("GetTrainingById", trainingId, personId), x => SelectedTraining = x))
-            {
-                return false;
-            }
             Result = await GetJson<bool?>("GetIsTrainingAddedPerson", trainingId, personId);
-            return true;
+            return SetIfNotNull(await GetJson<PlannerTraining>("GetTrainingById", trainingId, personId), x => SelectedTraining = x);
         }
 
         private async Task<bool> GetTrainingSharesImpl(int trainingId)

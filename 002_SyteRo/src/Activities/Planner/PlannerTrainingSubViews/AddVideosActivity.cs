@@ -1004,7 +1004,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 
             int idx = 0;
             var adapter = UIHelper.ComboButtonFactory.CreateAdapter(this);
-
+            adapter.Add("Ikke valgt");
             if (viewModel.VideoCategories != null)
             {
                 for (var i = 0; i < viewModel.VideoCategories.Count; i++)
@@ -1017,7 +1017,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                     // placeholder is not preselected.
                     if (cat == selectedCategory)
                     {
-                        idx = i;
+                        idx = i + 1;
                     }
 
                 }

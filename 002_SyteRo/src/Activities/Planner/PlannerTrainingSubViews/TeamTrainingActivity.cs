@@ -21,8 +21,8 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
 {
     /// <summary>
     /// The team chosen in TeamActivity, handed over in Global.Instance.PlannerTeam. "Rediger hold"
-    /// opens AddTeamActivity in edit mode, which writes the saved team back to that instance, so the
-    /// team is shown again from it on every resume, above its trainings (TrainingViewModel); a tap opens the training.
+    /// opens AddTeamActivity in edit mode, which writes the saved team back to that instance without its picture's URL,
+    /// so the team is fetched again on every resume, then shown above its trainings (TrainingViewModel); a tap opens the training.
     /// </summary>
     [Activity(Label = "TeamTrainingActivity", ScreenOrientation = ScreenOrientation.Portrait)]
     public class TeamTrainingActivity : BaseReactiveActivity
@@ -30,12 +30,19 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
         private View teamView;
         private ListView listView;
         private TrainingViewModel viewModel;
+        private PlannerTeamViewModel teamViewModel = new PlannerTeamViewModel();
 
         protected override void SetupRXValueObservables()
         {
             valueObservables.Add(viewModel.WhenAnyValue(vm => vm.TeamTrainings).SkipWhile(x => x == null).ObserveOn(SynchronizationContext.Current).Subscribe(x =>
             {
                 listView.Adapter = new TeamTrainingListAdapter(this, x);
+            }));
+            valueObservables.Add(teamViewModel.WhenAnyValue(vm => vm.MyTeams).SkipWhile(x => x == null).ObserveOn(SynchronizationContext.Current).Subscribe(x =>
+            {
+                Global.Instance.PlannerTeam = x.Find(t => t.Id == Global.Instance.PlannerTeam.Id) ?? Global.Instance.PlannerTeam;
+                Render();
+                viewModel.GetTeamTrainings.Execute(Global.Instance.PlannerTeam.Id).Subscribe();
             }));
         }
 
@@ -54,8 +61,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
         protected override void OnResume()
         {
             base.OnResume();
-            Render();
-            viewModel.GetTeamTrainings.Execute(Global.Instance.PlannerTeam.Id).Subscribe();
+            teamViewModel.GetTeamsByUser.Execute(TalreLio.DAL.SQLite.Entity.UserAccount.GetUserId()).Subscribe();
             AppAnalyticsTracker.TrackPageView("Planner/TeamTraining");
         }
 

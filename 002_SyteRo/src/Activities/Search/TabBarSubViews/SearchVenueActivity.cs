@@ -152,6 +152,7 @@ namespace SyteRo.Activities.Search.TabBarSubViews
 				if (model.Venues.Count > 0)
 				{
 					ShowResult();
+					hasResult = true;
 				}
 				else
 				{
