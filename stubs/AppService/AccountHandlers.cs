@@ -32,6 +32,7 @@ namespace AppService
         public DateTime? PeriodStart, PeriodEnd;
         public bool AllowContactFromFederation, AllowContactFromJALLALIXPartners;
         public List<int> UserTypeIds = new();
+        public byte[] ProfileImage;
     }
 
     public class ContactLink { public int Id, ContactPersonId, PersonId; }
@@ -323,7 +324,9 @@ namespace AppService
             u.ClubMemberId = u.ClubId == 0 ? 0 : u.ClubMemberId > 0 ? u.ClubMemberId : A.Users.Max(x => x.ClubMemberId) + 1;
             (u.BordingSchoolId, u.PeriodStart, u.PeriodEnd) = (I("BordingSchoolId"), D("BordingSchoolStart"), D("BordingSchoolEnd"));
             u.UserStudentId = u.BordingSchoolId == 0 ? 0 : u.UserStudentId > 0 ? u.UserStudentId : A.Users.Max(x => x.UserStudentId) + 1;
-            if (F("ProfileImageData") == "-1") (u.ProfileImageUrl, u.ProfileImageId) = (null, 0);
+            var image = new byte[F("ProfileImageData").Length];
+            if (F("ProfileImageData") == "-1") (u.ProfileImageUrl, u.ProfileImageId, u.ProfileImage) = (null, 0, null);
+            else if (Convert.TryFromBase64String(F("ProfileImageData"), image, out int size) && size > 0) (u.ProfileImage, u.ProfileImageUrl, u.ProfileImageId) = (image[..size], $"~/files/user-{u.UserId}", u.UserId);
             u.AllowContactFromFederation = F("AllowContactFromFederation") == "True";
             u.AllowContactFromJALLALIXPartners = F("AllowContactFromJALLALIXPartners") == "True";
             return DBReturn(u.UserId, true, "Dine oplysninger er gemt", ("Data", u.PersonId));

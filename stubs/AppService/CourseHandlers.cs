@@ -89,17 +89,21 @@ namespace AppService
             return 6371 * 2 * Math.Asin(Math.Sqrt(a));
         }
 
-        /// <summary>Courses by name (course or module), number, a period the course overlaps, and a distance from a point; nearest first when a point is given.</summary>
+        /// <summary>Courses by name (course or module), number, a period the course overlaps, a distance from a point, and the user's saved categories and
+        /// districts (none saved: all); nearest first when a point is given.</summary>
         static object Search(Call c)
         {
             string name = c.Field("Name").Trim(), number = c.Field("Number").Trim();
             DateTime? from = Service.ParseDate(c.Field("DateFrom")), to = Service.ParseDate(c.Field("DateTo"));
             double lat = Num(c.Field("Latitude")), lon = Num(c.Field("Longitude")), km = Num(c.Field("Distance"));
+            var st = C.Settings.FirstOrDefault(x => x.User == Int(c.Field("User")) && x.User > 0) ?? new CourseSetting();
             var hits = C.Courses.Where(x =>
                 (name == "" || ClubHandlers.Has(x.Name, name) || x.Modules.Any(m => ClubHandlers.Has(m.Name, name)))
                 && (number == "" || x.Number == number)
                 && (from == null || (x.DateTo ?? x.DateFrom) >= from.Value.Date)
                 && (to == null || x.DateFrom <= to.Value)
+                && (st.CategoryTypes.Count == 0 || st.CategoryTypes.Any(t => t.ItemId == x.CategoryTypeId))
+                && (st.Districts.Count == 0 || st.Districts.Any(t => t.ItemId == x.DistrictId))
                 && (km <= 0 || lat <= 0 || lon <= 0 || Distance(c.Data, x, lat, lon) <= km));
             hits = lat > 0 && lon > 0 ? hits.OrderBy(x => Distance(c.Data, x, lat, lon)) : hits.OrderBy(x => x.DateFrom);
             return hits.Select(x => CourseDto(c.Data, x, Int(c.Field("User")), false)).ToList();

@@ -20,7 +20,7 @@ namespace AppService
                 return List(c.Data, c.Data.Matches.Where(m => InRange(m, range) && favs.Any(f =>
                     f.Team > 0 ? m.HomeTeamId == f.Team || m.AwayTeamId == f.Team : f.Pool > 0 && m.PoolId == f.Pool)));
             });
-            s.Add("GetMatch", c => c.Data.Match(c.IntArg(0)) is Match m ? MatchEl(c.Data, m) : new XElement("Match"));
+            s.Add("GetMatch", c => c.Data.Match(c.IntArg(0)) is Match m ? MatchEl(c.Data, m, AccountHandlers.UserById(c.IntArg(1)) != null) : new XElement("Match"));
             s.Add("GetRefereeMatchInfo", c =>
             {
                 var m = c.Data.Match(c.IntArg(0));
@@ -43,6 +43,7 @@ namespace AppService
                 cp.IsCarPool = bool.TryParse(c.Field("IsCarPooling"), out var car) && car;
                 cp.IsDiet = bool.TryParse(c.Field("IsDiet"), out var diet) && diet;
                 cp.Kilometer = decimal.TryParse(c.Field("Km").Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out var km) ? km : 0;
+                if (!cp.IsCarPool) c.Data.CarPoolings.Remove(cp);
                 return new { Message = "Kørsel og diæt er gemt", Value = cp.Id, IsSuccess = true, Data = (string)null };
             });
             s.Add("GetRefereeCard", c =>
@@ -109,8 +110,9 @@ namespace AppService
             ("ID", d.Referees.FirstOrDefault(f => f.PersonId == x.R.PersonId)?.Id ?? 0), ("PersonID", x.P.Id), ("FirstName", x.P.FirstName),
             ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName), ("RefereeType", x.R.Type))));
 
-        /// <summary>One match with its teams, venue, referees and the teams' officials and players; a side without players gets a message.</summary>
-        internal static XElement MatchEl(DataSet d, Match m)
+        /// <summary>One match with its teams, venue, referees and the teams' officials and players; a side without players gets a message, and so does
+        /// each side of a row that needs login when no user is signed in (its players left out).</summary>
+        internal static XElement MatchEl(DataSet d, Match m, bool signedIn = true)
         {
             var pool = d.Pool(m.PoolId) ?? new Pool();
             var row = d.Row(pool.RowId);
@@ -118,8 +120,9 @@ namespace AppService
             Team home = d.Team(m.HomeTeamId), away = d.Team(m.AwayTeamId);
             XElement Officials(string name, Team t) => X.El(name, t.Officials.Select(o => (P: d.Person(o.PersonId), O: o)).Select(x =>
                 X.El("TeamCardOfficial", ("FirstName", x.P.FirstName), ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName), ("Type", x.O.Type))));
-            string Message(Team t) => t.Players.Count == 0 ? "Holdkortet er ikke udfyldt" : "";
-            XElement Players(string name, Team t) => X.El(name, t.Players.Select(pl => (P: d.Person(pl.PersonId), Pl: pl)).Select(x =>
+            bool hidden = row.IsLoginRequired && !signedIn;
+            string Message(Team t) => hidden ? "Log ind for at se holdkortet" : t.Players.Count == 0 ? "Holdkortet er ikke udfyldt" : "";
+            XElement Players(string name, Team t) => X.El(name, t.Players.Where(_ => !hidden).Select(pl => (P: d.Person(pl.PersonId), Pl: pl)).Select(x =>
                 X.El("TeamCardPlayer", ("Id", x.P.Id), ("FirstName", x.P.FirstName), ("MiddleName", x.P.MiddleName), ("LastName", x.P.LastName),
                     ("BirthDate", x.P.BirthDate), ("Number", x.Pl.Number), ("HasDispensation", x.Pl.HasDispensation), ("IsFictitiousPlayer", false),
                     ("IsUPlayer", x.Pl.IsUPlayer), ("IsECertificate", x.Pl.IsECertificate))));

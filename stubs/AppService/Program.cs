@@ -14,11 +14,11 @@ foreach (var type in Assembly.GetExecutingAssembly().GetTypes())
 
 app.MapGet("/maps/api/geocode/xml", (HttpContext ctx) => { lock (service.Data) return service.Reply(ctx, GeoCoder.Geocode(service.Data, ctx.Request.Query["address"].ToString())); });
 // The pictures the data set names (banner, thumbnails, files) are missing art: a blank 1x1 PNG stands for each.
-// A planner team's saved picture is served as the app sent it (JPEG; the sample data's is a PNG).
+// A planner team's saved picture and a user's profile picture are served as the app sent them (JPEG; the sample data's is a PNG).
 app.MapGet("/files/{**name}", (string name) =>
 {
     byte[] saved;
-    lock (service.Data) saved = PlannerHandlers.TeamPicture(name);
+    lock (service.Data) saved = PlannerHandlers.TeamPicture(name) ?? AccountHandlers.A.Users.FirstOrDefault(u => name == $"user-{u.UserId}")?.ProfileImage;
     return saved != null ? Results.Bytes(saved, saved[0] == 0x89 ? "image/png" : "image/jpeg")
         : Results.Bytes(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg=="), "image/png");
 });

@@ -177,10 +177,10 @@ namespace App.Tests
             var away = Phone.WaitFor("Mads Poulsen");
             Assert.Contains("Peter Lauridsen", away);
 
-            // A youth match needs sign-in; its empty squad says so and offers the login.
+            // A youth match needs sign-in; signed out, its squad is left out, says so and offers the login.
             OpenMatch("Aarhus Fremad U15 - Silkeborg SHK U15", "Kampnr: 260302", "Silkeborg", "Drenge U15 A - (50)", "Ungdom");
             Device.Tap("Hjemmehold");
-            Assert.Contains("'Login'", Phone.WaitFor("Holdkortet er ikke udfyldt"));
+            Assert.Contains("'Login'", Phone.WaitFor("Log ind for at se holdkortet"));
         }
 
         [Fact]
