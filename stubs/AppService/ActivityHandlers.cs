@@ -106,8 +106,8 @@ namespace AppService
                 ("MaxParticipants", a.MaxParticipants), ("ActivityPersonId", mine?.Id), ("StadiumId", v.Id), ("StadiumName", v.Name),
                 ("StadiumAddress", v.Address), ("StadiumNumber", v.Number), ("StadiumZip", v.Zip), ("StadiumCity", v.City), ("StadiumLocalCity", v.LocalCity),
                 ("StadiumLatitude", v.Latitude), ("StadiumLongitude", v.Longitude),
-                ("PersonSignedupText", mine?.SignedUp == true ? $"Du er tilmeldt ({mine.SignupTime:dd-MM-yyyy})" : ""),
-                ("PersonUnRegisterText", mine?.Status == 2 ? "Du har meldt afbud" : ""), ("IsChangeStatusOpen", a.Open),
+                ("PersonSignedupText", mine?.SignedUp == true ? $"Du er tilmeldt ({mine.SignupTime:dd-MM-yyyy})" : "Tilmeld"),
+                ("PersonUnRegisterText", mine?.Status == 2 ? "Du har meldt afbud" : "Meld afbud"), ("IsChangeStatusOpen", a.Open),
                 ("PersonIsSignedup", mine?.SignedUp == true), ("PersonIsUnRegistered", mine?.Status == 2),
                 X.El("Files", a.Files.Select(f => X.El("ActivityFile", ("ID", f.Id), ("ActvityID", a.Id), ("Name", f.Name), ("DownloadUrl", ReferenceHandlers.Expand(c, f.Url))))),
                 X.El("Persons", a.Persons.Where(e => e.SignedUp).Select(e => PersonEl(c.Data, "ActivityPerson", e))));
@@ -123,10 +123,12 @@ namespace AppService
             return t.Persons.Count == 0 ? new[] { Row(null) } : t.Persons.Select(Row);
         }
 
-        /// <summary>Signs a member of the club up or withdraws them while it is open; signsUp tells the statuses that sign up, full that there is no room.</summary>
+        /// <summary>Signs a member of the club (or, sent by their contact person, the member they act for) up or withdraws them while it is open; signsUp tells the statuses that sign up, full that there is no room.</summary>
         static XElement SetStatus(Call c, SignupItem x, string what, Func<int, bool> signsUp, bool full, string fullText)
         {
             int person = CourseHandlers.Int(c.Field("Person")), status = CourseHandlers.Int(c.Field("Status")), id = CourseHandlers.Int(c.Field("Id"));
+            if (x != null && !IsMember(c.Data, x.ClubId, person))
+                person = AccountHandlers.A.ContactPersons.Where(k => k.ContactPersonId == person).Select(k => k.PersonId).FirstOrDefault(p => IsMember(c.Data, x.ClubId, p), person);
             if (x == null || !IsMember(c.Data, x.ClubId, person)) return AccountHandlers.DBReturn(0, false, "Du kan ikke tilmelde dig denne " + what);
             if (!x.Open) return AccountHandlers.DBReturn(0, false, "Der er lukket for tilmelding til " + x.Name);
             var e = x.Persons.FirstOrDefault(p => id > 0 ? p.Id == id : p.PersonId == person);
@@ -161,7 +163,7 @@ namespace AppService
             return X.El("ClubTask", ("Id", t.Id), ("ClubId", t.ClubId), ("ClubTaskPersonId", mine?.Id ?? 0), ("SignUpCount", count), ("Name", t.Name),
                 ("ClubName", d.Club(t.ClubId)?.Name), ("Category", t.Category), ("HeaderColor", t.HeaderColor), ("HoursText", t.HoursText),
                 ("ShortDescription", t.ShortDescription), ("PersonsWantedText", missing > 0 ? $"Der mangler {missing} af {t.PersonsWanted}" : "Der er nok tilmeldt"),
-                ("PersonSignUpText", mine?.SignedUp == true ? "Du er tilmeldt" : ""), ("PersonUnRegisterText", mine?.Status == 2 ? "Du er afmeldt" : ""),
+                ("PersonSignUpText", mine?.SignedUp == true ? "Du er tilmeldt" : "Tilmeld"), ("PersonUnRegisterText", mine?.Status == 2 ? "Du er afmeldt" : "Afmeld"),
                 ("IsChangeStatusOpen", t.Open), ("IsResponsible", t.ResponsiblePersonId == person), ("PersonIsSignedUp", mine?.SignedUp == true),
                 ("PersonIsUnRegistered", mine?.Status == 2), X.El("Persons", t.Persons.Select(e => PersonEl(d, "ClubTaskPerson", e))));
         }

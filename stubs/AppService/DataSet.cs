@@ -69,6 +69,7 @@ namespace AppService
         public int Id, DistrictId;
         public string Name, ShortName, AlternativeName, Number, Address, Zip, City, LocalCity, Phone, Email, WebPage, Headline;
         public double Latitude, Longitude;
+        public bool GeocoderUnknown; // an address too new for the geocoder
         public List<Field> Fields = new();
     }
 

@@ -115,8 +115,8 @@ namespace App.Tests
                 Assert.Equal((742, "Ida Bak"), (TalreLio.Global.Instance.contaktPersonId, TalreLio.Global.Instance.contactPersonName));
                 Device.Tap("Gå til kalender");
                 Phone.Current<SyteRo.Activities.JALLALIXActivity.JALLALIXActivityListActivity>();
-                // The bar that tells whom the user acts for.
-                Phone.WaitFor("'Ida Bak'");
+                // The bar that tells whom the user acts for, over the activities of Ida's club.
+                Assert.Contains("'Ida Bak'", Phone.WaitFor("'Forældremøde U15'"));
             }
             finally
             {

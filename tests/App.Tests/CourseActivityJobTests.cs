@@ -108,7 +108,9 @@ namespace App.Tests
             Phone.WaitFor("Forårsrengøring");
             Device.Tap("Forårsrengøring");
             Phone.Current<ClubTasksActivity>();
-            Assert.Contains("DU ER TILMELDT", Phone.WaitFor("#clubTask_title 'Forårsrengøring'"));
+            var task = Phone.WaitFor("#clubTask_title 'Forårsrengøring'");
+            Assert.Contains("DU ER TILMELDT", task);
+            Assert.Contains("'AFMELD'", task); // the withdraw button a signed-up user can press
         }
 
         // J33: a task of an activity is taken with a comment; the period steps 7 days further; signing up shows the user among the participants.
@@ -137,6 +139,7 @@ namespace App.Tests
             var period = Phone.WaitFor("Søgt fra 14.02.2027 til 28.02.2027");
             Assert.Contains("'Generalforsamling'", period);
             Assert.DoesNotContain("Juniorstævne", period);
+            Assert.Contains("'TILMELD'", period);
 
             TapNear("Generalforsamling", v => v.Id == SyteRo.Resource.Id.listButton4);
             Phone.WaitFor("Juniorstævne"); // the list reloads

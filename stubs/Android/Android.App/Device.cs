@@ -335,6 +335,9 @@ namespace Android.App
             if (v is CompoundButton c && c.Checked) sb.Append(" [checked]");
             if (!v.Enabled) sb.Append(" [disabled]");
             if (v.Visibility != ViewStates.Visible) sb.Append(" [").Append(v.Visibility.ToString().ToLowerInvariant()).Append(']');
+            var alpha = v.Alpha * (v.Animation is Android.Views.Animations.AlphaAnimation { FillAfter: true } fade ? fade.ToAlpha : 1f);
+            if (alpha < 1f) sb.Append(FormattableString.Invariant($" [alpha {alpha:0.###}]"));
+            if (v.ParentGroup is AbsListView list && list.FirstVisiblePosition > 0 && list.GetChildAt(list.FirstVisiblePosition) == v) sb.Append(" [first visible]");
             sb.AppendLine();
             if (v is ViewGroup g && v.Visibility != ViewStates.Gone)
                 foreach (var child in g.Children) DumpView(sb, child, depth + 1, views, numbers);
