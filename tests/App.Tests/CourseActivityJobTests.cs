@@ -120,7 +120,7 @@ namespace App.Tests
             Phone.WaitFor("Generalforsamling");
             TapNear("Juniorstævne i Østerbrohallen", v => v.Id == SyteRo.Resource.Id.listButton2);
             Phone.WaitFor("Sekretariat");
-            Device.Tap("btnSignupRow");
+            Device.Tap("Tag opgave");
             Near<SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams>>("Tilmeld", _ => true).Checked = true;
             Device.Type("Skriv evt. en kommentar...", "Tager hele dagen");
             Device.Tap("Svar");

@@ -21,6 +21,8 @@ namespace App.Tests
             // ... and the app-wide state and shared view models of Global are new too.
             foreach (var name in new[] { "instance", "teamCardViewModel", "jallalixActivityViewModel" })
                 typeof(TalreLio.Global).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            // ... and MainActivity's once-a-start setup runs again.
+            typeof(SyteRo.Activities.Main.MainActivity).GetField("FromMainLauncher", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
             Device.Boot(App);
             Device.StartLauncher(App);
             Device.Wait(300);

@@ -888,6 +888,7 @@ namespace TalreLio.ViewModel
                     IsAway = true;
                 }
             }
+            HasIllegalTeam = IsHome ? Match.HomeHasIllegalTeam : IsAway && Match.AwayHasIllegalTeam;
 
         }
 

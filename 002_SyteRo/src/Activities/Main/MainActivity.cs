@@ -85,7 +85,7 @@ namespace SyteRo.Activities.Main
         private ExtendedImageView<RelativeLayout.LayoutParams> bannerImage = null;
         private RelativeLayout bannerWhiteLine = null;
 
-		private bool FromMainLauncher = true;
+		private static bool FromMainLauncher = true;
 		private bool fromHomeNavigation = false;
 		private bool shouldResume = false;
 

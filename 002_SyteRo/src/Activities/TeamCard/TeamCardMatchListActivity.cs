@@ -49,6 +49,7 @@ namespace SyteRo.Activities.TeamCard
 
             HideBottomBar();
 
+            viewModel.ClearOpenTeamCardMatches();
             ShowMyTeams();
         }
 
@@ -149,10 +150,8 @@ namespace SyteRo.Activities.TeamCard
             {
                 if (viewModel.MyOpenTeamCardMatches.Any())
                 {
-                    // The list view is made once and then only shown again; its adapter keeps the
-                    // list it was first given, so a later reload that replaces
-                    // MyOpenTeamCardMatches is not shown here, unlike the club tab, which sets a
-                    // new adapter.
+                    // The list view is made once and then only shown again, with a new adapter
+                    // for the list a later reload put in MyOpenTeamCardMatches, as the club tab.
                     if (myTeamsView == null)
                     {
                         myTeamsView = UIHelper.ListViewFactory.CreateRoundedExtended(this, GlobalUI.Instance.BaseSideMargin, null, null, null, null, 0f, out myTeamsListView, 11f);
@@ -170,6 +169,7 @@ namespace SyteRo.Activities.TeamCard
                     }
                     else
                     {
+                        myTeamsListView.Adapter = new ListAdapter(this, viewModel.MyOpenTeamCardMatches);
                         myTeamsView.Visibility = ViewStates.Visible;
                     }
                 }

@@ -352,10 +352,11 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
                             if (response.Value > 0)
                             {
                                 viewModel.TeamCardID = response.Value;
-                                // The person's flags are replaced by this one role rather than
-                                // added to, so any other role this person showed in the list is
-                                // cleared.
-                                responsible.OfficialTypeFlags = officialFlag;
+                                // The role is added to the person's flags, as the card keeps
+                                // any other role this person holds.
+                                responsible.OfficialTypeFlags |= officialFlag;
+                                // The card's officials are fetched again, so a new search ticks them.
+                                viewModel.GetTeamCardResponsible(true, () => { }, () => { });
 
                                 // Each role is held by only one person in the list. Everyone else
                                 // who carried this flag loses it, so that their box is unticked on
@@ -396,6 +397,7 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
                                 // The subtraction is reached only when Has found the flag above.
                                 // Without that check the bit would borrow into other roles.
                                 responsible.OfficialTypeFlags -= (int)officialFlag;
+                                viewModel.GetTeamCardResponsible(true, () => { }, () => { });
 
                                 ((searchResultListView.Adapter as SearchResultListAdapter) as ArrayAdapter).NotifyDataSetChanged();
                             }
