@@ -320,7 +320,7 @@ namespace AppService
             t.Name = name;
             t.DivisionId = CourseHandlers.Int(c.Field("Division"));
             t.SquadId = CourseHandlers.Int(c.Field("Squad"));
-            if (c.Field("ImageData") != "") t.ImageData = c.Field("ImageData");
+            if (c.Field("ImageData") is not ("" or "0")) t.ImageData = c.Field("ImageData");
             return CourseHandlers.Dbr(t.Id, true, t.Name + " er gemt");
         }
 
