@@ -150,12 +150,8 @@ namespace AppService
                 return AccountHandlers.DBReturn(card.Id, removed > 0, removed > 0 ? "Lederen er fjernet fra holdkortet" : "Der er ingen leder på pladsen");
             });
 
-            // Result reporting, by match number: -1 no rights (a result is in), 0 not open, 1 open; a report answers 1 when stored.
-            s.Add("GetMatchCheck", c =>
-            {
-                var m = c.Data.Matches.FirstOrDefault(x => x.Number == c.Arg(0).Trim());
-                return new XElement("int", m == null || m.State != "" ? 0 : m.HasResult ? -1 : 1);
-            });
+            // Result reporting, by match number: -1 no rights (a result is in), 0 not open (or not played yet), 1 open; a report answers 1 when stored.
+            s.Add("GetMatchCheck", c => new XElement("int", Reportable(c.Data.Matches.FirstOrDefault(x => x.Number == c.Arg(0).Trim()))));
             s.Add("GetMatchByNumber", c => c.Data.Matches.FirstOrDefault(x => x.Number == c.Arg(0).Trim()) is Match m ? MatchHandlers.MatchEl(c.Data, m) : new XElement("Match"));
             s.Add("UpdateMatchResult", c =>
             {
@@ -192,7 +188,7 @@ namespace AppService
 
         static bool IsOpen(Match m) => m != null && !m.HasResult && m.State == "";
         internal static bool HasIllegalTeam(int matchId, int teamId) => T.TeamCards.Any(k => k.MatchId == matchId && k.TeamId == teamId && k.HasIllegalTeam);
-        static int Reportable(Match m) => m == null || m.State != "" ? 0 : m.HasResult ? -1 : 1;
+        static int Reportable(Match m) => m == null || m.State != "" || m.Date > DateTime.Now ? 0 : m.HasResult ? -1 : 1;
         static ClubMember Member(int personId) => T.Members.FirstOrDefault(x => x.PersonId == personId && personId > 0);
         static string Color(ClubMember m) => m != null && m.PassportActivated ? ActivatedColor : NotActivatedColor;
         static int NextPlayerId() => T.TeamCards.SelectMany(k => k.Players).Select(p => p.Id).DefaultIfEmpty(8200).Max() + 1;

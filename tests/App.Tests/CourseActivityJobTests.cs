@@ -132,7 +132,7 @@ namespace App.Tests
 
             Phone.WaitFor("Generalforsamling");
             Device.Tap("Fra:");
-            Device.Type("2026-12-13", "2027-02-14");
+            Device.Type(DateTime.Today.ToString("yyyy-MM-dd"), "2027-02-14"); // the picker opens on today
             Device.Tap("OK");
             Phone.WaitFor("Der blev ikke fundet nogle aktiviteter fra 14.02.2027 til 21.02.2027");
             Device.Tap("Søg 7 dage længere frem");

@@ -56,20 +56,20 @@ namespace App.Tests
             OpenToolBox();
             Device.Tap("Indberet resultat");
             Phone.Current<MatchCheckActivity>();
-            Phone.TypeAfter("Kamp nr:", "999999");
+            Phone.TypeAfter("Kamp nr:", "260204"); // not played yet
             Device.Tap("Søg");
             Phone.WaitFor("Kampen er ikke åben");
             Device.Tap("OK");
 
-            Phone.TypeAfter("Kamp nr:", "260204");
+            Phone.TypeAfter("Kamp nr:", "260205");
             Device.Tap("Søg");
             Phone.Current<UpdateMatchActivity>();
-            Phone.WaitFor("Søhøjlandets Arena");
+            Phone.WaitFor("Fremadhallen");
             Device.Tap("Udehold");
             Phone.WaitFor("Anmeldt ulovligt hold");
             Device.Back();
-            Phone.TypeAfter("Silkeborg SHK", "31");
-            Phone.TypeAfter("Aarhus Fremad", "27");
+            Phone.TypeAfter("Aarhus Fremad", "31");
+            Phone.TypeAfter("Hellerup IK", "27");
             Device.Tap("Gem");
             Phone.WaitFor("Bekræft kilde");
             Device.Tap("Bekræft");
@@ -80,8 +80,8 @@ namespace App.Tests
             var standings = new Position();
             standings.AddRequestParameter("PoolId", "402");
             Assert.Null(Reply.Of(standings, standings.Fetch));
-            var silkeborg = standings.Output.Single(p => p.TeamID == "505");
-            Assert.Equal(("5", 3), (silkeborg.Point, silkeborg.GetMatchesPlayed()));
+            var fremad = standings.Output.Single(p => p.TeamID == "504");
+            Assert.Equal(("5", 3), (fremad.Point, fremad.GetMatchesPlayed()));
         }
 
         [Fact]

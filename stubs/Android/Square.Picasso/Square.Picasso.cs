@@ -1,8 +1,14 @@
-// Stands in for the Picasso binding: nothing is fetched; a request checks its source, puts an app resource into
-// the view and, given a callback, reports success on the main looper.
+// Stands in for the Picasso binding: a request checks its source; an app resource is put into the view on the
+// main looper; a URL (http, https or file) is fetched off the main thread, decoded with BitmapFactory and put into
+// the view on the main looper. Then the success callback runs; a fetch or decode that fails leaves the view as it
+// is and calls the error callback.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
 using Android.Content;
+using Android.Graphics;
 using Android.OS;
 using Android.Widget;
 
@@ -72,21 +78,44 @@ namespace Square.Picasso
             return this;
         }
 
-        public void Into(ImageView target) => Deliver(target, null);
+        static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 
-        internal void Deliver(ImageView target, Action onSuccess)
+        public void Into(ImageView target) => Deliver(target, null, null);
+
+        internal void Deliver(ImageView target, Action onSuccess, Action<Exception> onError)
         {
             // A request without a source leaves the view as it is and calls nothing, as Picasso does.
             if (Source == null)
                 return;
-            // An app resource is put into the view on the main looper, as Picasso does.
-            new Handler(Looper.MainLooper).Post(() => { if (Source is int res) target?.SetImageResource(res); onSuccess?.Invoke(); });
+            var main = new Handler(Looper.MainLooper);
+            if (Source is int res)
+            {
+                main.Post(() => { target?.SetImageResource(res); onSuccess?.Invoke(); });
+                return;
+            }
+            Task.Run(async () =>
+            {
+                Bitmap bitmap;
+                try
+                {
+                    var uri = new Uri((string)Source);
+                    byte[] data = uri.Scheme == "http" || uri.Scheme == "https" ? await Http.GetByteArrayAsync(uri)
+                        : uri.IsFile ? File.ReadAllBytes(uri.LocalPath) : throw new IOException("Unrecognized type of request: " + Source);
+                    bitmap = BitmapFactory.DecodeByteArray(data, 0, data.Length) ?? throw new IOException("Failed to decode stream.");
+                }
+                catch (Exception e)
+                {
+                    main.Post(() => onError?.Invoke(e));
+                    return;
+                }
+                main.Post(() => { target?.SetImageBitmap(bitmap); onSuccess?.Invoke(); });
+            });
         }
     }
 
     public static class RequestCreatorExtensions
     {
         public static void Into(this RequestCreator requestCreator, ImageView target, Action onSuccess, Action<Exception> onError)
-            => requestCreator.Deliver(target, onSuccess);
+            => requestCreator.Deliver(target, onSuccess, onError);
     }
 }

@@ -252,8 +252,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
             }
 
             // The no-data view and its button are built on the first empty result only; later
-            // empty results just show it again, so the message text keeps the wording from that
-            // first time.
+            // empty results show it again with the message for the period just searched.
             if (noDataView == null) {
                 noDataView = new RelativeLayout(this);
                 noDataView.LayoutParameters = new RelativeLayout.LayoutParams(LP.MatchParent, LP.MatchParent);
@@ -282,7 +281,10 @@ namespace SyteRo.Activities.JALLALIXActivity {
                 };
             
             }
-            else noDataView.Visibility = ViewStates.Visible;
+            else {
+                NoResultMessageText.Text = msg;
+                noDataView.Visibility = ViewStates.Visible;
+            }
         }
 
         void HandlePlaceButtonClick(int rowIndex) {
@@ -513,6 +515,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
                     placeButton.RowIndex = position;
                     signupButton.RowIndex = position;
                     unsubscribeButton.RowIndex = position;
+                    fileButton.RowIndex = position;
 
                     // Both buttons are reset to enabled and visible before the status rules below
                     // hide or disable them.
