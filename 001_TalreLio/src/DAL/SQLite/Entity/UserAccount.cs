@@ -89,9 +89,9 @@ namespace TalreLio.DAL.SQLite.Entity
             {
                 try
                 {
-                    // Convert.ToDateTime is given the long value directly, and any exception it
-                    // throws is caught below.
-                    DateTime date = Convert.ToDateTime(Birthday);
+                    // The long value is read as ticks, and any exception the constructor throws
+                    // is caught below.
+                    DateTime date = new DateTime(Birthday);
                     return date.ToString("yyyy-MM-dd");
                 }
                 catch (Exception) 
