@@ -351,11 +351,17 @@ namespace TalreLio.DAL.SQLite
                 }
 
                 // Database NULL comes back as DBNull, not null, so this check does not skip it;
-                // the typed getter then fails and the field keeps its value.
+                // such a column resets the field to its default value.
                 if (reader.GetValue(i) != null)
                 {
                     try
                     {
+                        if (reader.IsDBNull(i))
+                        {
+                            field.SetValue(record, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                            continue;
+                        }
+
                         // Type names are matched as strings, so nullable or enum fields fall to
                         // default and are never filled.
                         switch (field.FieldType.UnderlyingSystemType.Name)
