@@ -47,7 +47,7 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 		}
 		public DBReturnDTO(XElement xe)
 		{
-			ParseItemXElement(xe);
+			Parsed = ParseItemXElement(xe);
 		}
 
 		/// <summary>
@@ -168,7 +168,7 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 
         public DBReturnDTO (XElement xe)
         {
-            ParseItemXElement (xe);
+            Parsed = ParseItemXElement (xe);
         }
 
         /// <summary>
