@@ -292,7 +292,7 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 
 			// The length counts characters of the ProfileImageData string. This is the figure
 			// compared with the 500000 limit below.
-			long length = ProfileImageData.Length;
+			long length = ProfileImageData != null ? ProfileImageData.Length : 0;
 			string filesize = length.ToReadableFileSize();
 			Console.WriteLine("Size of imagedata: {0} ({1})", length, filesize);
 			
