@@ -74,7 +74,8 @@ namespace TalreLio.DAL.WebService.AppService.DTO {
 					RaiseOnFailure("Parsing error");
 
 				return true;
-			} catch (Exception) {
+			} catch (Exception ex) {
+				RaiseOnFailure(ex, "Parsing error");
 				return false;
 			}
 		}
