@@ -68,10 +68,10 @@ namespace Service.Tests
             Assert.Equal(56.1697, venue.Latitude);
             Assert.Equal("Silkeborg Søhøjlandet HK", Assert.Single(venue.StadiumInfoList.ClubStadiums).Club);
 
-            // No venue found: the reply has no Stadium, which the DTO reports as a failure.
+            // No venue found: the reply has no Stadium, which the DTO reports as an empty list.
             var none = new VenueInfoViewModel();
-            Assert.NotNull(Reply.Of(none, () => none.SearchVenues("Ingen Hal")));
-            Assert.Null(none.Venues);
+            Assert.Null(Reply.Of(none, () => none.SearchVenues("Ingen Hal")));
+            Assert.Empty(none.Venues);
         }
 
         [Fact]

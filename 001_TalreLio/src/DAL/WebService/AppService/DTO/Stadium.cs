@@ -233,7 +233,7 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 		/// <summary>
 		/// Handles two reply shapes: a list of Stadium elements, or a single venue whose fields sit
 		/// directly under the root (the GetStadium reply). When no Stadium descendant exists, the
-		/// root itself is read as one venue.
+		/// root itself is read as one venue if it has an ID element; otherwise Output stays empty.
 		/// </summary>
 		protected override void ParseXml (string serviceResponse) 
 		{
@@ -248,10 +248,14 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 				
                 try
                 {
-                    // Zero matches means the single-venue shape. If the root has no Address
-                    // element or the other fields either, the parse throws and OnFailure is
-                    // raised, so an empty search reply ends in failure, not in an empty list.
-                    if (response.Count() < 1)
+                    // Zero matches with no root ID is an empty search reply and completes with
+                    // an empty list. Otherwise zero matches means the single-venue shape; if the
+                    // root lacks any of the other fields, the parse throws and OnFailure is raised.
+                    if (response.Count() < 1 && xdoc.Root.Element("ID") == null)
+                    {
+                        RaiseOnComplete();
+                    }
+                    else if (response.Count() < 1)
                     {
                         var listObject = new Stadium
                         {
