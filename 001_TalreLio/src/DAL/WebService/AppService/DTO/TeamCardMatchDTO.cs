@@ -211,7 +211,7 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 
         /// <summary>
         /// Always returns true once the document has parsed, even when GetList failed and the
-        /// failure was raised. False means XDocument.Parse threw, and no event is raised in that
+        /// failure was raised. False means XDocument.Parse threw, and the failure is raised in that
         /// case.
         /// </summary>
         private bool ParseListXml(string xml)
@@ -235,8 +235,9 @@ namespace TalreLio.DAL.WebService.AppService.DTO
                 }
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                this.RaiseOnFailure(ex, "Parsing error");
                 return false;
             }
         } // ParseListXml
@@ -286,10 +287,11 @@ namespace TalreLio.DAL.WebService.AppService.DTO
                 this.StadiumNumber = xe.Element("StadiumNumber").GetString("");
                 this.StadiumZip = xe.Element("StadiumZip").GetString("");
                 // Parsed with the invariant culture so the decimal point is read the same on every
-                // device locale. A missing element or a bad number throws, and the whole match is
-                // then dropped by the catch below.
-                this.StadiumLatitude = Double.Parse(xe.Element("StadiumLatitude").Value, System.Globalization.CultureInfo.InvariantCulture);
-                this.StadiumLongitude = Double.Parse(xe.Element("StadiumLongitude").Value, System.Globalization.CultureInfo.InvariantCulture);
+                // device locale. A missing element or a value that is not a number gives 0.
+                Double.TryParse(xe.Element("StadiumLatitude")?.Value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out double stadiumLatitude);
+                Double.TryParse(xe.Element("StadiumLongitude")?.Value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out double stadiumLongitude);
+                this.StadiumLatitude = stadiumLatitude;
+                this.StadiumLongitude = stadiumLongitude;
                 this.Time = xe.Element("Time").GetString("");
                 this.HomeTeamCard = xe.Element("HomeTeamCard").GetBoolean(false);
                 this.AwayTeamCard = xe.Element("AwayTeamCard").GetBoolean(false);
