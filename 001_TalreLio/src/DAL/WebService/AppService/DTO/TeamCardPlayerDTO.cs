@@ -273,7 +273,7 @@ namespace TalreLio.DAL.WebService.AppService.DTO
         
         /// <summary>
         /// Always returns true once the document has parsed, even when GetList failed and the
-        /// failure was raised. False means XDocument.Parse threw, and no event is raised in that
+        /// failure was raised. False means XDocument.Parse threw, and the failure is raised in that
         /// case.
         /// </summary>
         private bool ParseListXml(string xml)
@@ -298,8 +298,9 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                this.RaiseOnFailure(ex, "Parsing error");
                 return false;
             }
         } // ParseListXml
