@@ -349,6 +349,7 @@ namespace TalreLio.DAL.WebService
         private Uri GetUri()
         {
             var url = ServiceUrl;
+            var query = string.Empty;
 
             if (!string.IsNullOrEmpty(ApiMethod))
                 url = url + "/" + ApiMethod;
@@ -367,17 +368,17 @@ namespace TalreLio.DAL.WebService
 
                 if (this.queryStringParameters.NotNullAndAny())
                 {
-                    url = url + "?";
+                    query = "?";
                     this.queryStringParameters.ForEach(p =>
                     {
-                        url = url + string.Format("{0}={1}&", p.Name, p.Value);
+                        query = query + string.Format("{0}={1}&", p.Name, p.Value);
                     });
 
-                    url.TrimEnd('&');
+                    query = query.TrimEnd('&');
                 }
             }
 
-            // The format suffix always comes last. Any format other than Json gives "/xml".
+            // The format suffix comes before the query string. Any format other than Json gives "/xml".
             if (this.Format.IsNull())
             {
                 url = url + "/xml";
@@ -394,6 +395,8 @@ namespace TalreLio.DAL.WebService
             {
                 url = url + "/xml";
             }
+
+            url = url + query;
 
             // An absolute Uri is required here, so ServiceUrl must include the scheme, otherwise
             // the constructor throws.
@@ -456,7 +459,7 @@ namespace TalreLio.DAL.WebService
                 var requestTime = DateTime.Now;
                 httpMethod = HttpMethod.Post;
 
-                using (var client = GetHttpClient(timeoutSeconds))
+                var client = GetHttpClient(timeoutSeconds);
                 {
                     var xml = payload.ToXml(PostPayload.XmlEncoding.UTF_8);
 
@@ -503,7 +506,7 @@ namespace TalreLio.DAL.WebService
                 var requestTime = DateTime.Now;
                 httpMethod = HttpMethod.Post;
 
-                using (var client = GetHttpClient(timeoutSeconds))
+                var client = GetHttpClient(timeoutSeconds);
                 {
                     var xml = payload.ToXml(PostPayload.XmlEncoding.UTF_8);
 
@@ -569,7 +572,7 @@ namespace TalreLio.DAL.WebService
                     var requestTime = DateTime.Now;
                     httpMethod = HttpMethod.Post;
 
-                    using (var client = GetHttpClient(timeoutSeconds))
+                    var client = GetHttpClient(timeoutSeconds);
                     {
                         var xml = payload.ToXml(PostPayload.XmlEncoding.UTF_8);
                         var content = new StringContent(xml, System.Text.Encoding.UTF8, "application/xml");
@@ -628,7 +631,7 @@ namespace TalreLio.DAL.WebService
                 var requestTime = DateTime.Now;
                 httpMethod = HttpMethod.Get;
 
-                using (var client = GetHttpClient())
+                var client = GetHttpClient();
                 {
                     var proxy = new ServiceProxy<string>("GetIsTrainingAddedPerson");
                     proxy.Format = Global.DataFormat.Json;
