@@ -156,8 +156,9 @@ namespace TalreLio.GeoCoding
                 // result.
                 if (request.HaveResponse == true && response != null)
                 {
-                    StreamReader reader = new StreamReader(response.GetResponseStream());
-                    sb = new StringBuilder(reader.ReadToEnd());
+                    using (response)
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                        sb = new StringBuilder(reader.ReadToEnd());
                     RawResponseText = sb.ToString();
                     System.Console.WriteLine(string.Format("Raw service response: {0}", RawResponseText));
                     // Parse XML
@@ -239,8 +240,9 @@ namespace TalreLio.GeoCoding
                 StringBuilder sb = null;
                 if (request.HaveResponse == true && response != null)
                 {
-                    StreamReader reader = new StreamReader(response.GetResponseStream());
-                    sb = new StringBuilder(reader.ReadToEnd());
+                    using (response)
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                        sb = new StringBuilder(reader.ReadToEnd());
 
                     RawResponseText = sb.ToString();
                     System.Console.WriteLine(string.Format("Raw service response: {0}", RawResponseText));
