@@ -631,8 +631,8 @@ namespace TalreLio.ViewModel
                 // sent only when both values are positive.
                 if (this.lat > 0 && this.lon > 0)
                 {
-                    pp.AddItem("Latitude", this.lat.ToString());
-                    pp.AddItem("Longitude", this.lon.ToString());
+                    pp.AddItem("Latitude", this.lat.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    pp.AddItem("Longitude", this.lon.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
 
 
