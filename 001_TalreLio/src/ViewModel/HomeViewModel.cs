@@ -140,7 +140,8 @@ namespace TalreLio.ViewModel
                     var districts = JsonConvert.DeserializeObject<List<DistrictDTO>>(_webServiceResult);
 
                     Districts = districts.ToList();
-                    // On success IsBusy stays true, because only the failure paths clear it here.
+                    // Every path clears IsBusy before returning.
+                    IsBusy = false;
                     return true; /* Success */
                 }
 
@@ -172,9 +173,10 @@ namespace TalreLio.ViewModel
                 {
                     var divisions = JsonConvert.DeserializeObject<List<DivisionDTO>>(_webServiceResult);
 
-                    // This writes the field directly, so no change notification is raised for
+                    // Setting the property raises the change notification for
                     // Divisons.
-                    divisons = divisions.ToList();
+                    Divisons = divisions.ToList();
+                    IsBusy = false;
                     return true; /* Success */
                 }
 
