@@ -119,9 +119,9 @@ namespace TalreLio.ViewModel
                 if (response != null)
                 {
                     var resultObj = JsonConvert.DeserializeObject<IdentityCardDTO>(response);
-                    // The parsed card is kept only in this local and never reaches
+                    // The parsed card replaces the contents of
                     // IdentityCardDTOs.
-                    var identityCardDTOs = resultObj;
+                    this.IdentityCardDTOs = new List<IdentityCardDTO> { resultObj };
 
                 }
 
