@@ -719,8 +719,12 @@ namespace TalreLio.ViewModel
 
                 completeAction();
             };
-            // Failure is only logged. completeAction is not called in that case.
-            dto.OnFailure += (a, b) => Console.WriteLine("Failure");
+            // Failure is logged and reported through failureAction. completeAction is not called in that case.
+            dto.OnFailure += (a, b) =>
+            {
+                Console.WriteLine("Failure");
+                failureAction();
+            };
             dto.Get(ClubID, name, gender, address, team, person, passportActivated);
         }
 
