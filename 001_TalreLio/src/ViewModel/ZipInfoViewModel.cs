@@ -178,16 +178,25 @@ namespace TalreLio.ViewModel
 				};
 				proxy.AddRequestParameter(SearchString.Trim().ToInt());
 
-				string json = await proxy.Get();
-				// A null response leaves the previous Result in place.
-				if (json != null)
+				try
 				{
-					Result = JsonConvert.DeserializeObject<ZipCodeInfo>(json);
+					string json = await proxy.Get();
+					// A null response leaves the previous Result in place.
+					if (json != null)
+					{
+						Result = JsonConvert.DeserializeObject<ZipCodeInfo>(json);
+					}
 				}
-
-				// Not in a finally block, so an exception from Get or deserialization leaves
-				// IsBusy true.
-				IsBusy = false;
+				catch (Exception ex)
+				{
+					Console.WriteLine(ex.Message);
+				}
+				finally
+				{
+					// In a finally block, so an exception from Get or deserialization does not
+					// leave IsBusy true.
+					IsBusy = false;
+				}
 			}
 
 			return Result;
