@@ -81,13 +81,11 @@ namespace SyteRo.Activities
                                     new Handler(Looper.MainLooper).Post(() => { DialogUtils.ShowAlert(this, command.Message.EmptyIfNull(), command.Caption.EmptyIfNull(), command.AlertButtonTitle, null, () => { waiting = false; }); });
 
                                     // Busy-waits on a thread-pool thread until the alert's dismiss
-                                    // callback, posted to the main looper, clears the flag.
-                                    // dlgConfirm is never set in this branch, so the early-exit
-                                    // check below never fires and only the dismiss callback ends
-                                    // the wait.
+                                    // callback, posted to the main looper, clears the flag, or
+                                    // until UnregisterInteractions clears the handler.
                                     while (waiting)
                                     {
-                                        if (interactionHandler == null && dlgConfirm != null)
+                                        if (interactionHandler == null)
                                         {
                                             response = Command.RecoveryOption.None;
                                             waiting = false;

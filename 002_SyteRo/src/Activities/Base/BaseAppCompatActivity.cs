@@ -512,12 +512,11 @@ namespace SyteRo.Activities.Base
                                                 }));
 
                                         // The loop ends when the dismiss callback clears waiting.
-                                        // It also ends when the handler has been unregistered and
-                                        // a dialog reference exists; recoveryOption is then
-                                        // Cancel.
+                                        // It also ends when the handler has been unregistered;
+                                        // recoveryOption is then Cancel.
                                         while (waiting == true)
                                         {
-                                            if (interactionHandler == null && alertDialog != null)
+                                            if (interactionHandler == null)
                                             {
                                                 recoveryOption = Command.RecoveryOption.Cancel;
                                                 waiting = false;
@@ -584,7 +583,7 @@ namespace SyteRo.Activities.Base
                                 // HandleRxInteraction. The base version answers Cancel.
                                 recoveryOption = await HandleRxInteraction(interaction);
                                 interaction.SetOutput(recoveryOption);
-                                break;
+                                return;
                             case Command.InteractionTypes.ViewModelAction:
                                 break;
                         }
