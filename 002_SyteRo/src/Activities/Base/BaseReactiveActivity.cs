@@ -529,13 +529,11 @@ namespace SyteRo.Activities.Base
 
 
                                 // The loop also stops after UnregisterInteractions clears the
-                                // handler, but only when a dialog reference exists. In this branch
-                                // alertDialog is never assigned, so only the alert's callback ends
-                                // the wait.
+                                // handler.
                                 while (waiting)
                                 {
                                     //wait 'untill' command is done. 
-                                    if (interactionHandler == null && alertDialog != null)
+                                    if (interactionHandler == null)
                                     {
                                         recoveryOption = RxInteraction.Command.RecoveryOption.NoDefinedOption;
                                         waiting = false;
@@ -604,7 +602,6 @@ namespace SyteRo.Activities.Base
                             // Calendar sync is handed to the overridable HandleRxInteraction, so
                             // each subclass decides the result.
                             recoveryOption = await HandleRxInteraction(interaction);
-                            interaction.SetOutput(recoveryOption);
                             break;
 
                         case RxInteraction.Command.InteractionTypes.AppReview:
