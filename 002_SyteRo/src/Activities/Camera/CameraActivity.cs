@@ -109,7 +109,7 @@ namespace SyteRo.Activities.Camera
                     // fully decoded and rotated.
                     FileUtils.DeleteRecursive(camera.File.ParentFile);
 
-                    DialogHelper.Hud.Dismiss(this);
+                    RunOnUiThread(() => DialogHelper.Hud.Dismiss(this));
 
                     var output = new Intent();
                     output.PutExtra("bmp", 42);
