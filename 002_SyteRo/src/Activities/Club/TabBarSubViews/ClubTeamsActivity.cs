@@ -87,6 +87,11 @@ namespace SyteRo.Activities.Club.TabBarSubViews
                 {
                     Render();
                 }
+                else
+                {
+                    (listView.Adapter as ClubTeamsListAdapter).Favorites = favorites;
+                    (listView.Adapter as ClubTeamsListAdapter).NotifyDataSetChanged();
+                }
             }
 		}
 
