@@ -248,9 +248,9 @@ namespace SyteRo.Activities.Course
 
             RelativeLayout rowBottom = new RelativeLayout(this);
             // A 10-pixel spacer under the last module row; lastRow is null when Modules is empty,
-            // so this line needs at least one module.
+            // so the spacer then goes under the "Moduler" header.
             rowBottom.LayoutParameters = new RelativeLayout.LayoutParams(Classes.LP.MatchParent, 10.Pixels());
-            (rowBottom.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.Below, lastRow.Id);
+            (rowBottom.LayoutParameters as RelativeLayout.LayoutParams).AddRule(LayoutRules.Below, lastRow != null ? lastRow.Id : instructorHeaderLbl.Id);
             (rowBottom.LayoutParameters as RelativeLayout.LayoutParams).TopMargin = 5.Pixels();
             container.AddView(rowBottom);
 
