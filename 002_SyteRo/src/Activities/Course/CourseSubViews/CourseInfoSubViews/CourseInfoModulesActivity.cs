@@ -562,6 +562,7 @@ namespace SyteRo.Activities.Course.CourseSubViews.CourseInfoSubViews
                     // so every real module is sent for a course where all modules must be taken.
                     // If FillContent added no footer, a real module is dropped instead, but the
                     // footer button that calls RowClick exists only when one was added.
+                    x.Modules = course.Modules.ToList();
                     x.Modules.Remove(x.Modules.Last());
 
                     var intent = new Intent(this, typeof(ChoosePayingUnionActivity));
