@@ -401,6 +401,7 @@ namespace SyteRo.Activities.Course.CourseSubViews
                         delegate
                         {
                             distancePicked = false;
+                            this.ViewModel.distance = 0;
                             distanceCombo.SetText("Ikke valgt");
 
                             dateFrom = DateTime.Now.Time();
