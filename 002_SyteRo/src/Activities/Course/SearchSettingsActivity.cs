@@ -482,7 +482,7 @@ namespace SyteRo.Activities.Course
             DivisionSettingsList.ForEach(x =>
             {
                 // A checked box only adds a new entry when the saved setting has none for that id;
-                // when an entry already exists, its IsDeleted flag is left untouched here.
+                // when an entry already exists, its IsDeleted flag is cleared below.
                 if (x.checkBox.Checked == true && ViewModel.userSetting.CourseUserDivisions.Find(y => y.DivisionId == x.divisionId.ToInt()) == null)
                 {
                     CourseUserDivisionDTO courseUserDivisionDTO = new CourseUserDivisionDTO { IsDeleted = false, DivisionId = x.divisionId.ToInt() };
@@ -492,6 +492,10 @@ namespace SyteRo.Activities.Course
                 {
                     var divisionToDelete = ViewModel.userSetting.CourseUserDivisions.Find(y => y.DivisionId == x.divisionId.ToInt());
                     divisionToDelete.IsDeleted = true;
+                }
+                else if (x.checkBox.Checked == true)
+                {
+                    ViewModel.userSetting.CourseUserDivisions.Find(y => y.DivisionId == x.divisionId.ToInt()).IsDeleted = false;
                 }
             });
 
@@ -508,6 +512,10 @@ namespace SyteRo.Activities.Course
                     var divisionToDelete = ViewModel.userSetting.CourseUserCategoryTypes.Find(y => y.CategoryTypeId == x.divisionId.ToInt());
                     divisionToDelete.IsDeleted = true;
                 }
+                else if (x.checkBox.Checked == true)
+                {
+                    ViewModel.userSetting.CourseUserCategoryTypes.Find(y => y.CategoryTypeId == x.divisionId.ToInt()).IsDeleted = false;
+                }
             });
 
             DistrictSettingsList.ForEach(x =>
@@ -521,6 +529,10 @@ namespace SyteRo.Activities.Course
                 {
                     var divisionToDelete = ViewModel.userSetting.CourseUserDistricts.Find(y => y.DistrictId == x.divisionId.ToInt());
                     divisionToDelete.IsDeleted = true;
+                }
+                else if (x.checkBox.Checked == true)
+                {
+                    ViewModel.userSetting.CourseUserDistricts.Find(y => y.DistrictId == x.divisionId.ToInt()).IsDeleted = false;
                 }
             });
 
