@@ -728,7 +728,7 @@ namespace SyteRo.Activities.Favorites
 					// Once the last team is gone, the container and list view are detached,
 					// disposed and nulled. This makes the next ShowTeams build them again, because
 					// it checks favoriteTeamsListView for null. The segmented control is
-					// re-enabled here, but the editing flag is left as it is.
+					// re-enabled here, and the editing flag is cleared.
 					if (favoriteTeams.Count() == 0) {
 						contentLayout.RemoveView(favoriteTeamsContainer);
 						favoriteTeamsContainer.RemoveView(favoriteTeamsListView);
@@ -736,6 +736,7 @@ namespace SyteRo.Activities.Favorites
 						favoriteTeamsListView = null;
 						favoriteTeamsContainer.Dispose();
 						favoriteTeamsContainer = null;
+						editing = false;
 						ShowNoResultMessage (GetNoResultMessageText());
 						UpdateToolbar (false);
 						segmentedControl.SetEnabled (true);
@@ -768,6 +769,7 @@ namespace SyteRo.Activities.Favorites
 						favoriteVenuesListView = null;
 						favoriteVenuesContainer.Dispose();
 						favoriteVenuesContainer = null;
+						editing = false;
 						ShowNoResultMessage (GetNoResultMessageText());
 						UpdateToolbar (false);
 						segmentedControl.SetEnabled (true);
