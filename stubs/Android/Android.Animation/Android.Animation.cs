@@ -1,5 +1,5 @@
 // Stands in for the Android API (Android.Animation): an animator sets its first value on Start and its last
-// after its duration on the main looper's clock, then ends (or repeats); no frames in between.
+// after its duration on the main looper's clock, then ends (or repeats) unless cancelled; no frames in between.
 using System;
 using Android.OS;
 
@@ -27,6 +27,7 @@ namespace Android.Animation
 
         public virtual void SetInterpolator(ITimeInterpolator value) { Interpolator = value; }
         public virtual void Start() { }
+        public virtual void Cancel() { }
 
         internal void RaiseAnimationEnd() => AnimationEnd?.Invoke(this, EventArgs.Empty);
     }
@@ -40,7 +41,8 @@ namespace Android.Animation
     {
         internal object[] Values;
         long duration = 300;
-        int pass;
+        int pass, run;
+        bool running;
 
         public class AnimatorUpdateEventArgs : EventArgs
         {
@@ -65,19 +67,32 @@ namespace Android.Animation
         public override void Start()
         {
             pass = 0;
+            running = true;
             SetValue(Values[0]);
-            new Handler(Looper.MainLooper).PostDelayed(Finish, duration);
+            int current = ++run;
+            new Handler(Looper.MainLooper).PostDelayed(() => Finish(current), duration);
         }
 
-        void Finish()
+        // Stops where it is; a pending pass is dropped and the end is raised once.
+        public override void Cancel()
         {
+            if (!running) return;
+            run++;
+            running = false;
+            RaiseAnimationEnd();
+        }
+
+        void Finish(int current)
+        {
+            if (current != run) return;
             SetValue(Values[Values.Length - 1]);
             if (RepeatCount < 0 || pass++ < RepeatCount)
             {
                 SetValue(Values[0]);
-                new Handler(Looper.MainLooper).PostDelayed(Finish, duration);
+                new Handler(Looper.MainLooper).PostDelayed(() => Finish(current), duration);
                 return;
             }
+            running = false;
             RaiseAnimationEnd();
         }
 

@@ -198,8 +198,9 @@ namespace Android.App
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnResume() { }
+        public virtual void OnPause() { }
 
-        internal void Detach() { View?.ParentGroup?.RemoveView(View); View = null; Activity = null; }
+        internal void Detach() { OnPause(); View?.ParentGroup?.RemoveView(View); View = null; Activity = null; }
     }
 
     public class FragmentManager : Java.Lang.Object

@@ -39,6 +39,7 @@ namespace SyteRo.Activities.IdentityCards
         public string ID { get; set; }
         public GradientButton navigationHomeBtn;
         RelativeLayout contentLayout;
+        LinearLayout cardContainer;
         private IdentityCardDTO data = null;
         /// <summary>
         /// The card data must be non-null: OnResume, the navigation bar and Render all read its
@@ -84,9 +85,19 @@ namespace SyteRo.Activities.IdentityCards
             ViewModel.GetCard.Execute(new Tuple<int, string, string>(2, data.Id, "android_id")).Subscribe();
             this.HideBottomBar();
             this.SetupNavigationBar();
-            // Render runs on every resume and adds another column container to contentLayout, so
-            // returning to this fragment stacks a new card over the old one.
+            // Render runs on every resume, so the column container from the previous resume is
+            // removed first.
+            if (cardContainer != null)
+            {
+                contentLayout.RemoveView(cardContainer);
+            }
             this.Render();
+        }
+
+        public override void OnPause()
+        {
+            legitAnimation?.Cancel();
+            base.OnPause();
         }
 
         #endregion
@@ -94,7 +105,9 @@ namespace SyteRo.Activities.IdentityCards
         {
             GlobalUI gui = GlobalUI.Instance;
 
-            // Back button
+            // Back button; the one from the previous resume is removed first.
+            if (navigationHomeBtn != null)
+                View.FindViewById<RelativeLayout>(Resource.Id.navigation_bar).RemoveView(navigationHomeBtn);
             navigationHomeBtn = new GradientButton(
                 this.Context,
                 gui.NavigationBarButtonWidth,
@@ -142,6 +155,7 @@ namespace SyteRo.Activities.IdentityCards
                 columnsContainer.SetBackgroundColor(Android.Graphics.Color.White);
             }
             contentLayout.AddView(columnsContainer);
+            cardContainer = columnsContainer;
 
             LinearLayout rowContainer = new LinearLayout(Context);
             // Height 0 with weight 89 lets the weight alone decide the row height.
@@ -365,12 +379,14 @@ namespace SyteRo.Activities.IdentityCards
         }
 
         ImageView legitImg;
+        ObjectAnimator legitAnimation;
         void StartLegitAnimation()
         {
             // Slides from -220 px (just hidden on the left) to the screen width (just hidden on
             // the right), so the image crosses the whole footer in each loop.
             var animation = ObjectAnimator.OfFloat(legitImg, "x", -220.Pixels(), Resources.DisplayMetrics.WidthPixels);
-            // The animation is never cancelled, so it runs for as long as the view exists.
+            // The animation runs until the fragment pauses; it is started again on resume.
+            legitAnimation = animation;
             animation.RepeatCount = -1; // Repeate infinity times
             animation.RepeatMode = Android.Animation.ValueAnimatorRepeatMode.Restart;
             // Each pass takes 8 seconds and restarts from the left edge.
