@@ -22,6 +22,7 @@ namespace SyteRo.Activities.JALLALIXActivity
         readonly JALLALIXActivityViewModel viewModel;
         ExtendedListView personsListView;
         RelativeLayout personsView;
+        View messageView;
         // The page container of the base layout.
         RelativeLayout backgroundRelativeLayout => MainView;
 
@@ -66,13 +67,20 @@ namespace SyteRo.Activities.JALLALIXActivity
 
         void ShowMessage(string text)
         {
-            // The message view is added on each call and never removed, so each OnResume that
-            // finds no persons adds one more message view.
-            backgroundRelativeLayout.AddView(UIHelper.TextViewFactory.CreateWhiteActivityStatusText(this, text));
+            // Any earlier message view is removed first, so only one message view is shown at a time.
+            if (messageView != null)
+                backgroundRelativeLayout.RemoveView(messageView);
+            messageView = UIHelper.TextViewFactory.CreateWhiteActivityStatusText(this, text);
+            backgroundRelativeLayout.AddView(messageView);
         }
 
         void ShowPersons()
         {
+            if (messageView != null)
+            {
+                backgroundRelativeLayout.RemoveView(messageView);
+                messageView = null;
+            }
             // The list container is created and added to the layout once, and a later resume only
             // swaps the adapter, so the layout never holds two lists.
             if (personsListView == null)
@@ -136,11 +144,11 @@ namespace SyteRo.Activities.JALLALIXActivity
                 if (!dto.Comment.IsNullEmptyOrWhiteSpace())
                 {
                     view.FindViewById<TextView>(Resource.Id.ParticipantComment).Text = dto.Comment;
+                    view.FindViewById<LinearLayout>(Resource.Id.statusCommentLayout).Visibility = ViewStates.Visible;
                 }
                 else
                 {
-                    // Nothing sets this layout back to Visible, so a recycled row that once hid it
-                    // stays hidden even when its new item has a comment.
+                    // A row whose item has a comment sets this layout back to Visible.
                     view.FindViewById<LinearLayout>(Resource.Id.statusCommentLayout).Visibility = ViewStates.Gone;
                 }
 
