@@ -204,8 +204,8 @@ namespace SyteRo.Activities.JALLALIXActivity
                     }
 
                     // An update is sent only when the status or the comment differs. A row with no
-                    // status counts as unchanged unless its comment differs.
-                    if (tp == null || (tp.StatusId != null && tp.StatusId != statusId) || (tp.Comment != comment))
+                    // status counts as changed.
+                    if (tp == null || (tp.StatusId == null || tp.StatusId != statusId) || (tp.Comment != comment))
                     {
                         ViewModel.UpdateActivityTaskStatus.Execute(new Tuple<int, int, int, int, int, string, int?>(tp.ActivityTaskId, ViewModel.Activity.Id, statusId, personId, userId, comment, personStatusId)).Subscribe();
                     }
@@ -283,8 +283,8 @@ namespace SyteRo.Activities.JALLALIXActivity
                 var topLine = view.FindViewById<LinearLayout>(Resource.Id.activityviewTaskPersonContainer);
                 var bottomLine = view.FindViewById<LinearLayout>(Resource.Id.bottomline);
 
-                // Header and button visibility are only ever set to Gone here or for the first
-                // row, so recycled views can keep state from an earlier row.
+                // Header and button visibility are set on every bind, so recycled views do not
+                // keep state from an earlier row.
                 if (dto.IsFirstInSection)
                 {
                     view.FindViewById<LinearLayout>(Resource.Id.taskHeaderContainer).Visibility = ViewStates.Visible;
@@ -293,6 +293,7 @@ namespace SyteRo.Activities.JALLALIXActivity
                     if (!dto.Description.IsNullEmptyOrWhiteSpace())
                     {
                         view.FindViewById<TextView>(Resource.Id.taskSubHeading).Text = dto.Description;
+                        view.FindViewById<LinearLayout>(Resource.Id.taskSubHeadingContainer).Visibility = ViewStates.Visible;
                         view.FindViewById<LinearLayout>(Resource.Id.taskTextContainer).LayoutParameters.Height = 22.Pixels();
                     }
                     else
@@ -306,6 +307,14 @@ namespace SyteRo.Activities.JALLALIXActivity
                     {
                         view.FindViewById<TextView>(Resource.Id.btnSignupRow).Visibility = ViewStates.Gone;
                     }
+                    else
+                    {
+                        view.FindViewById<TextView>(Resource.Id.btnSignupRow).Visibility = ViewStates.Visible;
+                    }
+                }
+                else
+                {
+                    view.FindViewById<LinearLayout>(Resource.Id.taskHeaderContainer).Visibility = ViewStates.Gone;
                 }
 
                 // A row with no person id or an id of 0 has no one assigned to the task. It shows
@@ -313,6 +322,8 @@ namespace SyteRo.Activities.JALLALIXActivity
                 if (dto.PersonId != null && dto.PersonId > 0)
                 {
                     var statusIcon = view.FindViewById<ImageView>(Resource.Id.activityviewTaskPersonStatusIcon);
+                    topLine.Visibility = ViewStates.Visible;
+                    bottomLine.Visibility = ViewStates.Visible;
 
                     view.FindViewById<TextView>(Resource.Id.activityviewTaskPersonName).Text = dto.FullName;
                     // SignupTime.Value is read without a check, so any row with a person needs a
@@ -321,6 +332,7 @@ namespace SyteRo.Activities.JALLALIXActivity
                     if (!dto.Comment.IsNullEmptyOrWhiteSpace())
                     {
                         view.FindViewById<TextView>(Resource.Id.activityviewTaskPersonComment).Text = dto.Comment;
+                        view.FindViewById<LinearLayout>(Resource.Id.statusCommentLayout).Visibility = ViewStates.Visible;
                     }
                     else
                     {
@@ -341,6 +353,10 @@ namespace SyteRo.Activities.JALLALIXActivity
                     if (!dto.IsChangeStatusOpen || !dto.PersonCanChangeStatus || !(context as TaskListActivity).ViewModel.Activity.PersonIsSignedup)
                     {
                         view.FindViewById<TextView>(Resource.Id.btnChangeStatus).Visibility = ViewStates.Gone;
+                    }
+                    else
+                    {
+                        view.FindViewById<TextView>(Resource.Id.btnChangeStatus).Visibility = ViewStates.Visible;
                     }
                 }
                 else
