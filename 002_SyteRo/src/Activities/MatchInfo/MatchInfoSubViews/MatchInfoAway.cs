@@ -28,6 +28,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
         CustomUIControl.ExtendedListView listView;
         public TalreLio.DAL.WebService.AppService.DTO.Match match;
         private RelativeLayout loginBtn;
+        List<IDisposable> valueObservables = new List<IDisposable>();
 
         public TalreLio.ViewModel.MatchInfoViewModel ViewModel { get; set; }
 
@@ -40,8 +41,9 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
         protected void SetupRXValueObservables()
         {
             // Skip(1) drops the value the subscription gets at once, so only later changes of
-            // IsBusy show or hide the progress indicator.
-            ViewModel.WhenAnyValue(x => x.IsBusy).Skip(1).ObserveOn(SynchronizationContext.Current).Subscribe(busy =>
+            // IsBusy show or hide the progress indicator. Both subscriptions are disposed in
+            // OnDestroy.
+            valueObservables.Add(ViewModel.WhenAnyValue(x => x.IsBusy).Skip(1).ObserveOn(SynchronizationContext.Current).Subscribe(busy =>
             {
                 if (busy)
                 {
@@ -51,20 +53,27 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
                 {
                     HideProgress();
                 }
-            });
+            }));
 
             // SkipWhile ignores the leading null values until a match object has arrived; the
             // match is then stored as the globally selected match before the view is redrawn.
-            ViewModel.WhenAnyValue(x => x.MatchObj).SkipWhile(x => x == null).ObserveOn(SynchronizationContext.Current).Subscribe(x =>
+            valueObservables.Add(ViewModel.WhenAnyValue(x => x.MatchObj).SkipWhile(x => x == null).ObserveOn(SynchronizationContext.Current).Subscribe(x =>
             {
                 if (ViewModel.MatchObj != null)
                 {
                     TalreLio.Global.GetInstance().currentlySelectedMatch = ViewModel.MatchObj;
                     Update();
                 }
-            });
+            }));
 
             
+        }
+
+        protected override void OnDestroy()
+        {
+            valueObservables.ForEach(x => x.Dispose());
+            valueObservables.Clear();
+            base.OnDestroy();
         }
 
         protected override void OnCreate (Bundle bundle)
@@ -79,6 +88,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             {
                 matchId = Intent.Extras.GetString("matchId");
                 ViewModel = TalreLio.ViewModel.MatchInfoViewModel.GetInstance(TalreLio.DAL.SQLite.Entity.UserAccount.GetUserId().ToString());
+                SetupRXValueObservables();
             }
             else
             {

@@ -41,6 +41,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
         public MatchInfoViewModel ViewModel { get; set; }
         private RelativeLayout listViewContainer;
         private ExtendedListView listView = null;
+        private List<IDisposable> valueObservables = new List<IDisposable>();
         public Match match = null;
         RelativeLayout loginBtn = null;
 
@@ -69,6 +70,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
                 // The view model is looked up per user id, so screens opened for the same user
                 // share one instance.
                 ViewModel = MatchInfoViewModel.GetInstance(UserAccount.GetUserId().ToString());
+                SetupRXValueObservables();
             }
             else
             {
@@ -84,15 +86,16 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
 
         protected void SetupRXValueObservables()
         {
-            this.WhenAnyValue(x => x.ViewModel.IsBusy)
+            // Both subscriptions are disposed in OnDestroy.
+            valueObservables.Add(this.WhenAnyValue(x => x.ViewModel.IsBusy)
                 .ObserveOn(SynchronizationContext.Current)
                 .Subscribe(busy =>
                 {
                     if (busy) ShowProgress(true);
                     else HideProgress();
-                });
+                }));
 
-            this.WhenAnyValue(x => x.ViewModel.MatchObj)
+            valueObservables.Add(this.WhenAnyValue(x => x.ViewModel.MatchObj)
                 .ObserveOn(SynchronizationContext.Current)
                 .SkipWhile(x => x == null)
                 .Subscribe(x =>
@@ -104,7 +107,14 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
                         Global.GetInstance().currentlySelectedMatch = ViewModel.MatchObj;
                         Update();
                     }
-                });
+                }));
+        }
+
+        protected override void OnDestroy()
+        {
+            valueObservables.ForEach(x => x.Dispose());
+            valueObservables.Clear();
+            base.OnDestroy();
         }
 
         private void InitModel()
@@ -171,8 +181,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
                         RemoveLoginBtn();
 
                         // The list is built once through Render; later updates only swap the
-                        // adapter, so the officials are not appended again and the container is
-                        // not added twice.
+                        // adapter, so the container is not added twice.
                         if (listViewContainer == null)
                         {
                             this.Render();
@@ -273,15 +282,6 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
         {
             var data = ViewModel.MatchObj.homeTeamCard;
 
-            // Officials are appended to the same list object as homeTeamCard, so the player list
-            // and the officials share one adapter; calling Render again would append the officials
-            // a second time.
-            ViewModel.MatchObj.homeTeamOfficials.ForEach(x => data.Add(new TeamCardPlayerDTO { FirstName = (x.FirstName != null) ? x.FirstName : "",
-            MiddleName = (x.MiddleName != null) ? x.MiddleName : "",
-            LastName = (x.LastName != null) ? x.LastName : "",
-            OfficialType = (x.Type != null) ? x.Type : "",
-            IsOfficial = true}));
-
             // The three column headers are number, name and birth; the relative widths 8, 41 and
             // 18 set how the row width is divided among them.
             listViewContainer = UIHelper.ListViewFactory.CreateRoundedExtended(this,
@@ -309,8 +309,6 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             {
             };
 
-            // This check comes after homeTeamCard was already used above, so it cannot guard
-            // against a null list.
             if (ViewModel.MatchObj.homeTeamCard != null)
             {
                 FillListView(data);
@@ -322,6 +320,15 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
         /// </summary>
         private void FillListView(List<TeamCardPlayerDTO> data)
         {
+            // The officials are appended to a copy of the players, so the player list and the
+            // officials share one adapter, and every fill, also after a reload, shows them once.
+            data = new List<TeamCardPlayerDTO>(data);
+            ViewModel.MatchObj.homeTeamOfficials.ForEach(x => data.Add(new TeamCardPlayerDTO { FirstName = (x.FirstName != null) ? x.FirstName : "",
+            MiddleName = (x.MiddleName != null) ? x.MiddleName : "",
+            LastName = (x.LastName != null) ? x.LastName : "",
+            OfficialType = (x.Type != null) ? x.Type : "",
+            IsOfficial = true}));
+
             // A new adapter is made on every fill, so the list always shows the whole list passed
             // in.
             listView.Adapter = new ListAdapter(this, data);
