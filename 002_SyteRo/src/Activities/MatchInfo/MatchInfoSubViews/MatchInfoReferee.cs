@@ -460,7 +460,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
                 TurnOnCarPooling();
 
                 ViewModel.carPooling.Id = ViewModel.RefereeMatchInfo.CarPooling.Id;
-               this.dietCB.Checked = ViewModel.RefereeMatchInfo.CarPooling.IsDiet;
+               this.dietCB.Checked = ViewModel.RefereeMatchInfo.CarPooling.IsDiet && ViewModel.RefereeMatchInfo.AllowDiet;
                 kmData.Text = ViewModel.RefereeMatchInfo.CarPooling.Kilometer.ToString();
             }
             else
@@ -522,12 +522,13 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
         }
 
         /// <summary>
-        /// Enabling kilometres and diet here does not check AllowDiet.
+        /// Kilometres are always enabled here; diet only when the match info allows it.
         /// </summary>
         private void TurnOnCarPooling()
         {
-            dietCB.Enabled = true;
-            dietCB.Alpha = 1;
+            bool dietAllowed = ViewModel.RefereeMatchInfo == null || ViewModel.RefereeMatchInfo.AllowDiet;
+            dietCB.Enabled = dietAllowed;
+            dietCB.Alpha = dietAllowed ? 1 : 0.5f;
             dietText.Alpha = 1;
             kmData.Enabled = true;
             kmData.Alpha = 1;
