@@ -39,6 +39,7 @@ namespace SyteRo.Activities.MatchProgram
 		private MatchProgramKind matchProgramKind;
 
 		private bool loadingData = false;
+		private bool reloadOnResume = false;
 
 		private int searchCount = 0;
 		private DateTime searchStartDateTime;
@@ -213,6 +214,11 @@ namespace SyteRo.Activities.MatchProgram
 				CreateModel ();
 				LoadData ();
 			}
+			else if (reloadOnResume)
+			{
+				reloadOnResume = false;
+				LoadData ();
+			}
 		}
 
 		private void CreateModel()
@@ -244,9 +250,12 @@ namespace SyteRo.Activities.MatchProgram
 		private void HandleModelOnDataReady(object sender, ViewModelEventArgs e)
 		{
 			// Results that arrive while the screen is paused are dropped, so no UI is touched on
-			// an inactive activity.
+			// an inactive activity. The same window is loaded again on resume.
 			if (!active)
 			{
+				searchCount--;
+				reloadOnResume = true;
+				loadingData = false;
 				return;
 			}
 
@@ -262,12 +271,19 @@ namespace SyteRo.Activities.MatchProgram
 		{
 			if (!active)
 			{
+				searchCount--;
+				reloadOnResume = true;
+				loadingData = false;
 				return;
 			}
 
 			this.RunOnUiThread (
 				delegate {
 					HideProgress();
+					if (listView != null)
+					{
+						listView.Enabled = true;
+					}
 					ShowNoResultMessage (
 						Color.DarkGray,
 						"Kampprogram kunne ikke hentes"
