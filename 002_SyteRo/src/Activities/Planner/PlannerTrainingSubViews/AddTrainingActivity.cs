@@ -127,7 +127,7 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
                 {
                     this.RunOnUiThread(() =>
                     {
-                        DialogHelper.ShowConfirmation(this, "Info", mytrainingViewModel.UpdateSharingResult.Message, "ok", obj =>
+                        DialogHelper.ShowConfirmation(this, "Info", x.Message, "ok", obj =>
                         {
                             Finish();
                         });
