@@ -87,10 +87,11 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
         protected override void OnStop()
         {
             base.OnStop();
-            // Hides the keyboard when the screen stops. CurrentFocus is read without a check, so
-            // this relies on some view holding focus at that point.
+            // Hides the keyboard when the screen stops. Nothing is done when no view holds focus
+            // at that point.
             InputMethodManager imm = (InputMethodManager) GetSystemService(InputMethodService);
-            imm.HideSoftInputFromWindow(CurrentFocus.WindowToken, 0);
+            if (CurrentFocus != null)
+                imm.HideSoftInputFromWindow(CurrentFocus.WindowToken, 0);
         }
 
 
