@@ -981,9 +981,14 @@ namespace SyteRo.Activities.Planner.PlannerTrainingSubViews
             int height = DisplayHelper.GetPixelsFromDips((int)DisplayHelper.ScreenSizeDips().Height) - 10.Pixels();
             int width = DisplayHelper.GetPixelsFromDips((int)DisplayHelper.ScreenSizeDips().Width) - 10.Pixels();
 
-            // A local scroll view, separate from the field. This layout has no team form, so
-            // HandleDropDownAnimations never needs it.
+            // A local scroll view, also kept in the field so a reload can remove it. This layout
+            // has no team form, so HandleDropDownAnimations never needs it.
+            if (this.scrollView != null)
+            {
+                (tn as RelativeLayout).RemoveView(this.scrollView);
+            }
             ScrollView scrollView = new ScrollView(this);
+            this.scrollView = scrollView;
 
             RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams(width, ViewGroup.LayoutParams.WrapContent)
             {
