@@ -226,6 +226,8 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
             RunOnUiThread(() =>
             {
                 ShowNoResultMessage(Color.DarkGray, "Kampprogram kunne ikke hentes");
+                if (this.matchProgramModeToggleButton != null)
+                    matchProgramModeToggleButton.Enabled = matchProgramModeToggleButton.Visibility == ViewStates.Visible;
             });
         }
 
@@ -248,6 +250,8 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
             if (model.Items.Count == 0)
             {
                 ShowNoResultMessage(Color.DarkGray, "Intet kampprogram tilgængeligt");
+                if (this.matchProgramModeToggleButton != null)
+                    matchProgramModeToggleButton.Enabled = matchProgramModeToggleButton.Visibility == ViewStates.Visible;
                 return;
             }
             if (subHeaderBar == null)
@@ -382,13 +386,14 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
 
         public void ReloadListView()
         {
-            if (this.matchProgramModeToggleButton.Visibility == ViewStates.Visible)
+            if (this.matchProgramModeToggleButton != null && this.matchProgramModeToggleButton.Visibility == ViewStates.Visible)
             {
                 matchProgramModeToggleButton.Title = GetMatchProgramModeToggleButtonText();
             }
-            // Stays disabled until Render finishes, so repeated taps cannot start overlapping
+            // Stays disabled until the load ends, so repeated taps cannot start overlapping
             // loads.
-            this.matchProgramModeToggleButton.Enabled = false;
+            if (this.matchProgramModeToggleButton != null)
+                this.matchProgramModeToggleButton.Enabled = false;
             ClearListView();
             // A new model is created so results from the previous mode's request are discarded.
             CreateModel();
@@ -398,6 +403,7 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
         public void ReloadListView(string teamId)
         {
             GlobalUI.Instance.TeamId = teamId;
+            this.teamId = teamId;
             // Forces team mode regardless of the current toggle state before reloading.
             this.isTeam = true;
             ReloadListView();
