@@ -48,7 +48,10 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
             
             // Captured at creation and saved with instance state, so restoring does not depend on
             // the shared pool still being set.
-            this.poolId = Global.Instance.Pool.ID;
+            if (bundle == null)
+            {
+                this.poolId = Global.Instance.Pool.ID;
+            }
         }
 
         protected override void OnPause()
@@ -233,6 +236,7 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
         {
             Context context;
             PositionActivity parentActivity;
+            Dictionary<View, Position> boundItems = new Dictionary<View, Position>();
 
             public List<Position> Items { get; set; }
 
@@ -251,6 +255,10 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
                 {
                     var inflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
                     view = inflater.Inflate(Resource.Layout.ListViewPosition_Row, parent, false);
+                    view.Click += delegate
+                    {
+                        this.parentActivity.HandleClick(this.boundItems[view].TeamID.ToString());
+                    };
                 }
                 else
                 {
@@ -258,12 +266,9 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
                 }
                 var pos = this.Items[position];
 
-                // This handler is added on each GetView. A recycled row keeps its earlier
-                // handlers, so one tap can call HandleClick for several teams.
-                view.Click += delegate
-                {
-                    this.parentActivity.HandleClick(pos.TeamID.ToString());
-                };
+                // The click handler is added once per inflated row and reads the team bound to
+                // that row here.
+                this.boundItems[view] = pos;
 
                 view.FindViewById<TextView>(Resource.Id.Position_ID).Text = pos.Priority;
                 view.FindViewById<TextView>(Resource.Id.Position_Team_Name).Text = pos.SelectTeamName();
@@ -275,7 +280,9 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
                 {
                     // LineType must be a numeric string, or Int32.Parse throws. Only 1 (color
                     // line) and 2 (dash line) show a marker. Any other value leaves both markers
-                    // as they were, including on a recycled row.
+                    // hidden, including on a recycled row.
+                    view.FindViewById<ImageView>(Resource.Id.Position_Line_After_Color).Visibility = ViewStates.Invisible;
+                    view.FindViewById<ImageView>(Resource.Id.Position_Line_After_Dash).Visibility = ViewStates.Invisible;
                     switch (Int32.Parse(pos.LineType))
                     {
                         case 1:
