@@ -242,6 +242,7 @@ namespace SyteRo.Activities.Search
 			// The adapter gets the current favourites list. Favourite changes replace that list
 			// and refresh the adapter in place.
 			searchResultListView.Adapter = new VenueListAdapter (Context, model.Venues, favorites, this);
+			hasResult = true;
 		}
 		
 		#region Wiring ListView - venue select
