@@ -192,10 +192,11 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
                 });
             }, (ex, err) =>
             {                                
-                // On failure the form stays open but nothing here stops the button progress, so
-                // the submit button remains disabled.
+                // On failure the form stays open and the button progress is stopped, so the
+                // submit button can be tapped again.
                 new Handler(Looper.MainLooper).Post(() =>
                 {
+                    this.StopButtonProgress();
                     DialogHelper.ShowAlertDialog(Context, TXT.Get("error_processing"), TXT.Get("error"));
                 });
             });
@@ -222,7 +223,7 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
         {
             this.submitButton.With(btn =>
             {
-                btn.IsEnabled = false;
+                btn.IsEnabled = true;
                 btn.StopProgress();
             });
         }
