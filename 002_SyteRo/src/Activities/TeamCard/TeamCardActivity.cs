@@ -28,6 +28,7 @@ namespace SyteRo.Activities.TeamCard
         private List<TinyMessageSubscriptionToken> messageTokens;
         private RelativeLayout contextMenuAnchor;
         private bool didEnterBackGround = false;
+        private List<IDisposable> busSubscriptions = new List<IDisposable>();
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -52,14 +53,14 @@ namespace SyteRo.Activities.TeamCard
                 // Background and foreground events go through the ReactiveUI MessageBus and are
                 // subscribed only on a fresh create. A foreground event that follows a background
                 // event closes the screen, so the sheet is reopened with current data.
-                MessageBus.Current.Listen<bool>("AppMovedToBackground").Subscribe(aBool => { didEnterBackGround = true; });
-                MessageBus.Current.Listen<bool>("AppMovedToForeground").Subscribe(aBool => {
+                busSubscriptions.Add(MessageBus.Current.Listen<bool>("AppMovedToBackground").Subscribe(aBool => { didEnterBackGround = true; }));
+                busSubscriptions.Add(MessageBus.Current.Listen<bool>("AppMovedToForeground").Subscribe(aBool => {
                     if (didEnterBackGround)
                     {
                         Finish();
                         didEnterBackGround = false;
                     }
-                });
+                }));
             }
         }
 
@@ -91,6 +92,10 @@ namespace SyteRo.Activities.TeamCard
             base.OnDestroy();
 
             UnsubscribeValueObservables();
+
+            foreach (var subscription in busSubscriptions)
+                subscription.Dispose();
+            busSubscriptions.Clear();
         }
 
         private void ShowContextMenuButton()
