@@ -211,6 +211,7 @@ namespace SyteRo.Activities.TeamCard.TeamCardTabBarSubViews
         {
             PlayerDTO player = null;
             var cb = rowView.FindViewById<CheckBox<RelativeLayout.LayoutParams>>(100);
+            if (!cb.IsEnabled) return;
             // If the player has left SearchResult since the row was drawn, nothing happens.
             var sr = viewModel.SearchResult.Where(p => p.Id == (int)cb.Tag);
             if (sr.NotNullAndAny())
