@@ -138,6 +138,13 @@ namespace SyteRo.Activities.UpdateMatch
             txtMatch.Text="";
         }
 
+        protected override void OnDestroy()
+        {
+            UnWireChechMatchEvets();
+            UnwireGetMatchInfoEvents();
+            base.OnDestroy();
+        }
+
      
 
 		private void CheckMatch()
@@ -147,7 +154,7 @@ namespace SyteRo.Activities.UpdateMatch
             this.RunOnUiThread(() =>
             {
                 // An empty field starts no request, so the button stays enabled.
-                if (txtMatch.Text.Length == 0)
+                if (txtMatch.Text.Length == 0 || !btnSearch.Enabled)
                     return;
 
 
