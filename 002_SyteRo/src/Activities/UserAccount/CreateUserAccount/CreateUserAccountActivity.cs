@@ -325,6 +325,10 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 				}, 
 				failureArgs => 
 				{
+					RunOnUiThread(() => {
+						HideProgress ();
+						DialogHelper.ShowAlertDialog(this, "Profilen kunne ikke hentes. Prøv igen!", "");
+					});
 				});
 		}
 
@@ -435,7 +439,7 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 				// region is -1 when not chosen, and the server then gets 0 as "no region".
 				if (currentRegion > -1)
 				{
-					currentRegionId = regions[currentRegion].Id;
+					currentRegionId = regions != null ? regions[currentRegion].Id : currentRegion;
 				}
 				else
 				{
@@ -444,14 +448,15 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 
 				if (currentMunicipal > -1)
 				{
-					currentMunicipalId = municipals[currentMunicipal].Id;
+					currentMunicipalId = municipals != null ? municipals[currentMunicipal].Id : currentMunicipal;
 				}
 				else
 				{
 					currentMunicipalId = 0;
 				}
-				// Assumes FetchCountries has finished. Before that, countries is null.
-				usercountry = countries[country].ID;
+				// Before FetchCountries has finished, countries is null and country still holds the
+				// server Id.
+				usercountry = countries != null ? countries[country].ID : country;
 
 				// Fallback to loaded state if no communicationsettings is available (if the checkboxes are not yet loaded )
 				if (user != null)
@@ -1146,7 +1151,7 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 				// fallback list from a failed fetch holds just one country.
 				if(tag == 2)
 				{
-					if(countries.Count > 1)
+					if(countries != null && countries.Count > 1)
 					{ 
 					ShowSpinner(tag, text, spinner);
 					}
@@ -1367,8 +1372,9 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 			// the callbacks.
 			var country = new Country ();
 			country.OnComplete += (sender, e) => {
-				countries = (sender as Country).ListOutput;
+				var list = (sender as Country).ListOutput;
 				RunOnUiThread (() => {
+					countries = list;
 					for (int i = 0; i < countries.Count; i++)
 					{
 						if (countries[i].ID == this.country) {
@@ -1383,11 +1389,12 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 				});
 			};
 			// If the fetch fails, a single-entry list keeps SaveUser's countries[country] lookup
-			// working. The country index stays as loaded.
+			// working. That entry keeps the loaded country's Id, and the index is set to it.
 			country.OnFailure += (a, b) => {
-				countries = new List<Country> ();
-				countries.Add (new Country (0, "Danmark", "DK"));
 				RunOnUiThread (() => {
+					countries = new List<Country> ();
+					countries.Add (new Country (this.country, "Danmark", "DK"));
+					this.country = 0;
 					countryCombo.SetText (countries [0].Name);
 				});
 			};
