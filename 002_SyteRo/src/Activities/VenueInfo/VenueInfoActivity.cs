@@ -133,7 +133,7 @@ namespace SyteRo.Activities.VenueInfo
             {
                 // The venue is not loaded yet, so the header uses the name read from the extras
                 // while the fetch runs.
-                SetupSubHeader(name, GravityFlags.Center | GravityFlags.Left);
+                SetupSubHeader(venue.Name, GravityFlags.Center | GravityFlags.Left);
                 model = new VenueInfoViewModel();
                 WireRowModel();
                 // The progress indicator stays up until the model raises either OnDataReady or
@@ -141,13 +141,18 @@ namespace SyteRo.Activities.VenueInfo
                 ShowProgress(true);
                 // The call only starts the fetch. The result comes back through the handlers wired
                 // just above, which is why they must be attached first.
-                model.GetVenueById(id);
+                model.GetVenueById(venue.ID);
             }
             SetupNavigationBar(true, true, false);
         }
         protected override void OnResume()
         {
             base.OnResume();
+            if (model != null)
+            {
+                UnwireRowModel();
+                WireRowModel();
+            }
         }
 
         protected override void OnPause()
