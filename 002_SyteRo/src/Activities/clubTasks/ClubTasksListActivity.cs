@@ -140,9 +140,8 @@ namespace SyteRo.Activities.clubTasks
                     // each reload would start the details screen several times per tap.
                     myActivitiesListView.ItemClick += (sender, e) => HandleListRowSelected(e.Position, my: true);
 
-                    // The section titles are captured once, when the list is first built.
-                    // SectionIndex on each task indexes into this list, so titles from a later
-                    // reload are not picked up.
+                    // The section titles are captured when the list is first built and again on
+                    // each reload. SectionIndex on each task indexes into this list.
                     myActivitiesListViewSectionHeaderTitles = ViewModel.CategorySections.ToList();
                     // The grouped tasks are flattened into one list. A row position is therefore
                     // an index into Flatten(), and every handler below re-flattens to map a
@@ -152,6 +151,7 @@ namespace SyteRo.Activities.clubTasks
                 else
                 {
                     myActivitiesView.Visible();
+                    myActivitiesListViewSectionHeaderTitles = ViewModel.CategorySections.ToList();
 
                     // A fresh adapter replaces the old one. RestoreY then returns to the scroll
                     // position saved by SaveY before the register, withdraw or participants
