@@ -253,8 +253,7 @@ namespace AlreTor.BLL.CurrentPlatform.Helpers
             if ((requestCodeValue == this.reqCode) && (grantResults != null) && (grantResults.Length > 0))
             {
                 // A multi-permission code, or more than one result, goes to the array callback. A
-                // single result calls grantedAction without checking whether it was actually
-                // granted.
+                // single result calls grantedAction if granted, otherwise deniedAction.
                 if ((this.reqCode == RequestCodes.MultiplePermissions) || (grantResults.Length > 1))
                 {
                     // Only one type of permission needs to be handled differently here
@@ -263,7 +262,14 @@ namespace AlreTor.BLL.CurrentPlatform.Helpers
                 }
                 else
                 {
-                    this.grantedAction?.Invoke();
+                    if (grantResults[0] == Permission.Granted)
+                    {
+                        this.grantedAction?.Invoke();
+                    }
+                    else
+                    {
+                        this.deniedAction?.Invoke();
+                    }
                     this.CleanUp();
                 }
             }
