@@ -83,7 +83,7 @@ namespace AlreTor.BLL.CurrentPlatform.Text
             int bottom = fm.Bottom;
             if (paint != null)
             {
-                h *= paint.Density.ToInt();
+                h = (int)(h * paint.Density);
             }
 
             // If the font's full extent is shorter than the target, only the top is raised. For
