@@ -151,8 +151,8 @@ namespace SyteRo
         public static ProgressView StartProgress(this ViewGroup v, ProgressView.WheelColor wheelColor, int rightMargin)
         {
             // Width and Height are 0 before the first layout pass. For a 300x80 container the
-            // spinner gets left margin 300 and top margin 40.
-            int leftMargin = v.Width;
+            // spinner ends rightMargin pixels inside the right edge and gets top margin 40.
+            int leftMargin = Math.Max(0, v.Width - DisplayHelper.GetPixelsFromDips(25) - rightMargin);
             int topMargin = (int)(v.Height / 2);
             return StartProgress(v, leftMargin, topMargin, rightMargin, 0, wheelColor);
         }
