@@ -212,7 +212,7 @@ namespace SyteRo.CustomUIControl
 		{
 			// Raises Clicked even when called from code, not only on touch.
 			isChecked = !isChecked;
-			mark.Visibility = isChecked ? ViewStates.Visible : ViewStates.Invisible;
+			mark.Visibility = isChecked && !isCheckMarkHidden ? ViewStates.Visible : ViewStates.Invisible;
 			RaiseClicked();
 		}
 
