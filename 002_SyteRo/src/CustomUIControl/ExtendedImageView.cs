@@ -217,10 +217,8 @@ namespace SyteRo.CustomUIControl
                 try
                 {
                     Uri uri = new Uri(url, UriKind.Absolute);
-                    // The failure callback is empty, so a failed download leaves loading true and
-                    // the progress wheel shown. After that, every later URL load and Reset is
-                    // ignored.
-                    imgMain.LoadFromUrlAsync(uri.AbsoluteUri, () => { HandleImageLoaded(); imageType = type; bitmap = this.imgMain.GetBitmap(); }, () => { });
+                    // The failure callback clears loading and hides the progress wheel.
+                    imgMain.LoadFromUrlAsync(uri.AbsoluteUri, () => { HandleImageLoaded(); imageType = type; bitmap = this.imgMain.GetBitmap(); }, () => { HandleImageLoadingFailed(); });
                 }
                 catch
                 {
@@ -244,7 +242,7 @@ namespace SyteRo.CustomUIControl
                 try
                 {
                     Uri uri = new Uri(url, UriKind.Absolute);
-                    imgMain.LoadFromUrlAsync(uri.AbsoluteUri, () => { HandleImageLoaded(); imageType = type; }, () => { });
+                    imgMain.LoadFromUrlAsync(uri.AbsoluteUri, () => { HandleImageLoaded(); imageType = type; }, () => { HandleImageLoadingFailed(); });
                 }
                 catch
                 {
