@@ -52,9 +52,9 @@ namespace SyteRo.CustomUIControl
                 mainText.Clickable = false;
     
     
-                // The branch depends on Global.Instance.AppVersion.Major, not the OS API level;
-                // the ModeLegacy overload is only chosen when that major is 7 or more.
-                if(Global.Instance.AppVersion.Major >= 7){
+                // The branch depends on the OS API level; the ModeLegacy overload is only chosen
+                // when the device runs Android N or later.
+                if(Build.VERSION.SdkInt >= BuildVersionCodes.N){
     				mainText.TextFormatted = Android.Text.Html.FromHtml(mainString, Android.Text.FromHtmlOptions.ModeLegacy);
     			}else{
     				mainText.TextFormatted = Android.Text.Html.FromHtml(mainString);
