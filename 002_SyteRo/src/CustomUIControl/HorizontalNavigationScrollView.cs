@@ -32,14 +32,14 @@ public class HorizontalNavigationScrollView : HorizontalScrollView
     public override bool OnTouchEvent (Android.Views.MotionEvent e)
     {
         // Returning false when disabled consumes nothing, so drags never scroll.
-        return userScrollingEnabled;
+        return userScrollingEnabled && base.OnTouchEvent (e);
     }
     
     public override bool OnInterceptTouchEvent (Android.Views.MotionEvent ev)
     {
-        // When enabled, every touch is intercepted, so child views inside do not receive any touch
-        // events.
-        return userScrollingEnabled;
+        // When enabled, the base class decides interception, so child views inside still receive
+        // taps; when disabled, nothing is intercepted.
+        return userScrollingEnabled && base.OnInterceptTouchEvent (ev);
     }
 }
 }
