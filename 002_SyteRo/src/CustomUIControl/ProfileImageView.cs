@@ -190,6 +190,7 @@ namespace SyteRo.CustomUIControl
             this.StopProgress();
             imgMain.SetImageBitmap(bmp);
             imageType = ImageType.Camera;
+            loading = false;
         }
 
         public void LoadBitmap(Bitmap bmp)
@@ -197,6 +198,7 @@ namespace SyteRo.CustomUIControl
             this.StopProgress();
             imgMain.SetImageBitmap(bmp);
             imageType = ImageType.Bitmap;
+            loading = false;
         }
 
         /// <summary>
@@ -229,6 +231,7 @@ namespace SyteRo.CustomUIControl
                             imageType = type;
                         }, () =>
                         {
+                            HandleImageLoadingFailed();
                         });
                     }
                     catch (Exception)
