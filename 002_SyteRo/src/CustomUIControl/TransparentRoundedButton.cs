@@ -48,9 +48,11 @@ namespace SyteRo.CustomUIControl
 		{
 			base.OnDraw(canvas);
 
-			// Every draw inflates the layout into this view again, which adds one more set of
-			// children each time.
-			Build();
+			// The layout is inflated only while this view holds no children yet.
+			if (ChildCount == 0)
+			{
+				Build();
+			}
 		}
 
 		private void Build()
