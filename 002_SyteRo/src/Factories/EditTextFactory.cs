@@ -134,10 +134,10 @@ namespace SyteRo.Factories
             et.SetTextColor(color);
             et.SetTextSize(Android.Util.ComplexUnitType.Sp, fontSize);
             // The field gets RelativeLayout parameters because its parent is the RelativeLayout
-            // container, not the factory's TLayoutParams type. The margins x and y are measured
-            // from the container's edge.
+            // container, not the factory's TLayoutParams type. The field sits at the container's
+            // edge, since the container itself is placed at x and y.
             et.LayoutParameters = new RelativeLayout.LayoutParams(width, -2);
-            (et.LayoutParameters as RelativeLayout.LayoutParams).SetMargins(x, y, 0, 0);
+            (et.LayoutParameters as RelativeLayout.LayoutParams).SetMargins(0, 0, 0, 0);
             et.InputType = InputTypes.ClassText | InputTypes.TextFlagNoSuggestions;
             // The IDs 201 and 200 are fixed. If this method is called twice inside one view tree,
             // the IDs repeat, and FindViewById returns only the first match.
