@@ -729,9 +729,9 @@ namespace SyteRo.Helper
             public static ArrayAdapter<SpinnerItemData> CreateAdapter(Context context, string[] texts)
             {
                 List<SpinnerItemData> items = new List<SpinnerItemData>();
-                // Each text becomes the Shortening of a new item, with an empty Id and an empty
-                // DisplayText.
-                texts.ForEach(t => { items.Add(new SpinnerItemData("", "", t)); });
+                // Each text becomes both the DisplayText and the Shortening of a new item, with an
+                // empty Id.
+                texts.ForEach(t => { items.Add(new SpinnerItemData("", t, t)); });
 
                 return CreateAdapter(context, items);
             }
@@ -806,7 +806,7 @@ namespace SyteRo.Helper
             public static ArrayAdapter<ComboButtonFactory.SpinnerItemData> CreateAdapter(Context context, string[] texts)
             {
                 List<ComboButtonFactory.SpinnerItemData> items = new List<ComboButtonFactory.SpinnerItemData>();
-                texts.ForEach(t => { items.Add(new ComboButtonFactory.SpinnerItemData("", "", t)); });
+                texts.ForEach(t => { items.Add(new ComboButtonFactory.SpinnerItemData("", t, t)); });
 
                 return CreateAdapter(context, items);
             }
