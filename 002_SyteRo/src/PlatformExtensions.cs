@@ -149,8 +149,10 @@ namespace SyteRo
             var c = new Android.Graphics.Canvas(b);
             // Lays the view out at the origin before drawing so it renders at its own size, not at
             // its position in the parent.
+            int l = v.Left, t = v.Top, r = v.Right, btm = v.Bottom;
             v.Layout(0, 0, w, h);
             v.Draw(c);
+            v.Layout(l, t, r, btm);
 			return b;
 		}
 
@@ -683,9 +685,10 @@ namespace SyteRo
 
         public static string ToGMT(this Java.Util.Date dt)
         {
-            // Uses the device's default time zone and locale; the " GMT" suffix is only appended,
-            // and the time is not converted to GMT.
+            // Uses the device's default locale; the time is formatted in GMT and the " GMT"
+            // suffix is appended.
             SimpleDateFormat formatter = new SimpleDateFormat("dd MMM yyyy HH:mm:ss");
+            formatter.TimeZone = Java.Util.TimeZone.GetTimeZone("GMT");
             var d = formatter.Format(dt.Time) + " GMT";
             return d;
         }

@@ -219,6 +219,7 @@ namespace Android.Views
 
         public int Left { get; set; }
         public int Top { get; set; }
+        public int Right { get => right; set => right = value; }
         public int Bottom { get => bottom; set => bottom = value; }
         internal bool LaidOut => right > Left || bottom > Top;
         public int Width => right > Left ? right - Left : Size(true);

@@ -10,11 +10,15 @@ namespace Java.Text
 
         public SimpleDateFormat(string pattern) { this.pattern = pattern; }
 
-        // Takes a Date or its milliseconds since 1970, shown in the device's time zone and language.
+        public Java.Util.TimeZone TimeZone { get; set; }
+
+        // Takes a Date or its milliseconds since 1970, shown in the set time zone (else the device's) and language.
         public string Format(Java.Lang.Object obj)
         {
             long ms = obj is Java.Util.Date d ? d.Time : Convert.ToInt64(obj.Value, CultureInfo.InvariantCulture);
-            return DateTimeOffset.FromUnixTimeMilliseconds(ms).ToLocalTime().ToString(pattern, CultureInfo.CurrentCulture);
+            var time = DateTimeOffset.FromUnixTimeMilliseconds(ms);
+            time = TimeZone == null ? time.ToLocalTime() : TimeZoneInfo.ConvertTime(time, TimeZone.Info);
+            return time.ToString(pattern, CultureInfo.CurrentCulture);
         }
     }
 }

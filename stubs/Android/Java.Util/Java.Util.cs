@@ -1,4 +1,4 @@
-// Stands in for the Android API (Java.Util, .Jar).
+// Stands in for the Android API (Java.Util, .Jar). A time zone is looked up by its id in the machine's zones.
 using System;
 
 namespace Java.Util
@@ -6,6 +6,13 @@ namespace Java.Util
     public class Date : Java.Lang.Object
     {
         public long Time { get; set; } = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+    }
+
+    public class TimeZone : Java.Lang.Object
+    {
+        internal TimeZoneInfo Info;
+
+        public static TimeZone GetTimeZone(string id) => new TimeZone { Info = TimeZoneInfo.FindSystemTimeZoneById(id) };
     }
 }
 
