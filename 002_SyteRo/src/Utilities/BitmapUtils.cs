@@ -149,7 +149,7 @@ namespace SyteRo.Utilities
 
         /// <summary>
         /// Only downscales. A bitmap that is already within both bounds is returned as the same
-        /// instance, not a copy. In Fit mode the longer side decides which bound is used. For
+        /// instance, not a copy. In Fit mode the bound giving the smaller multiplier is used. For
         /// example, a 4000x3000 bitmap with a 1000x1000 bound gives a multiplier of 0.25, so the
         /// result is 1000x750.
         /// </summary>
@@ -166,7 +166,7 @@ namespace SyteRo.Utilities
                 if (scaleType == GlobalUI.BitmapScaleType.Fit)
                 {
                     // Fit
-                    if (imgWidth > imgHeight && imgWidth > destWidth)
+                    if ((float)destWidth / imgWidth < (float)destHeight / imgHeight)
                     {
                         float sizeMultiplier = (float)destWidth / imgWidth;
                         destHeight = (int)(imgHeight * sizeMultiplier);
