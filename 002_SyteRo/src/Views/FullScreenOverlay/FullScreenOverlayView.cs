@@ -421,9 +421,9 @@ this.activity = (Android.App.Activity)context;
 		{
 			base.OnWindowFocusChanged(hasFocus);
 
-			if (hasFocus)
+			if (hasFocus && mainView == null)
 			{
-				// Runs each time the window gains focus, not once after OnCreate.
+				// Runs the first time the window gains focus, not on later focus changes.
 				InitView();
 			}
 		}
@@ -713,7 +713,7 @@ this.activity = (Android.App.Activity)context;
 
 		public void Close(bool fade)
 		{
-			if (fade)
+			if (fade && contentView != null)
 			{
 				// The fade takes 250 ms, but Dismiss waits 500 ms.
 				contentView.FadeOutFull(250);
