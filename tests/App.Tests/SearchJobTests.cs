@@ -80,6 +80,16 @@ namespace App.Tests
         }
 
         [Fact]
+        public void FindVenue_NoMatchAfterHits_SaysTheSearchFoundNothingInPlaceOfTheList()
+        {
+            Search("Søg Spillested", "Indtast spillestedets navn", "hallen");
+            Device.Type("hallen", "Ingen Hal");
+            Device.Key("Ingen Hal", Keycode.Enter);
+            var screen = Phone.WaitFor("Søgningen gav intet resultat");
+            Assert.DoesNotContain("Fremadhallen", screen);
+        }
+
+        [Fact]
         public void ClubTeams_StarAddsAndRemovesAFavouriteTeam_TapOpensItsPool()
         {
             OpenClub("hellerup", "Hellerup IK Håndbold");
