@@ -113,9 +113,9 @@ namespace App.Tests
             Assert.Contains("'AFMELD'", task); // the withdraw button a signed-up user can press
         }
 
-        // J33: a task of an activity is taken with a comment; the period steps 7 days further; signing up shows the user among the participants.
+        // J33: a task of an activity is taken, then given a comment; the period steps 7 days further; signing up shows the user among the participants.
         [Fact]
-        public void ActivityTaskTakenWithComment_PeriodStepsAWeek_SignUpShowsAmongParticipants()
+        public void ActivityTaskTakenThenCommented_PeriodStepsAWeek_SignUpShowsAmongParticipants()
         {
             ToolBox();
             Device.Tap("Kalender");
@@ -124,6 +124,12 @@ namespace App.Tests
             Phone.WaitFor("Sekretariat");
             Device.Tap("Tag opgave");
             Near<SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams>>("Tilmeld", _ => true).Checked = true;
+            Device.Tap("Svar");
+            // Taken with no comment, the task shows the user; its last "Skift status" adds the comment.
+            for (var until = DateTime.Now.AddSeconds(10); !Device.Dump().Split("'Sekretariat'").Last().Contains("Anne Marie Holm"); Device.Wait(100))
+                Assert.True(DateTime.Now < until, Device.Dump());
+            var change = Device.Dump(true).Split('\n').Last(l => l.Contains("'Skift status'")).Trim();
+            Device.Tap("=" + change.Substring(1, change.IndexOf(']') - 1));
             Device.Type("Skriv evt. en kommentar...", "Tager hele dagen");
             Device.Tap("Svar");
             var tasks = Phone.WaitFor("Tager hele dagen");
