@@ -82,6 +82,28 @@ namespace App.Tests
             Assert.False(Near<CheckBox>("Lederkursus", _ => true).Checked);
         }
 
+        // A course taken whole: going on to the paying club twice still sends every module.
+        [Fact]
+        public void CourseTakenWhole_VidereAgainAfterBack_KeepsEveryModule()
+        {
+            ToolBox();
+            OpenCourses(true);
+            TapNear("Distance", v => (v as TextView)?.Text == "Søg");
+            Phone.WaitFor("Dommer – grundkursus");
+            Device.Tap("Dommer – grundkursus");
+            Phone.WaitFor("Praktisk dømning");
+            Device.Tap("Tilmeld");
+            Phone.WaitFor("Videre");
+            Device.Tap("Videre");
+            Phone.WaitFor("Send anmodning");
+            Device.Back();
+            Phone.WaitFor("Videre");
+            Device.Tap("Videre");
+            var payer = Phone.WaitFor("Send anmodning");
+            Assert.Contains("'Regler og signaler'", payer);
+            Assert.Contains("'Praktisk dømning'", payer);
+        }
+
         static void OpenCourses(bool firstTime)
         {
             Phone.Current<ToolBoxActivity>();
