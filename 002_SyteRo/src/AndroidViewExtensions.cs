@@ -221,10 +221,9 @@ namespace SyteRo
             return DisplayHelper.GetPixelsFromDips(dips);
         }
 
-        public static int SpecialPixels(this int dips)
+        public static int SpecialPixels(this int pixels)
         {
-            // The cast truncates any fractional pixel.
-            return ((int)(DisplayHelper.GetPixelsFromSP((int)dips)));
+            return DisplayHelper.GetSPFromPixels(pixels);
         }
 
         public static int Pixels(this float dips)

@@ -118,11 +118,11 @@ namespace SyteRo.Helper {
 			return (int)System.Math.Ceiling(25 * GlobalUI.Instance.Display.Metrics.Density);
 		}
 
-		public static int GetPixelsFromSP(int dips)
+		public static int GetSPFromPixels(int pixels)
 		{
-			// This divides by the scaled density instead of multiplying, so the result is smaller
-			// than the input, e.g. 28 / 2.0 gives 14.
-			return (int)(dips / GlobalUI.Instance.Display.Metrics.ScaledDensity);
+			// Pixels become scale-independent pixels by dividing by the scaled density, so the
+			// result is smaller than the input, e.g. 28 / 2.0 gives 14.
+			return (int)(pixels / GlobalUI.Instance.Display.Metrics.ScaledDensity);
 		}
 	}
 
