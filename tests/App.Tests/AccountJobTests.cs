@@ -16,7 +16,7 @@ namespace App.Tests
     public class AccountJobTests
     {
         [Fact]
-        public void J2_LinkFromAMail_StoresTheAccountOfItsTokenAndOpensTheProfile()
+        public void LinkFromAMail_StoresTheAccountOfItsTokenAndOpensTheProfile()
         {
             Phone.Start();
             Device.Open("http://link.sportsapp.example/login?token=Xr3Tb8Nw2Qe5Kd1");
@@ -26,7 +26,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J2_ARefusedToken_LogsTheStoredUserOut_AndSaysTheTokenHasRunOut()
+        public void ARefusedToken_LogsTheStoredUserOut_AndSaysTheTokenHasRunOut()
         {
             Phone.Start();
             Phone.SignIn(9001, 711, "annemarie", "Håndbold2026!");
@@ -37,7 +37,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J3_LogInFromMyProfile_StoresTheAccountAndOpensTheProfile()
+        public void LogInFromMyProfile_StoresTheAccountAndOpensTheProfile()
         {
             Phone.Start();
             LogIn("annemarie", "Håndbold2026!");
@@ -48,7 +48,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J3_AWrongPassword_IsRefusedAndTheFormStays()
+        public void AWrongPassword_IsRefusedAndTheFormStays()
         {
             Phone.Start();
             LogIn("annemarie", "håndbold2026!");
@@ -59,7 +59,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J36_MyProfile_AnEditedAddressIsSavedOnTheServer()
+        public void MyProfile_AnEditedAddressIsSavedOnTheServer()
         {
             Phone.Start();
             Phone.SignIn(9003, 741, "louiseb", "Ida&Oscar");
@@ -76,7 +76,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J37_HandballPassTab_ShowsThePassPageOfTheUser()
+        public void HandballPassTab_ShowsThePassPageOfTheUser()
         {
             Phone.Start();
             Phone.SignIn(9001, 711, "annemarie", "Håndbold2026!");
@@ -88,7 +88,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J38_ContactPersonsTab_ListsTheChildren_AnAddedOneToo_TickingOneActsForThemInTheCalendar()
+        public void ContactPersonsTab_ListsTheChildren_AnAddedOneToo_TickingOneActsForThemInTheCalendar()
         {
             Phone.Start();
             Phone.SignIn(9003, 741, "louiseb", "Ida&Oscar");
@@ -125,7 +125,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J39_CreateAnAccountFromTheLoginForm_StoresItAndSignsIn()
+        public void CreateAnAccountFromTheLoginForm_StoresItAndSignsIn()
         {
             CreateAccount("kasperh");
             Phone.WaitFor("Dine oplysninger er gemt");
@@ -136,7 +136,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J39_ATakenUsername_IsRefusedAndNothingIsStored()
+        public void ATakenUsername_IsRefusedAndNothingIsStored()
         {
             CreateAccount("peterl");
             Phone.WaitFor("Brugernavnet er allerede i brug");
@@ -146,7 +146,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J40_Messages_AReadPostIsMarkedRead_ItsSurveyIsAnswered()
+        public void Messages_AReadPostIsMarkedRead_ItsSurveyIsAnswered()
         {
             Phone.Start();
             Phone.SignIn(9002, 731, "peterl", "Træner7");

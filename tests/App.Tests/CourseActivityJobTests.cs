@@ -33,7 +33,7 @@ namespace App.Tests
             Device.RunPending();
         }
 
-        // J31: a course found within 40 km of the device, one module booked through the paying club, the booking under "Mine"; the search preferences are kept.
+        // a course found within 40 km of the device, one module booked through the paying club, the booking under "Mine"; the search preferences are kept.
         [Fact]
         public void CourseNearbyIsBookedThroughAClub_ShowsUnderMine_SettingsAreKept()
         {
@@ -113,7 +113,7 @@ namespace App.Tests
             Device.Tap("Forstået");
         }
 
-        // J32: signing up for a club task reloads the list with one more volunteer; the participants show the user; a row opens the task.
+        // signing up for a club task reloads the list with one more volunteer; the participants show the user; a row opens the task.
         [Fact]
         public void ClubTaskSignUpReloadsTheList_ParticipantsShowTheUser_RowOpensTheTask()
         {
@@ -135,7 +135,7 @@ namespace App.Tests
             Assert.Contains("'AFMELD'", task); // the withdraw button a signed-up user can press
         }
 
-        // J33: a task of an activity is taken, then given a comment; the period steps 7 days further; signing up shows the user among the participants.
+        // a task of an activity is taken, then given a comment; the period steps 7 days further; signing up shows the user among the participants.
         [Fact]
         public void ActivityTaskTakenThenCommented_PeriodStepsAWeek_SignUpShowsAmongParticipants()
         {
@@ -176,7 +176,7 @@ namespace App.Tests
             Phone.WaitFor("Anne Marie Holm");
         }
 
-        // J35: "Mine kort" lists the user's cards; the VIP card shows the holder, number and medal until closed.
+        // "Mine kort" lists the user's cards; the VIP card shows the holder, number and medal until closed.
         [Fact]
         public void MyCardsListTheUsersCards_VipCardShowsHolderNumberAndMedalUntilClosed()
         {
@@ -192,7 +192,7 @@ namespace App.Tests
             Assert.DoesNotContain("VIP-KORT LANDSKAMPE", Device.Dump());
         }
 
-        // J42: a photo for a new team: the camera's picture comes back to the team screen in place of the placeholder.
+        // a photo for a new team: the camera's picture comes back to the team screen in place of the placeholder.
         [Fact]
         public void PhotoTakenForANewTeamReplacesThePlaceholder()
         {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace App.Tests
 {
-    /// <summary>The training planner and the videos (J25-J30, J41), as a signed-in user of accounts.json, against planner.json.</summary>
+    /// <summary>The training planner and the videos, as a signed-in user of accounts.json, against planner.json.</summary>
     [Collection("Server")]
     public class PlannerJobTests
     {
@@ -63,7 +63,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J25_AgeGroupTraining_IsFavouritedAndPutOnOwnTeamWithDateAndTime()
+        public void AgeGroupTraining_IsFavouritedAndPutOnOwnTeamWithDateAndTime()
         {
             OpenPlanner(9001, 711, "Håndbold2026!", "Godt i gang");
             Tap("U8", "Boldlege for U8");
@@ -107,7 +107,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J26_OwnTraining_WithAPickedVideo_IsSavedAndFoundUnderOwnTrainings()
+        public void OwnTraining_WithAPickedVideo_IsSavedAndFoundUnderOwnTrainings()
         {
             OpenPlanner(9001, 711, "Håndbold2026!", "Træninger");
             Tap("Opret", "Beskrivelse *");
@@ -132,7 +132,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J27_OwnTeam_IsSavedAndListed()
+        public void OwnTeam_IsSavedAndListed()
         {
             OpenPlanner(9002, 731, "Træner7", "Hold");
             Tap("Opret", "Hold navn *");
@@ -155,7 +155,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J28_ExerciseVideo_IsCreatedAndFoundUnderOwnVideos()
+        public void ExerciseVideo_IsCreatedAndFoundUnderOwnVideos()
         {
             OpenPlanner(9002, 731, "Træner7", "Øvelser");
             Tap("Opret", "Opret øvelse");
@@ -178,7 +178,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J29_OwnTraining_IsSharedWithAClubMember()
+        public void OwnTraining_IsSharedWithAClubMember()
         {
             Start(9001, 711, "Håndbold2026!");
             var mine = new MyTrainingViewModel { UserId = "9001" };
@@ -213,7 +213,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J30_VideoSearch_OpensThePlayerPageAndYoutube()
+        public void VideoSearch_OpensThePlayerPageAndYoutube()
         {
             OpenVideo("Kontra i tre bølger");
             Assert.Contains("'Angreb'", Device.Dump());
@@ -223,7 +223,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J30_ExerciseFavourite_IsStoredForThePerson()
+        public void ExerciseFavourite_IsStoredForThePerson()
         {
             OpenPlanner(9001, 711, "Håndbold2026!", "Øvelser");
             Tap("Dynamisk opvarmning med bold", "Gem til favoritter");
@@ -240,7 +240,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J41_WebPage_ShowsTheTrainingCardOfAVideo()
+        public void WebPage_ShowsTheTrainingCardOfAVideo()
         {
             OpenVideo("Kontra i tre bølger");
             Tap("Vis træningskort");

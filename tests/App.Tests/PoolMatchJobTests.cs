@@ -11,7 +11,7 @@ using Xunit;
 
 namespace App.Tests
 {
-    /// <summary>J10-J19: rows, pools (fixtures, standings, info, teams), match details and the match programme.</summary>
+    /// <summary>Rows, pools (fixtures, standings, info, teams), match details and the match programme.</summary>
     [Collection("Server")]
     public class PoolMatchJobTests
     {
@@ -62,7 +62,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J10_RowWithTwoPools_OpensPoolSelect_ThenThePool()
+        public void RowWithTwoPools_OpensPoolSelect_ThenThePool()
         {
             OpenRow("Amager", "Beach Herrer - (20)");
             Phone.Current<PoolSelectActivity>();
@@ -74,7 +74,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J10_SearchWithoutFederationOrClub_IsRefused()
+        public void SearchWithoutFederationOrClub_IsRefused()
         {
             Phone.Start();
             Phone.WaitFor("Række");
@@ -85,7 +85,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J11_SinglePoolRow_OpensFixturesAtTheNextUnplayedMatch_TapOpensTheMatch()
+        public void SinglePoolRow_OpensFixturesAtTheNextUnplayedMatch_TapOpensTheMatch()
         {
             OpenRow("Hellerup", "Herre 2. division Øst");
             Phone.Current<PoolActivity>();
@@ -99,7 +99,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J12_StandingsCountedFromResults_TapATeamOpensThePoolInTeamMode()
+        public void StandingsCountedFromResults_TapATeamOpensThePoolInTeamMode()
         {
             OpenRow("Hellerup", "Herre 2. division Øst");
             Phone.WaitFor("Stilling");
@@ -122,7 +122,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J13_PoolInfo_DistrictContactCommentAndBookings_BadgeAndDialer()
+        public void PoolInfo_DistrictContactCommentAndBookings_BadgeAndDialer()
         {
             OpenRow("Hellerup", "Herre 2. division Øst");
             var pool = Phone.Current<PoolActivity>();
@@ -141,7 +141,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J14_PoolTeams_UniformsAndComment()
+        public void PoolTeams_UniformsAndComment()
         {
             OpenRow("Hellerup", "Herre 2. division Øst");
             Phone.WaitFor("Hold info");
@@ -152,7 +152,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J15_MatchDetails_TeamsScoreVenueReferees_LongPressCopiesTheNumber()
+        public void MatchDetails_TeamsScoreVenueReferees_LongPressCopiesTheNumber()
         {
             OpenMatch("Valby HK 1 - Østerbro HK 1", "Kampnr: 260102");
             var details = Phone.WaitFor("Søren Bach");
@@ -167,7 +167,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J16_Squads_HomeAndAwayTabs()
+        public void Squads_HomeAndAwayTabs()
         {
             OpenMatch("Valby HK 1 - Østerbro HK 1", "Kampnr: 260102");
             Device.Tap("Hjemmehold");
@@ -184,7 +184,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J17_RefereeCarPooling_KmAndDietSavedOnUpdate()
+        public void RefereeCarPooling_KmAndDietSavedOnUpdate()
         {
             Phone.Start();
             Phone.SignIn(9005, 701, "larsn", "", 2);
@@ -211,7 +211,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J18_BeachMatch_HasSetResultsTab()
+        public void BeachMatch_HasSetResultsTab()
         {
             OpenRow("Amager", "Beach Herrer - (20)");
             Phone.WaitFor("Pulje A");
@@ -225,7 +225,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J19_FavouriteTeamsProgramme_SearchesFurtherIn14DaySteps()
+        public void FavouriteTeamsProgramme_SearchesFurtherIn14DaySteps()
         {
             Phone.Start();
             new FavoriteTeam { TeamId = "501", TeamName = "Østerbro HK 1", PoolId = "401", PoolName = "Pulje 1", RowId = "301", RowName = "Herre 2. division Øst", SinglePooledRow = 1 }.Save();

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace App.Tests
 {
-    /// <summary>Search for clubs and venues, the club's teams and info, favourites, the venue card and its map (J5-J9, J20, J21).</summary>
+    /// <summary>Search for clubs and venues, the club's teams and info, favourites, the venue card and its map.</summary>
     [Collection("Server")]
     public class SearchJobTests
     {

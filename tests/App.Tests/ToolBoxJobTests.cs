@@ -11,7 +11,7 @@ using Xunit;
 
 namespace App.Tests
 {
-    /// <summary>The sports bag (ToolBox) and what it opens: result report, team card, referee card (its programme: PoolMatchJobTests J17).</summary>
+    /// <summary>The sports bag (ToolBox) and what it opens: result report, team card, referee card (its programme: PoolMatchJobTests).</summary>
     [Collection("Server")]
     public class ToolBoxJobTests
     {
