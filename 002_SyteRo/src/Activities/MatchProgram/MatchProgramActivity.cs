@@ -247,15 +247,21 @@ namespace SyteRo.Activities.MatchProgram
 			model.OnServiceDataLoadFailure -= HandleModelOnFailure;
 		}
 
+		// The window just asked for is asked for again when the screen resumes.
+		private void LoadAgainOnResume()
+		{
+			searchCount--;
+			reloadOnResume = true;
+			loadingData = false;
+		}
+
 		private void HandleModelOnDataReady(object sender, ViewModelEventArgs e)
 		{
 			// Results that arrive while the screen is paused are dropped, so no UI is touched on
 			// an inactive activity. The same window is loaded again on resume.
 			if (!active)
 			{
-				searchCount--;
-				reloadOnResume = true;
-				loadingData = false;
+				LoadAgainOnResume();
 				return;
 			}
 
@@ -271,9 +277,7 @@ namespace SyteRo.Activities.MatchProgram
 		{
 			if (!active)
 			{
-				searchCount--;
-				reloadOnResume = true;
-				loadingData = false;
+				LoadAgainOnResume();
 				return;
 			}
 
