@@ -204,8 +204,8 @@ namespace SyteRo.Activities.JALLALIXActivity
                     }
 
                     // An update is sent only when the status or the comment differs. A row with no
-                    // status counts as changed.
-                    if (tp == null || (tp.StatusId == null || tp.StatusId != statusId) || (tp.Comment != comment))
+                    // status differs from any status picked.
+                    if (tp == null || tp.StatusId != statusId || (tp.Comment != comment))
                     {
                         ViewModel.UpdateActivityTaskStatus.Execute(new Tuple<int, int, int, int, int, string, int?>(tp.ActivityTaskId, ViewModel.Activity.Id, statusId, personId, userId, comment, personStatusId)).Subscribe();
                     }
