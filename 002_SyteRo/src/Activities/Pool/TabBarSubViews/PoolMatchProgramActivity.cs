@@ -226,8 +226,7 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
             RunOnUiThread(() =>
             {
                 ShowNoResultMessage(Color.DarkGray, "Kampprogram kunne ikke hentes");
-                if (this.matchProgramModeToggleButton != null)
-                    matchProgramModeToggleButton.Enabled = matchProgramModeToggleButton.Visibility == ViewStates.Visible;
+                ReenableModeToggle();
             });
         }
 
@@ -250,8 +249,7 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
             if (model.Items.Count == 0)
             {
                 ShowNoResultMessage(Color.DarkGray, "Intet kampprogram tilgængeligt");
-                if (this.matchProgramModeToggleButton != null)
-                    matchProgramModeToggleButton.Enabled = matchProgramModeToggleButton.Visibility == ViewStates.Visible;
+                ReenableModeToggle();
                 return;
             }
             if (subHeaderBar == null)
@@ -315,6 +313,11 @@ namespace SyteRo.Activities.Pool.TabBarSubViews
             }
 
             rendered = true;
+            ReenableModeToggle();
+        }
+
+        void ReenableModeToggle()
+        {
             if (this.matchProgramModeToggleButton != null)
             {
                 // Re-enables the toggle that ReloadListView disabled, but only while it is
