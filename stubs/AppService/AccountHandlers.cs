@@ -74,7 +74,6 @@ namespace AppService
 
             // Login and user account
             s.Add("V2/GetUser", c => Login(c, FromBase64Url(c.Field("username")), FromBase64Url(c.Field("password")), c.Field("deviceId")));
-            s.Add("GetUser", c => Login(c, c.Arg(0), c.Arg(1), c.Arg(2)));
             s.Add("GetUserByFaceBook", c =>
             {
                 var u = A.Users.FirstOrDefault(x => x.Facebook != "" && x.Facebook == c.Arg(0));

@@ -139,13 +139,8 @@ namespace TalreLio.DAL.WebService.AppService.DTO
 
 		public void Get(string username, string password, string deviceId)
 		{
-			serviceMethod = "GetUser";
-
-            ClearRequestParameters();
-			AddRequestParameter(username);
-			AddRequestParameter(password);
-            AddRequestParameter(deviceId);
-            RunSingleUserRequest();
+			// The credentials go in the body of a POST, as Login sends them, never in the URI.
+			Login(username, password, deviceId);
         }
 
         /// <summary>
