@@ -83,7 +83,7 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             contentLayout = FindViewById<RelativeLayout>(Resource.Id.container);
 
             // The view model is only set up when the intent carries a matchId; without it a
-            // message is shown, but Update still runs next and reads ViewModel.
+            // message is shown, and Update, which runs next, returns early.
             if (Intent.HasExtra("matchId"))
             {
                 matchId = Intent.Extras.GetString("matchId");
@@ -165,6 +165,11 @@ namespace SyteRo.Activities.MatchInfo.MatchInfoSubViews
             // message and login button are only touched inside RunOnUiThread.
             RunOnUiThread(() =>
             {
+                if (ViewModel == null)
+                {
+                    return;
+                }
+
                 // An empty away squad shows the server's message, and when the match needs sign-in
                 // and no user is logged in, a login button is placed under that message.
                 if ((ViewModel.MatchObj.awayTeamCard.Count == 0))
