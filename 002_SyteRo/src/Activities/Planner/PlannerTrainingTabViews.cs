@@ -61,7 +61,6 @@ namespace SyteRo.Activities.Planner
 				age = this.Intent.GetIntExtra ("age", 0);
 			}
 
-			SetupTabBar();
 			SetupNavigationBar (true, false,false);
 
 			GlobalUI g = GlobalUI.Instance;
@@ -98,6 +97,9 @@ namespace SyteRo.Activities.Planner
 
 			        this.FindViewById<RelativeLayout> (Resource.Id.page_buttonnav).AddView(navigationHomeBtn); 
 					this.FindViewById<RelativeLayout> (Resource.Id.page_buttonnav).AddView(navigationAddBtn);
+
+			// The tabs come after the buttons, because opening on the Trainings tab sets them.
+			SetupTabBar();
 			}
 
 		protected override void OnDestroy(){
