@@ -242,17 +242,11 @@ namespace SyteRo.Activities.Planner
             public override View GetView(int position, View convertView, ViewGroup parent)
             {
                 View view;
-                // Rows are inflated only when Android has no recycled view to reuse; otherwise the
-                // recycled row is refilled with this position's data.
-                if (convertView == null)
-                {
-                    LayoutInflater inflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
-                    view = inflater.Inflate(Resource.Layout.VideosListViewItem, parent, false);
-                }
-                else
-                {
-                    view = convertView;
-                }
+                // Every row is inflated anew: LoadImageFromUrl adds a spinner, a play button and
+                // click handlers to the row and loads its video's thumbnail into it later, which a
+                // recycled row would keep for another video.
+                LayoutInflater inflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
+                view = inflater.Inflate(Resource.Layout.VideosListViewItem, parent, false);
 
                 //Get listview item
                 var item = Items[position];
