@@ -29,6 +29,7 @@ namespace App.Tests
             }
             Device.Tap("Søg");
             Phone.WaitFor(row);
+            Assert.DoesNotContain("Ingen rækker blev fundet", Device.Dump()); // the list replaces the text that the empty start showed
             Device.Tap(row);
         }
 

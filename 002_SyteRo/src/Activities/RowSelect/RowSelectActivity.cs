@@ -55,6 +55,7 @@ namespace SyteRo.Activities.RowSelect
         private string divisionId = "0";
 
         ListView listView;
+        TextView noRowsText;
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -282,7 +283,9 @@ namespace SyteRo.Activities.RowSelect
             GravityFlags flags = GravityFlags.Left | GravityFlags.CenterVertical;
             int padding = DisplayHelper.GetPixelsFromDips(15);
             // Each call to Render adds another list view to tn, so every new Rows value adds a
-            // view rather than replacing the old one.
+            // view rather than replacing the old one. The "no rows" text that the first, still
+            // empty Rows value showed is taken away.
+            tn.RemoveView(noRowsText);
             tn.AddView(SyteRo.Helper.UIHelper.ListViewFactory.CreateRounded(this, GlobalUI.Instance.BaseSideMargin, new string[] { "Rækkenavn" }, new GravityFlags[] { flags }, new int[] { padding } ,new float[] {1.0f }, 1.0f, out listView, 11)); 
 
             listView.Adapter = new RowsListAdapter(this, rowModel.Rows);
@@ -305,7 +308,7 @@ namespace SyteRo.Activities.RowSelect
 
         private void RenderNoRows()
         {
-            tn.AddView(SyteRo.Helper.UIHelper.TextViewFactory.CreateWhiteActivityStatusText(this, "Ingen rækker blev fundet"));
+            tn.AddView(noRowsText = SyteRo.Helper.UIHelper.TextViewFactory.CreateWhiteActivityStatusText(this, "Ingen rækker blev fundet"));
         }
 
         #region Row Adapter
