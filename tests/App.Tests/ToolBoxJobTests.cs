@@ -132,6 +132,18 @@ namespace App.Tests
             Phone.WaitFor("#nameTextView 'Rasmus Friis'"); // the roster shows the copy without leaving the tab
             Phone.WaitFor("Ønsker du at påsætte dig selv?");
             Device.Tap("Annuller");
+            // Saved untouched, a youth player stays one.
+            bool YouthPlayer()
+            {
+                Device.Tap("Rasmus Friis");
+                Phone.WaitFor("REDIGER SPILLER");
+                return Phone.Descendants((View)Device.Find("U-Spiller").Parent).OfType<SyteRo.CustomUIControl.CheckBox<RelativeLayout.LayoutParams>>().Single().Checked;
+            }
+            Assert.True(YouthPlayer());
+            Device.Tap("Gem ændringer");
+            for (var until = DateTime.Now.AddSeconds(10); Device.Dump().Contains("REDIGER SPILLER") && DateTime.Now < until;) Device.Wait(100); // saved and the roster reloaded
+            Assert.True(YouthPlayer());
+            Device.Tap("Luk");
             Device.Tap("@Menu");
             Device.Tap("Tilføj fiktiv");
             Phone.WaitFor("AddFictitiousPlayerFormView");

@@ -71,8 +71,9 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
 
             this.player = player;
             // The dispensation flag has no control on this screen and is passed back unchanged on
-            // save.
+            // save; the youth flag starts as the player has it, and its checkbox changes it.
             this.HasDispensation = player.HasDispensation;
+            this.IsUPlayer = player.IsUPlayer;
         }
         public override void Show()
         {
@@ -123,8 +124,7 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
 			scrollInputRoot.AddView(nameLbl);
 			
 			// When the match hides the youth-player option the checkbox is never created, so
-			// IsUPlayer keeps its default false and a save sends false whatever the player had
-			// before.
+			// a save sends the flag the player already had.
 			if(viewModel.Match.HideIsUPlayer == false) ///skjul hvis den er sat til true
             {
 				this.uPlayerInput = new UserInputControl<CustomUIControl.CheckBox<RelativeLayout.LayoutParams>, LinearLayout.LayoutParams>(Context,
@@ -135,8 +135,8 @@ namespace SyteRo.Activities.TeamCard.PresentableViews
                 (this.uPlayerInput.LayoutParameters as LinearLayout.LayoutParams).SetMargins(0, vMargin, 12.Pixels(), vMargin);
                 scrollInputRoot.AddView(uPlayerInput);
 
-                // IsUPlayer only follows the checkbox after a click, so saving without touching it
-                // sends false even for a player shown as checked.
+                // IsUPlayer follows the checkbox after a click; saving without touching it sends
+                // the flag the player had.
                 this.uPlayerInput.Control.Clicked += (s, e) => this.IsUPlayer = this.uPlayerInput.Control.Checked;
             }
 			
