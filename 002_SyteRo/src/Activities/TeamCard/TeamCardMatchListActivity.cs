@@ -120,6 +120,9 @@ namespace SyteRo.Activities.TeamCard
                     {
                         HideProgress();
 
+                        // A load that ends after the user picked the other tab leaves that tab
+                        // as it is; its list is shown when the tab is picked again.
+                        if (my != (segmentedControl.SelectedIndex == 0)) return;
                         if (my) ShowMyTeams();
                         else ShowClubTeams();
                     });
@@ -129,6 +132,7 @@ namespace SyteRo.Activities.TeamCard
                     RunOnUiThread(() =>
                     {
                         HideProgress();
+                        if (my != (segmentedControl.SelectedIndex == 0)) return;
                         ShowErrorMessage();
                     });
                 });
