@@ -70,12 +70,8 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 
 
             GlobalUI.GetInstance().navigationAdBtn.Visibility = ViewStates.Visible;
-            // Subscribes to a button shared across activities; OnResume adds another handler, so
-            // each resume adds one more and a click can open AddPersonActivity several times.
-            GlobalUI.GetInstance().navigationAdBtn.Click += (sender, e) =>
-            {
-                HandleClick();
-            };
+            // The button is shared across activities, so OnResume subscribes to it and OnPause
+            // lets it go; a click opens AddPersonActivity once.
 
             CoreSettings cs;
             cs = CoreSettings.GetSingle(1);
@@ -110,10 +106,12 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
             base.OnResume();
             // A return to the loaded list reloads it quietly, so a person added by AddPersonActivity is listed.
             if (ViewModel.PersonList != null) ViewModel.GetContactPerson(TalreLio.DAL.SQLite.Entity.UserAccount.GetPersonId().ToString(), false);
-            GlobalUI.GetInstance().navigationAdBtn.Click += (sender, e) =>
-            {
-                HandleClick();
-            };
+            GlobalUI.GetInstance().navigationAdBtn.Click += HandleAdBtnClick;
+        }
+
+        void HandleAdBtnClick(object sender, EventArgs e)
+        {
+            HandleClick();
         }
 
         void SetValueObservables()
@@ -232,6 +230,7 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
         protected override void OnPause()
         {
             base.OnPause();
+            GlobalUI.GetInstance().navigationAdBtn.Click -= HandleAdBtnClick;
             PlatformExtensions.DismissHud(this);
         }
 
@@ -252,8 +251,6 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
 
             /// <summary>
             /// Row 0 is the header with column labels; other rows get a checkbox and a delete icon.
-            /// A recycled convertView is returned as is, so its text and checkbox belong to
-            /// whatever row first inflated it.
             /// </summary>
             public override View GetView(int position, View convertView, ViewGroup parent)
             {
@@ -261,97 +258,92 @@ namespace SyteRo.Activities.UserAccount.CreateUserAccount
                 View view = null;
 
                 TalreLio.DAL.WebService.AppService.DTO.ContactPerson tmp = Items[position];
-                if (convertView == null)
+                // Every row is inflated anew: the header and the person rows differ, and a row
+                // holds its person's name, checkbox and click handlers, which a recycled row
+                // would keep for another person.
+                var inflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
+                view = inflater.Inflate(Resource.Layout.ContactPersonItemLayout, parent, false);
+
+                view.FindViewById<TextView>(Resource.Id.contactperson_text).Text = tmp.FirstName + " " + tmp.MiddleName + " " + tmp.LastName;
+                var rl1 = view.FindViewById<RelativeLayout>(Resource.Id.RelativeLayout1);
+                rl1.Id = 204;
+                var rl2 = view.FindViewById<RelativeLayout>(Resource.Id.RelativeLayout2);
+                rl2.Id = 205;
+
+                if (position == 0)
                 {
-                    var inflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
-                    view = inflater.Inflate(Resource.Layout.ContactPersonItemLayout, parent, false);
-
-                    view.FindViewById<TextView>(Resource.Id.contactperson_text).Text = tmp.FirstName + " " + tmp.MiddleName + " " + tmp.LastName;
-                    var rl1 = view.FindViewById<RelativeLayout>(Resource.Id.RelativeLayout1);
-                    rl1.Id = 204;
-                    var rl2 = view.FindViewById<RelativeLayout>(Resource.Id.RelativeLayout2);
-                    rl2.Id = 205;
-
-                    if (position == 0)
-                    {
-                        rl1.Visibility = ViewStates.Gone;
-                        rl2.Visibility = ViewStates.Gone;
-                        view.FindViewById<TextView>(Resource.Id.agenda_text).Text = "Administrer";
-                        view.FindViewById<TextView>(Resource.Id.delete_text).Text = "Slet";
-                    }
-                    else
-                    {
-                        view.FindViewById<TextView>(Resource.Id.agenda_text).Visibility = ViewStates.Gone;
-                        view.FindViewById<TextView>(Resource.Id.delete_text).Visibility = ViewStates.Gone;
-
-                        ImageView deleteButton1 = new ImageView(context);
-                        deleteButton1.Id = 103;
-                        deleteButton1.SetImageResource(Resource.Drawable.icon_cross);
-
-                        deleteButton1.LayoutParameters = new RelativeLayout.LayoutParams(30.ToPixels(), 30.ToPixels());
-                        (deleteButton1.LayoutParameters as RelativeLayout.LayoutParams).With(lp1 =>
-                        {
-                            lp1.AddRule(LayoutRules.CenterHorizontal);
-
-                        });
-
-                        rl2.AddView(deleteButton1);
-
-
-
-
-                        deleteButton1.Click += (sender, e) =>
-                        {
-
-                            // Items[position] is read at click time, so the row index must still
-                            // match the list when tapped.
-                            HandleUnsub(Items[position]);
-
-                        };
-
-                        CheckBox chk = new CheckBox(context, 30.Pixels(), new Android.Graphics.Color(230, 230, 230));
-
-                        chk.Id = 100;
-
-                        (chk.LayoutParameters as RelativeLayout.LayoutParams).With(lp1 =>
-                        {
-                            lp1.AddRule(LayoutRules.CenterVertical);
-
-                        });
-
-                        rl1.AddView(chk);
-                        chk.Clicked += (sender, e) =>
-                        {
-
-                            HandleCheckBox(Items[position], chk);
-
-                        };
-
-                        try
-                        {
-                            // Ticks the person currently selected in Global; PersonId values that
-                            // fail ToInt are only logged and leave the box unticked.
-                            if (Items[position].PersonId.ToInt() == Global.GetInstance().contaktPersonId)
-                            {
-                                chk.Checked = true;
-                            }
-                            else
-                            {
-                                chk.Checked = false;
-                            }
-
-                        }
-                        catch (Exception e)
-                        {
-                            Console.WriteLine(e);
-                        }
-
-                    }
+                    rl1.Visibility = ViewStates.Gone;
+                    rl2.Visibility = ViewStates.Gone;
+                    view.FindViewById<TextView>(Resource.Id.agenda_text).Text = "Administrer";
+                    view.FindViewById<TextView>(Resource.Id.delete_text).Text = "Slet";
                 }
                 else
                 {
+                    view.FindViewById<TextView>(Resource.Id.agenda_text).Visibility = ViewStates.Gone;
+                    view.FindViewById<TextView>(Resource.Id.delete_text).Visibility = ViewStates.Gone;
 
-                    view = convertView;
+                    ImageView deleteButton1 = new ImageView(context);
+                    deleteButton1.Id = 103;
+                    deleteButton1.SetImageResource(Resource.Drawable.icon_cross);
+
+                    deleteButton1.LayoutParameters = new RelativeLayout.LayoutParams(30.ToPixels(), 30.ToPixels());
+                    (deleteButton1.LayoutParameters as RelativeLayout.LayoutParams).With(lp1 =>
+                    {
+                        lp1.AddRule(LayoutRules.CenterHorizontal);
+
+                    });
+
+                    rl2.AddView(deleteButton1);
+
+
+
+
+                    deleteButton1.Click += (sender, e) =>
+                    {
+
+                        // Items[position] is read at click time, so the row index must still
+                        // match the list when tapped.
+                        HandleUnsub(Items[position]);
+
+                    };
+
+                    CheckBox chk = new CheckBox(context, 30.Pixels(), new Android.Graphics.Color(230, 230, 230));
+
+                    chk.Id = 100;
+
+                    (chk.LayoutParameters as RelativeLayout.LayoutParams).With(lp1 =>
+                    {
+                        lp1.AddRule(LayoutRules.CenterVertical);
+
+                    });
+
+                    rl1.AddView(chk);
+                    chk.Clicked += (sender, e) =>
+                    {
+
+                        HandleCheckBox(Items[position], chk);
+
+                    };
+
+                    try
+                    {
+                        // Ticks the person currently selected in Global; PersonId values that
+                        // fail ToInt are only logged and leave the box unticked.
+                        if (Items[position].PersonId.ToInt() == Global.GetInstance().contaktPersonId)
+                        {
+                            chk.Checked = true;
+                        }
+                        else
+                        {
+                            chk.Checked = false;
+                        }
+
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine(e);
+                    }
+
                 }
 
                 return view;
