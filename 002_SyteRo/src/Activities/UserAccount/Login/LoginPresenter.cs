@@ -129,8 +129,8 @@ namespace SyteRo.Activities.UserAccount.Login
 
 		void LoginView_DismissEventsEvent(object sender, EventArgs e)
 		{
-			// Any dismiss action other than LoggedIn or CreateAccount runs no callback, but
-			// cleanup is still scheduled.
+			// Any dismiss action other than LoggedIn, CreateAccount or ForgotCredentials runs no
+			// callback, but cleanup is still scheduled.
 			switch(loginView.ActionAfterDismiss) {
 				case BaseLoginView.DismissAction.LoggedIn:
 					if(loggedInAction != null)
@@ -141,6 +141,10 @@ namespace SyteRo.Activities.UserAccount.Login
 					var intent = new Intent(context, typeof(CreateUserAccountActivity));
 					intent.PutExtra("fromTab", 0);
 					context.StartActivity(intent);
+					break;
+				case BaseLoginView.DismissAction.ForgotCredentials:
+					if(forgotCredentialsAction != null)
+						forgotCredentialsAction();
 					break;
 			}
 
@@ -218,6 +222,11 @@ namespace SyteRo.Activities.UserAccount.Login
 						intent.PutExtra("fromTab", 0);
 						context.StartActivity(intent);
 					}
+					break;
+
+				case BaseLoginView.DismissAction.ForgotCredentials:
+					if(forgotCredentialsAction != null)
+						forgotCredentialsAction();
 					break;
 			}
 
