@@ -172,11 +172,11 @@ namespace SyteRo.Classes
             switch (status)
             {
                 case Availability.OutOfService:
-                    sa = TalreLio.Location.LocationManager.ServiceAvailability.AVAILABLE;
+                    sa = TalreLio.Location.LocationManager.ServiceAvailability.OUT_OF_SERVICE;
                     break;
 
                 case Availability.Available:
-                    sa = TalreLio.Location.LocationManager.ServiceAvailability.OUT_OF_SERVICE;
+                    sa = TalreLio.Location.LocationManager.ServiceAvailability.AVAILABLE;
                     break;
 
                 case Availability.TemporarilyUnavailable:
