@@ -218,9 +218,8 @@ namespace SyteRo.Activities.JALLALIXActivity {
         }
 
         void LoadData() {
-            // Guards against overlapping requests; the flag is cleared only when the view model
-            // publishes a new Activities value, so a request that never produces one leaves every
-            // later search blocked.
+            // Guards against overlapping requests; the flag is cleared when the view model
+            // publishes a new Activities value, or when the search ends without one.
             if (loadingData) return;
 
             loadingData = true;
@@ -239,7 +238,7 @@ namespace SyteRo.Activities.JALLALIXActivity {
             //Trigger reload
             ViewModel.GetActivityTasksByPeriod.Execute(new Tuple<string, string, bool>(searchStartDateTime.Ticks.ToString(), 
                                                                                        searchEndDateTime.Ticks.ToString(), 
-                                                                                       true)).Subscribe();
+                                                                                       true)).Finally(() => loadingData = false).Subscribe();
         }
 
         void ShowNoContentMessage() {
