@@ -21,6 +21,7 @@ namespace Android.Content
         public virtual ContentResolver ContentResolver => Device.ContentResolver;
         public virtual Resources Resources => Device.Resources;
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
+        public string GetString(int resId) => Device.GetString(resId);
         public abstract Java.Lang.Object GetSystemService(string name);
         public abstract void StartActivity(Intent intent);
     }

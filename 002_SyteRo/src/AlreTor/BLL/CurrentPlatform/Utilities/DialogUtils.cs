@@ -67,7 +67,8 @@ namespace AlreTor.BLL.CurrentPlatform.Utilities
         }
 
         /// <summary>
-        /// The dismissed action runs on every dismissal: OK, the back key or a touch outside.
+        /// The dismissed action runs on every dismissal: the button (cancelButtonTitle, or OK
+        /// when none is given), the back key or a touch outside.
         /// </summary>
         public static Android.App.AlertDialog ShowAlert(Android.Content.Context context, string message, string caption, string cancelButtonTitle, string[] otherButtonTitles, Action dismissedAction)
         {
@@ -78,7 +79,7 @@ namespace AlreTor.BLL.CurrentPlatform.Utilities
                     .SetMessage(content.Message)
                     .SetTitle(content.Caption)
                     .SetCancelable(true)
-                    .SetNeutralButton(Android.Resource.String.Ok, (sender, args) => { }).Show();
+                    .SetNeutralButton(cancelButtonTitle ?? context.GetString(Android.Resource.String.Ok), (sender, args) => { }).Show();
 
                 if (dismissedAction != null)
                 {
@@ -95,7 +96,7 @@ namespace AlreTor.BLL.CurrentPlatform.Utilities
                 var dialog = new Android.App.AlertDialog.Builder(context)
                     .SetMessage(message)
                     .SetCancelable(true)
-                    .SetNeutralButton(Android.Resource.String.Ok, (sender, args) => { }).Show();
+                    .SetNeutralButton(cancelButtonTitle ?? context.GetString(Android.Resource.String.Ok), (sender, args) => { }).Show();
 
                 if (dismissedAction != null)
                 {
