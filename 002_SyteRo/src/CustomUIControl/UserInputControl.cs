@@ -120,9 +120,9 @@ namespace SyteRo.CustomUIControl
 
 				case "RoundedBackgroundTextView":
 				case "RoundedBackgroundTextView`1":
-					// The initial data must not be null here, and the box is square, using height
-					// for both sides.
-					var txtView = new RoundedBackgroundTextView<RelativeLayout.LayoutParams>(Context, initialControlData.ToString(), 0, 0, height, height, AndroidViewExtensions.Pixels(5));
+					// No initial data gives an empty box, which is square, using height for both
+					// sides.
+					var txtView = new RoundedBackgroundTextView<RelativeLayout.LayoutParams>(Context, initialControlData == null ? "" : initialControlData.ToString(), 0, 0, height, height, AndroidViewExtensions.Pixels(5));
 					Control = txtView as TControl;
 					break;
 
@@ -131,7 +131,7 @@ namespace SyteRo.CustomUIControl
 					// created.
 					if (typeof(TControl).Namespace == "SyteRo.CustomUIControl")
 					{
-						var cb = new ComboButton(Context, initialControlData.ToString(), 16);
+						var cb = new ComboButton(Context, initialControlData == null ? "" : initialControlData.ToString(), 16);
 						cb.LayoutParameters = new RelativeLayout.LayoutParams(-1, height);
 						Control = cb as TControl;
 					}
