@@ -68,7 +68,7 @@ namespace TalreLio.Tests
         }
 
         [Fact]
-        public void ServerError_RaisesOnFailure()
+        public void ServerError_RaisesOnFailure_AndAPostGivesNull()
         {
             status = 500;
             reply = "boom";
@@ -81,6 +81,11 @@ namespace TalreLio.Tests
             Assert.Equal("/appservice/SearchClub/QWFyaHVz/xml", rawUrl);
             Assert.StartsWith("500", args.ErrorDescription);
             Assert.Null(dto.Output);
+
+            // A POST that fails gives null, as a GET does, not the exception's message as if the server had said it.
+            var payload = new PostPayload();
+            payload.AddItem("User", 9);
+            Assert.Null(new ServiceProxy<string>("GetBanner") { Format = Global.DataFormat.Json }.Post(payload, 10).Result);
         }
     }
 }

@@ -449,8 +449,8 @@ namespace TalreLio.DAL.WebService
         }
 
         /// <summary>
-        /// Sends the text from ToXml with a JSON content type. On failure the exception message is
-        /// returned in place of the body, so callers cannot tell the two apart by type.
+        /// Sends the text from ToXml with a JSON content type. A network error, a timeout or a
+        /// status outside 2xx gives null, as Get does.
         /// </summary>
         public async Task<string> PostJson(PostPayload payload, int timeoutSeconds = 10)
         {
@@ -482,16 +482,15 @@ namespace TalreLio.DAL.WebService
 
                     var respTime = DateTime.Now - requestTime;
                     ResponseTime = respTime.TotalSeconds;
-                    // A status outside 2xx throws here and ends in the catch, which returns the
-                    // exception message.
+                    // A status outside 2xx throws here and ends in the catch, which returns null.
                     response.EnsureSuccessStatusCode();
                     var r = await response.Content.ReadAsStringAsync();
                     return r;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return ex.Message;
+                return null;
             }
         }
 
@@ -530,9 +529,9 @@ namespace TalreLio.DAL.WebService
                     return r;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return ex.Message;
+                return null;
             }
         }
 
@@ -592,11 +591,10 @@ namespace TalreLio.DAL.WebService
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // Errors in the dialog, the request or the status check all come back as the
-                // exception message.
-                return ex.Message;
+                // Errors in the dialog, the request or the status check all give null.
+                return null;
             }
         }
 
