@@ -520,23 +520,20 @@ namespace SyteRo
         }
 
         /// <summary>
-        /// Disposes the ImageView passed in, because of the using block, so it cannot be used
-        /// afterward. A view with no size gives a null bitmap, and Compress then throws.
+        /// The ImageView passed in stays the caller's; only the bitmap drawn from it is disposed.
+        /// A view with no size gives a null bitmap, and Compress then throws.
         /// </summary>
         public static byte[] ToByteArray(this ImageView iv, int compression)
         {
             if (iv == null)
                 return null;
 
-            using (iv)
+            using (var bmp = iv.GetBitmap())
             {
-                using (var bmp = iv.GetBitmap())
-                {
-                    var s = new MemoryStream();
-                    bmp.Compress(Bitmap.CompressFormat.Jpeg, compression, s);
-                    var byteArray = s.ToArray();
-                    return byteArray;
-                }
+                var s = new MemoryStream();
+                bmp.Compress(Bitmap.CompressFormat.Jpeg, compression, s);
+                var byteArray = s.ToArray();
+                return byteArray;
             }
         }
 
